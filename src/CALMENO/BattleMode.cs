@@ -1,0 +1,9 @@
+namespace CALMENO
+{
+    public enum BattleMode
+    {
+        eNone = -1,
+        eNormal,
+        eChallenge
+    }
+}

@@ -1,0 +1,9 @@
+namespace CALMENO
+{
+    public class BlueprintData
+    {
+        public string strID;
+        public string strName;
+        public string strDesc;
+    }
+}

@@ -1,0 +1,10 @@
+namespace CALMENO
+{
+    public enum BuffInvoke
+    {
+        eNone = -1,
+        eHeroBuff,
+        eMonsterDebuff,
+        eHeroImmune
+    }
+}

@@ -1,0 +1,14 @@
+namespace CALMENO
+{
+    public enum ChallengeBattleKey
+    {
+        eNone = -1,
+        eMetronome,
+        eChoiceAB,
+        eCareMawang,
+        ePoorTenant,
+        eBreakIllusion,
+        eUnknownFate,
+        eEarthquake
+    }
+}

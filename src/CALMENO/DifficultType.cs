@@ -1,0 +1,9 @@
+namespace CALMENO
+{
+    public enum DifficultType
+    {
+        eNormal,
+        eHard,
+        eOrdeal
+    }
+}

@@ -1,0 +1,12 @@
+namespace CALMENO
+{
+    using System;
+
+    public class EventCmdData
+    {
+        [NonSerialized]
+        public EventCmd eCmdKey;
+        [NonSerialized]
+        public string strMsg;
+    }
+}

@@ -1,0 +1,67 @@
+namespace CALMENO
+{
+	#region Log
+	public enum LogKey
+	{
+		eAccGold = 10,
+		eAccMonCnt = 11,
+		eMonNoDieAlive = 12,
+		eMonNoBatchDays = 13,
+		eChallengeEarthquakeRemoveRoom = 14,
+
+		eReBuildRoom= 100,
+		eReCultureMon = 101,
+		eReCultureGirlMon= 102,
+		eReAllRoomInDungeon= 103,
+		eReAccMaseog= 104,
+
+		eDaysMaxDiff0 = 105,
+		eDaysMaxDiff1 = 106,
+		eDaysMaxDiff2 = 107,
+		eDaysMaxDiff3 = 108,
+		eDaysMaxDiff4 = 109,
+		eDaysMaxDiff5 = 110,
+		eDaysMaxDiff6 = 111,
+		eDaysMaxDiff7 = 112,
+		eDaysMaxDiff8 = 113,
+		eDaysMaxDiff9 = 114,
+		eDaysMaxDiff10 = 115,
+
+		eNoCultureDays = 116,
+		eNoDealerDays = 117,
+		eNoSpecialModiRoomDays = 118,
+		eNoMWComposeDays = 119,
+		eNoBuildFunctionDays = 120,
+		eSpecialModiRoomOneGame = 121,
+		eSpecialModiMonOneGame = 122,
+		eMWLvMax = 123,
+		eBuildTrapCnt = 124,
+		eBatchMonsterCnt = 125,
+		eMonsterRage = 126,
+		eDaysMaxDiff11 = 127,
+		eDaysMaxDiff12 = 128,
+		eDaysMaxDiff13 = 129,
+		eDaysMaxDiff14 = 130,
+		eDaysMaxDiff15 = 131,
+		eDaysMaxDiff16 = 132,
+		eDaysMaxDiff17 = 133,
+		eDaysMaxDiff18 = 134,
+		eDaysMaxDiff19 = 135,
+		eDaysMaxDiff20 = 136,
+		eNoRestDays = 137,
+		eNoTrapDays = 138,
+		eBatchMonster4 = 139,
+		eBatchMonster3 = 140,
+		eBatchMonster2 = 141,
+		eBatchMonster1 = 142,
+		eNoEventDays = 143,
+		eOneAtkDamage = 144,
+		eNoSpecialBattleDays = 145,
+		eNoMonsterAddBatchDays = 146,
+		eMaxGold = 147,
+		eNoMWRoomEnter = 148,
+        eMaxHeroDebuff = 149,
+
+    }
+	#endregion
+}

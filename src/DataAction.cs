@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DataAction : ScriptableObject
+{
+    [Serializable]
+    public class Param
+    {
+        public string Key;
+        public string Type;
+        public int Rate;
+    }
+
+    [Serializable]
+    public class Sheet
+    {
+        public string name = string.Empty;
+        public List<Param> list = new List<Param>();
+    }
+
+    public List<Sheet> sheets = new List<Sheet>();
+}
