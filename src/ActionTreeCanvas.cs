@@ -123,13 +123,13 @@ public class ActionTreeCanvas : MonoBehaviour
                 {
                     List<PlayerAreaData> listData = new List<PlayerAreaData>(GC.current.dictAreaBlueprint.Values);
                     List<PlayerAreaData> listakData = new List<PlayerAreaData>();
-                    // Only built rooms are candidates; eNone, eEmpty and shrine rooms are never
+                    // Only built rooms are candidates; eNone and shrine rooms are never
                     // picked.
                     for (int i = 0; i < listData.Count; i++)
                     {
                         if (listData[i].eRoomID == RoomKey.eNone)
                             continue;
-                        if (listData[i].eRoomID == RoomKey.eEmpty)
+                        if (listData[i].eRoomID == RoomKey.eNone)
                             continue;
                         if (BData.GetRoom(listData[i].eRoomID).eRoomType == RoomType.eShrine)
                             continue;

@@ -775,7 +775,7 @@ public class BData : MonoBehaviour
             rack = new RebirthStorePackData();
             rack.eKey = (ValueKey)System.Enum.Parse(typeof(ValueKey), pack.Key);
             rack.bLock = pack.Lock;
-            rack.nCost = 0;
+            rack.nCost = pack.Cost;
             rack.nGrowCost = pack.CostGrow;
             rack.eCategory = (RebirthStoreCategory)System.Enum.Parse(typeof(RebirthStoreCategory), pack.Category);
             rack.listDetail = new List<ValueKey>();

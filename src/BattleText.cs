@@ -42,7 +42,7 @@ public class BattleText : MonoBehaviour
             fTime = Mathf.Clamp(fTime + Time.deltaTime * (3.6f - fTime * 3f), 0f, 1f);
             vDiffPos.y = fMoveY * fTime;
             vDiffPos.x = fMoveX * fTime;
-            var vRealPos = vOriPos + vDiffPos;
+            Vector3 vRealPos = vOriPos + vDiffPos;
             vRealPos.z = 0;
             transform.position = vRealPos;
             transform.localScale = Vector3.one * Mathf.Max(1f, 4f - fTime * 4f);

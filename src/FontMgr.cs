@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using GUIAnimator;
 
 public class FontMgr : MonoBehaviour {
     public List<Text> listText;

@@ -234,19 +234,19 @@ public partial class GC : MonoBehaviour
                 }
             }
 
-            uMaxMaseog += CheckChallengeBattleClear(ChallengeBattleKey.eMetronome) ? long.Parse(GetChallengeReward(ChallengeBattleKey.eMetronome)) : 0;
+            uMaxMaseog += CheckChallengeBattleClear(ChallengeBattleKey.eMetronome, 0) ? long.Parse(GetChallengeReward(ChallengeBattleKey.eMetronome, 0)) : 0;
 
-            uMaxMaseog += CheckChallengeBattleClear(ChallengeBattleKey.eChoiceAB) ? long.Parse(GetChallengeReward(ChallengeBattleKey.eChoiceAB)) : 0;
+            uMaxMaseog += CheckChallengeBattleClear(ChallengeBattleKey.eChoiceAB, 0) ? long.Parse(GetChallengeReward(ChallengeBattleKey.eChoiceAB, 0)) : 0;
 
-            uMaxMaseog += CheckChallengeBattleClear(ChallengeBattleKey.eCareMawang) ? long.Parse(GetChallengeReward(ChallengeBattleKey.eCareMawang)) : 0;
+            uMaxMaseog += CheckChallengeBattleClear(ChallengeBattleKey.eCareMawang, 0) ? long.Parse(GetChallengeReward(ChallengeBattleKey.eCareMawang, 0)) : 0;
 
-            uMaxMaseog += CheckChallengeBattleClear(ChallengeBattleKey.ePoorTenant) ? long.Parse(GetChallengeReward(ChallengeBattleKey.ePoorTenant)) : 0;
+            uMaxMaseog += CheckChallengeBattleClear(ChallengeBattleKey.ePoorTenant, 0) ? long.Parse(GetChallengeReward(ChallengeBattleKey.ePoorTenant, 0)) : 0;
 
-            uMaxMaseog += CheckChallengeBattleClear(ChallengeBattleKey.eBreakIllusion) ? long.Parse(GetChallengeReward(ChallengeBattleKey.eBreakIllusion)) : 0;
+            uMaxMaseog += CheckChallengeBattleClear(ChallengeBattleKey.eBreakIllusion, 0) ? long.Parse(GetChallengeReward(ChallengeBattleKey.eBreakIllusion, 0)) : 0;
 
-            uMaxMaseog += CheckChallengeBattleClear(ChallengeBattleKey.eUnknownFate) ? long.Parse(GetChallengeReward(ChallengeBattleKey.eUnknownFate)) : 0;
+            uMaxMaseog += CheckChallengeBattleClear(ChallengeBattleKey.eUnknownFate, 0) ? long.Parse(GetChallengeReward(ChallengeBattleKey.eUnknownFate, 0)) : 0;
 
-            uMaxMaseog += CheckChallengeBattleClear(ChallengeBattleKey.eEarthquake) ? long.Parse(GetChallengeReward(ChallengeBattleKey.eEarthquake)) : 0;
+            uMaxMaseog += CheckChallengeBattleClear(ChallengeBattleKey.eEarthquake, 0) ? long.Parse(GetChallengeReward(ChallengeBattleKey.eEarthquake, 0)) : 0;
 
             return uMaxMaseog;
         }
@@ -517,7 +517,7 @@ public partial class GC : MonoBehaviour
 
         AddItemLog(ItemType.eUnit, (object)monster.sID);
 
-        if(bAny)
+        if(pageDefence.obj != null && bAny)
         {
             pageDefence.obj.ShowAcquireMonster(monster);
         }

@@ -3,7 +3,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using SimpleJSON;
 
 public partial class GC : MonoBehaviour
 {
@@ -388,14 +387,14 @@ public partial class GC : MonoBehaviour
                         stat.fCalcHP += BData.GetLevelUp(key).fValue * (int)nLvCnt;
                     }
                 }
-                for (LevelUpKey key = LevelUpKey.eLVATK1; key <= LevelUpKey.eLVATK8; key++)
+                for (LevelUpKey key = LevelUpKey.eLVATK1; key <= LevelUpKey.eLVATK4; key++)
                 {
                     if (dictLevelUp.TryGetValue(key, out nLvCnt))
                     {
                         stat.fCalcAtk += BData.GetLevelUp(key).fValue * (int)nLvCnt;
                     }
                 }
-                for (LevelUpKey key = LevelUpKey.eLVDEF1; key <= LevelUpKey.eLVDEF12; key++)
+                for (LevelUpKey key = LevelUpKey.eLVDEF1; key <= LevelUpKey.eLVDEF4; key++)
                 {
                     if (dictLevelUp.TryGetValue(key, out nLvCnt))
                     {
@@ -572,7 +571,7 @@ public partial class GC : MonoBehaviour
     {
         SkillData data = BData.GetSkill(eID);
         string strRet = string.Empty;
-        if (data.eType != CALMENO.SkillType.eBattleSkill)
+        if (data.eType != CALMENO.SkillType.eActive)
             strRet += "(" + BData.GetStrings("UI0340") + ")\n";
         strRet += data.strDesc;
         List<BuffData> listBuff = new List<BuffData>(BData.dictBuff.Values);

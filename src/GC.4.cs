@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using CodeStage.AntiCheat.Storage;
 using CodeStage.AntiCheat.ObscuredTypes;
 using CALMENO;
 
@@ -13,7 +12,7 @@ public partial class GC : MonoBehaviour
         CALMENO.RebirthStoreData dataStore = BData.GetRebirthStore(eKey);
         string strDes = string.Empty;
 
-        if (dataStore.eSubCategory == CALMENO.RebirthStoreCategory.eInflow || dataStore.eSubCategory == CALMENO.RebirthStoreCategory.eFunction)
+        if (dataStore.eSubCategory == CALMENO.RebirthStoreCategory.eAbility || dataStore.eSubCategory == CALMENO.RebirthStoreCategory.eFunction)
         {
             strDes = dataStore.strDesc;
             
@@ -50,7 +49,7 @@ public partial class GC : MonoBehaviour
         if (dataStore.eSubCategory == CALMENO.RebirthStoreCategory.eUnlockUnit || dataStore.eSubCategory == CALMENO.RebirthStoreCategory.eUnlockMW) strName = dataStore.strName.Replace("[UNIT_NAME]", BData.GetUnit((short)dataStore.fValue).strName);
         else if (dataStore.eSubCategory == CALMENO.RebirthStoreCategory.eUnlockRoom) strName = dataStore.strName.Replace("[ROOM_NAME]", BData.GetRoom((CALMENO.RoomKey)Enum.Parse(typeof(CALMENO.RoomKey), dataStore.strValue)).strName);
         else if (dataStore.eSubCategory == CALMENO.RebirthStoreCategory.eUnlockRelic) strName = dataStore.strName.Replace("[RELIC_NAME]", BData.GetRelic((CALMENO.RelicKey)Enum.Parse(typeof(CALMENO.RelicKey), dataStore.strValue)).strName);
-        else if (dataStore.eSubCategory == CALMENO.RebirthStoreCategory.eInflow || dataStore.eSubCategory == CALMENO.RebirthStoreCategory.eFunction)
+        else if (dataStore.eSubCategory == CALMENO.RebirthStoreCategory.eAbility || dataStore.eSubCategory == CALMENO.RebirthStoreCategory.eFunction)
         {
             strName = dataStore.strName;
             switch (dataStore.eKey)

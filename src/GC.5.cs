@@ -432,7 +432,7 @@ public partial class GC : MonoBehaviour {
             nCost += pageDefence.obj.GetGoddessValue01ToInt(GoddessType.eGoddessPowerCostInc); // 현재 대상 전부 비용 증가만 지님
         }
 
-        return 0;
+        return nCost;
     }
 
     /// <summary>

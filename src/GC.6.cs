@@ -665,7 +665,7 @@ public partial class GC : MonoBehaviour
         string sname = string.Empty;
         CALMENO.DifficultData dataDiff = BData.GetDifficultData((int)nDiff);
 
-        if (dataDiff.eType == CALMENO.DifficultType.eBasic) {
+        if (dataDiff.eType == CALMENO.DifficultType.eNormal) {
             sname = BData.GetStrings("UI0191");
         }
         else if (dataDiff.eType == CALMENO.DifficultType.eHard) {
@@ -675,7 +675,7 @@ public partial class GC : MonoBehaviour
             sname = BData.GetStrings("UI0305");
         }
 
-        if (dataDiff.eType == CALMENO.DifficultType.eBasic) {
+        if (dataDiff.eType == CALMENO.DifficultType.eNormal) {
             sname = sname + " " + dataDiff.nLevel.ToString("N0");
         }
         else if (dataDiff.eType == CALMENO.DifficultType.eHard) {

@@ -212,7 +212,7 @@ public partial class GC : MonoBehaviour
 		for (int i = 0; i < listMonster.Count; i++)
 		{
 			pData = listMonster[i];
-			pData.uID = AddLong(ValueKey.eMonsterUID);
+			pData.uID = AddLong(ValueKey.eMonsterUID, 1);
 			pData.uBattleArea = 0;
 			pData.nNewExp = 0;
 			pData.nLevel = 0;

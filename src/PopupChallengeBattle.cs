@@ -377,7 +377,7 @@ public class PopupChallengeBattle : UIPage
     public void ViewDifficult()
     {
         PopupDifficult pDiffcult = UIMgr.AddPage("PopupDifficult") as PopupDifficult;
-        pDiffcult.Init(BData.GetChallengeBattle(eChallengeKey).listDifficult[nSelectDiff]);
+        pDiffcult.Init(BData.GetChallengeBattle(eChallengeKey).listDifficult[nSelectDiff], false);
     }
 
     public void OnClickHeroUpgrade()

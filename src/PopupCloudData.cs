@@ -149,13 +149,13 @@ public class PopupCloudData : UIPage
         int nRebirthLv = 0;
         long nRebirthExp = 0;
         if(data.dictIntValues.ContainsKey(CALMENO.ValueKey.eUserRebirthLv))
-            nRebirthLv = (int)data.dictIntValues[CALMENO.ValueKey.eUserRebirthLv] + 1;
+            nRebirthLv = (int)data.dictIntValues[CALMENO.ValueKey.eUserRebirthLv];
         if (data.dictLongValues.ContainsKey(CALMENO.ValueKey.eUserRebirthExp))
             nRebirthExp = (long)data.dictLongValues[CALMENO.ValueKey.eUserRebirthExp];
 
         float fExpPer = (float)nRebirthExp / (float)GC.CalcNeedExpUserRebirth(nRebirthLv);
 
-        strDesc = strDesc + BData.GetStrings("UI0123") + " : " + nRebirthLv.ToString() + " (" + fExpPer.ToString("P0") + ")";
+        strDesc = strDesc + BData.GetStrings("UI0123") + " : " + (nRebirthLv + 1).ToString() + " (" + fExpPer.ToString("P0") + ")";
 
         if(data.bActive && data.dataMW != null && (float)(data.fMWHP) > 0)
         {

@@ -1,11 +1,10 @@
-using SimpleSQL;
+using CALMENO;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using CodeStage.AntiCheat.ObscuredTypes;
-using CodeStage.AntiCheat;
 
 public class PopupGameOver : UIPage
 {
@@ -135,7 +134,7 @@ public class PopupGameOver : UIPage
 			aniMW.runtimeAnimatorController = ResourceMgr.GetUnitController(data.strController + "_UI");
 		}
 
-		for (int i = 0; i < aryPtDesc.Length - 1; i++)
+		for (int i = 0; i < aryPtDesc.Length; i++)
 		{
 			long nCalcPt = GetPt(aryPtDesc[i]);
 			if (nCalcPt <= 0)

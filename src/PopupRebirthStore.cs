@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CALMENO;
 using UnityEngine;
-using UnityEngine.SocialPlatforms.GameCenter;
 using UnityEngine.UI;
 
 public class PopupRebirthStore : UIPage

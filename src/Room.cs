@@ -46,7 +46,7 @@ public class Room : MonoBehaviour {
     float fightPosEndY = 40f;
     public int nMonsterCntInRoom {
         get {
-            if (eRoom == RoomKey.eCore && pageDefence.obj.MWUnit != null && listMonster.Contains(pageDefence.obj.MWUnit)) {
+            if (eRoom == RoomKey.eDarkRoad && pageDefence.obj.MWUnit != null && listMonster.Contains(pageDefence.obj.MWUnit)) {
                 return listMonster.Count - 1;
             } else {
                 return listMonster.Count;
@@ -63,7 +63,7 @@ public class Room : MonoBehaviour {
     public void InitRoom(Area _area, RoomKey _type, bool bUsable) {
         scArea = _area;
         scArea.scRoom = this;
-        if (_type == RoomKey.eCore) {
+        if (_type == RoomKey.eDarkRoad) {
             scArea.srArea.enabled = false;
             scArea.goBuildChk.transform.localPosition = new Vector2(-60, 5);
             scArea.goBuildChk.transform.localScale = new Vector2(2, 2);
@@ -94,7 +94,7 @@ public class Room : MonoBehaviour {
         nBatchHero = data.nBatchHero;
         nBatchMonster = data.nBatchMonster;
         eType = data.eRoomType;
-        if (data.eRoomKey == RoomKey.eCore) {
+        if (data.eRoomKey == RoomKey.eDarkRoad) {
             fightPosStartY = 80;
             fightPosEndY = -90;
         }
@@ -177,7 +177,7 @@ public class Room : MonoBehaviour {
                     }
                     if (listMonster.Count < 1) {                                     //전투가 끝났으면 전투중지
                         unit.eMoving = Unit.MovingState.eNone; //이동중지
-                    } else if (listHero.Count >= nBatchHero && eRoom != RoomKey.eCore) {                 //최대 전투 인원만큼 들어왔으면 전투 중지
+                    } else if (listHero.Count >= nBatchHero && eRoom != RoomKey.eDarkRoad) {                 //최대 전투 인원만큼 들어왔으면 전투 중지
                         unit.fMoveTimer = 1f;
                         unit.transform.position = unit.listMovePoint[unit.nMovePointIdx];
                         unit.eMoving = Unit.MovingState.eNone;                //이동중지
@@ -581,10 +581,10 @@ public class Room : MonoBehaviour {
 
     float nowHeroPosX {
         get {
-            return eRoom == RoomKey.eCore ? 0 : 25;
+            return eRoom == RoomKey.eDarkRoad ? 0 : 25;
         }
     }
-    float nowMonsterPosX { get { return eRoom == RoomKey.eCore ? -105 : -25; } }
+    float nowMonsterPosX { get { return eRoom == RoomKey.eDarkRoad ? -105 : -25; } }
 
     /// <summary>
     /// 몬스터 배치하기
@@ -600,7 +600,7 @@ public class Room : MonoBehaviour {
                 y = nowMonsterPosX;
             } else {
                 x = fightPosStartY - (fOffsetY * (monWithoutMWCnt + 1));
-                y = nowMonsterPosX + (eRoom == RoomKey.eCore ? 35 : 0);
+                y = nowMonsterPosX + (eRoom == RoomKey.eDarkRoad ? 35 : 0);
                 monWithoutMWCnt++;
             }
             Vector3 vPos = pageDefence.obj.MapLocalPosToWorldPos(transform.position, new Vector3(y, x, 1));

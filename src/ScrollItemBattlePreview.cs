@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using DG;
-using DG.Tweening;
 
 public class ScrollItemBattlePreview : MonoBehaviour 
 {

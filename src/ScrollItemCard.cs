@@ -5,9 +5,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using CALMENO;
-using CodeStage.AntiCheat;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Gpm.Ui;
 
 public class ScrollItemCard: FontMgr
 {

@@ -38,6 +38,7 @@ public class TutorialControl : MonoBehaviour
 	/// <param name="tutorialKind">Tutorial kind.</param>
 	public void ShowTutorial(CALMENO.TutorialKinds tutorialKind)
 	{
+		nowTutorialKind = tutorialKind;
 		goTutorial.SetActive(true);
 		goTutoBackButton.SetActive(false);
 		goTutoNextButton.SetActive(false);

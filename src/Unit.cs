@@ -177,7 +177,7 @@ public class Unit : MonoBehaviour {
         bMWFlag = _darkroad;
         bUpgrade = false;
         bFightSkip = false;
-        bHeroFlag = eUnitType == UnitType.eHeroNormal || eUnitType == UnitType.eHeroGeneral || eUnitType == UnitType.eHeroSpecial || eUnitType == UnitType.eHeroLegend;
+        bHeroFlag = eUnitType == UnitType.eHero || eUnitType == UnitType.eHeroGeneral || eUnitType == UnitType.eHeroSpecial || eUnitType == UnitType.eHeroLegend;
         this.byGrade = byGrade;
         bTrapIn = false;
         bReturned = false;

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Easing;
-using GUIAnimatorFREE;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;
 

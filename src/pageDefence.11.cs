@@ -1,3 +1,4 @@
+using CALMENO;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -408,16 +409,6 @@ public partial class pageDefence : UIMgr
     #endregion 룸강화
 
     #region 범용 정렬
-    public enum SortType : int
-    {
-        none = 0,
-        eHP = 1,
-        eDef = 2,
-        eAtk = 3,
-        eGrade = 4,
-        eGet = 5,
-        eLv = 6,
-    }
     public partial class MonsterDataAddBattleStat : IEquatable<MonsterDataAddBattleStat>, IComparable<MonsterDataAddBattleStat>
     {
         public PlayerMonsterData data;
@@ -425,7 +416,7 @@ public partial class pageDefence : UIMgr
         public MonsterDataAddBattleStat(PlayerMonsterData _data)
         {
             this.data = _data;
-            battleStat = GC.GetBaseStat(data);
+            battleStat = GC.GetBaseStat(data, data.bUpgrade);
         }
 
         public override bool Equals(object obj)

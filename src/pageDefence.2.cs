@@ -792,7 +792,7 @@ public partial class pageDefence : UIMgr
 			case BuffKey.eCorpsebomb :
 			if(GC.CheckMWRebirth(MWRebirthKey.eRebeccaCorpsebombExpand))
 			{	
-				GC.DealDamageToArea(unit.isHero, unit.nowArea.uAreaUID, nStack , GC.isBookRead(BookKey.eDeadManCity));
+				DealDamageToArea(unit.isHero, unit.nowArea.uAreaUID, nStack , GC.isBookRead(BookKey.eDeadManCity));
 			}
 			else
 			{

@@ -1,4 +1,3 @@
-using BansheeGz.BGDatabase;
 using CALMENO;
 using System;
 using System.Collections;
@@ -490,7 +489,7 @@ public partial class pageDefence : UIMgr
     public void OnClickDifficultMenu()
     {
         if (GC.current.eBattleMode == BattleMode.eNone ||
-            GC.current.eBattleMode == BattleMode.eAdventure)
+            GC.current.eBattleMode == BattleMode.eNormal)
         {
             var ascPopup = AddPage("PopupDifficult") as PopupDifficult;
             ascPopup.Init(GC.nDifficult, GC.current.dictHeroUpgrade.Count > 0);
@@ -680,9 +679,9 @@ public partial class pageDefence : UIMgr
             RoomData room = BData.GetRoom(listRoom[i].scRoom.eRoom);
             if (room.eRoomKey == RoomKey.eNone)
                 continue;
-            if (room.eRoomType != RoomType.eMonsterBat)
+            if (room.eRoomType != RoomType.eFight)
                 continue;
-            if (room.eRoomKey == RoomKey.eRoom1) 
+            if (room.eRoomKey == RoomKey.eDarkRoad) 
             {
                 if (room.nBatchMonster >= listRoom[i].scRoom.listMonster.Count)
                 {

@@ -448,7 +448,7 @@ public partial class pageDefence : UIMgr
         }
     }
 
-    public void SettingLeftCard(ItemType _eItemType, object _objItem)
+    public void SettingLeftCard(ItemType _eItemType, object _objItem = null)
     {
         if (_objItem == null)
         {
@@ -478,7 +478,7 @@ public partial class pageDefence : UIMgr
         }
     }
 
-    public void SettingRightCard(ItemType _eItemType, object _objItem)
+    public void SettingRightCard(ItemType _eItemType, object _objItem = null)
     {
         if (_objItem == null)
         {

@@ -509,7 +509,7 @@ public partial class pageDefence : UIMgr
 
     public void InitAstrologer()
     {
-        SetSelectItem(ItemType.eUnit);
+        SetSelectItem(ItemType.eUnit, null, true);
         SettingUI(UIActionType.eViewCardList, true);
         InitPlayerCardList(CardCmd.eSpAstrologerMon);
         obj.goPlayerCardListSelect.SetActive(false);
@@ -523,7 +523,7 @@ public partial class pageDefence : UIMgr
             listHeroUpgradeItem[i].gameObject.SetActive(false);
 
         for (int i = 0; i < 3; i++)
-            nextHeroUpgradeItem.InitHeroUpgradeCard(GC.eRandomHeroUpgrade, rtTopBoard);
+            nextHeroUpgradeItem.InitHeroUpgradeCard(GC.eRandomHeroUpgrade, rtTopBoard, null);
 
         goHeroUpgradeConfirm.SetActive(false);
     }

@@ -494,7 +494,7 @@ public partial class pageDefence : UIMgr
 			if (i == list.Count - 1)
 				arrItem[i].ShowCompose(i, list.Count, pData);
 			else
-				arrItem[i].ShowCompose(i, list.Count);
+				arrItem[i].ShowCompose(i, list.Count, null);
 		}
 	}
 
@@ -519,7 +519,7 @@ public partial class pageDefence : UIMgr
             if (i == list.Count - 1)
                 arrItem[i].ShowRoomCompose(i, list.Count, pData);
             else
-                arrItem[i].ShowRoomCompose(i, list.Count);
+                arrItem[i].ShowRoomCompose(i, list.Count, null);
         }
     }
 
@@ -544,7 +544,7 @@ public partial class pageDefence : UIMgr
             if (i == list.Count - 1)
                 arrItem[i].ShowCompose(i, list.Count, pData);
             else
-                arrItem[i].ShowCompose(i, list.Count);
+                arrItem[i].ShowCompose(i, list.Count, null);
         }
     }
 

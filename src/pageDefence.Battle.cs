@@ -1,10 +1,8 @@
 using CALMENO;
-using BM;
 using System;
 using UnityEngine;
 using System.Linq;
 using UnityEngine.UI;
-using GameUI;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -1,24 +1,377 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TW;
-using Spine;
-using Spine.Unity;
 
 using System;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 
-using CC = GallanexGameCC;
-using GallanexDefine;
-using GallanexSystem;
-using Packet;
-
-using Enum = GallanexGame.Base.Enum;
-using Error = GallanexGame.Base.Error;
-using Event = GallanexDefine.EventDefine.Event;
+using CC = CALMENO;
 
 public partial class pageDefence : UIMgr
 {
+    public static pageDefence obj;
+
+    // Scene objects
+    public AudioSource aBgmAudio;
+    public ActionTreeCanvas actionTreeCanvas;
+    public AudioSource aEffectAudio;
+    public AlertBox AlertBox;
+    public BattleBackground bgBattle;
+    public AlertBox BossAlertBox;
+    public GridLayoutGroup glgCardSelect;
+    public GraphicRaycaster grTopbar;
+    public TooltipItem itemBuffDesc;
+    public GetRelic itemGetRelic;
+    public ParticleElt psUpgrade;
+    public ActionCard selectActionCard;
+    public Tooltip tooltip;
+
+    public GameObject goAutoAtkElt;
+    public GameObject goBattleRewardBack;
+    public GameObject goCardSelectSave;
+    public GameObject goCardSkip;
+    public GameObject goDay;
+    public GameObject goEndBossBattle;
+    public GameObject goExchangeRoom;
+    public GameObject goFreeSelectDetail;
+    public GameObject goGameSpeed;
+    public GameObject goHeroUpgradeConfirm;
+    public GameObject goItemLeftCard;
+    public GameObject goItemRightCard;
+    public GameObject goMenuTitle;
+    public GameObject goMiddleDesc;
+    public GameObject goMonsterComposeNext;
+    public GameObject goMonsterComposeSelect;
+    public GameObject goMWComposeBack;
+    public GameObject goMWComposeConfirm;
+    public GameObject goPlayerCardListNext;
+    public GameObject goPlayerCardListSelect;
+    public GameObject goPlayerCardListSkip;
+    public GameObject goRoomUpgradeConfirm;
+    public GameObject goSaveExchangeRoom;
+    public GameObject goSkillCng;
+    public GameObject goTopbarMWTitle;
+    public GameObject goTopDesc;
+    public GameObject goUIActionEvent;
+    public GameObject goUIBattle;
+    public GameObject goUIBattleResult;
+    public GameObject goUIBattleReward;
+    public GameObject goUICardSelect;
+    public GameObject goUIChoiceMonCompose;
+    public GameObject goUIDealerStore;
+    public GameObject goUIDungeonSet;
+    public GameObject goUIFreeSelectItem;
+    public GameObject goUIHeroUpgrade;
+    public GameObject goUIMonsterComposeList;
+    public GameObject goUIMonsterList;
+    public GameObject goUIMonsterSale;
+    public GameObject goUIMonsterSet;
+    public GameObject goUIMonsterSpecialModi;
+    public GameObject goUIMonsterSpecialModiList;
+    public GameObject goUIMWCompose;
+    public GameObject goUIPlayerCardList;
+    public GameObject goUIQuest;
+    public GameObject goUIRoomExchange;
+    public GameObject goUIRoomSpecialModi;
+    public GameObject goUIRoomSpecialModiList;
+    public GameObject goUIRoomUpgrade;
+    public GameObject goUIStartGame;
+    public GameObject goUITopbarMonView;
+    public GameObject goUIUnitSkillChange;
+    public GameObject GoVictory;
+    public GameObject topMenuRollbackButton;
+
+    public Button btnActionStoreSelect;
+    public Button btnChoiceConfirm;
+    public Button btnDungeonChn;
+    public Button btnDungeonSet;
+    public Button btnDungeonUpg;
+    public Button btnSpecialModiSelect;
+    public Button btnSpecialMonsterModiSelect;
+    public Button btnStoreBuy;
+    public Button btnTopBarActionCard;
+    public Button btnTopBarDungeon;
+    public Button btnTopBarMonster;
+    public Button btnTopBarQuest;
+
+    public Text AttachTxt;
+    public Text BtCompareSortText;
+    public Text btTextMonsterBatchSort;
+    public Text BtTextMonsterList;
+    public Text textAutoAtkDesc;
+    public Text textAutoBatch;
+    public Text textBattleResultNext;
+    public Text textBattleRewardBack;
+    public Text textBattleRewardNext;
+    public Text textBuildSkip;
+    public Text textCardSelect;
+    public Text textCardSkip;
+    public Text textChangeUnitSkillPrice;
+    public Text textChoiceBack;
+    public Text textChoiceConfirm;
+    public Text textDay;
+    public Text textExchangeBack;
+    public Text textExchangeRoom;
+    public Text textFreeSelectAdd;
+    public Text textFreeSelectClose;
+    public Text textFreeSelectSortType;
+    public Text textGoldText;
+    public Text textHeroUpgradeConfirm;
+    public Text textManaCnt;
+    public Text textManaTotalCnt;
+    public Text textMawangHP;
+    public Text textMawangName;
+    public Text textMonsterSaleBack;
+    public Text textMonsterSaleBtn;
+    public Text textMonsterSaleSort;
+    public Text textMonsterSpecialModiListNext;
+    public Text textMonsterSpecialModiListSelect;
+    public Text textMonsterSpecialModiListTitle;
+    public Text textMWComposeBack;
+    public Text textMWComposeConfirm;
+    public Text textMWComposeNext;
+    public Text textPlayerCardListNext;
+    public Text textPlayerCardListSelect;
+    public Text textPlayerCardListSkip;
+    public Text textQuestCnt;
+    public Text textReBatch;
+    public Text textRoomSpecialModiListNext;
+    public Text textRoomSpecialModiListSelect;
+    public Text textRoomSpecialModiListTitle;
+    public Text textRoomUpgradeBack;
+    public Text textRoomUpgradeConfirm;
+    public Text textSaveExchangeRoom;
+    public Text textSkillCng;
+    public Text textSkillCngBack;
+    public Text textSpecialModiBack;
+    public Text textSpecialMonsterModiBack;
+    public Text txtActionStoreSelect;
+    public Text txtBack;
+    public Text txtBattleResultTitle;
+    public Text txtBattleRewardTitle;
+    public Text txtDungeonChn;
+    public Text txtDungeonSet;
+    public Text txtDungeonUpg;
+    public Text txtEventDesc;
+    public Text txtGoddess;
+    public Text txtMenuTitle;
+    public Text txtMiddleDesc;
+    public Text txtMonsterComposeBack;
+    public Text txtMonsterComposeConfirm;
+    public Text txtMonsterComposeList;
+    public Text txtRelicCnt;
+    public Text txtSpecialModiStart;
+    public Text txtSpecialMonsterModiStart;
+    public Text txtStoreBuy;
+    public Text txtTempBossEnd;
+    public Text txtTopDesc;
+    public Text txtVictory;
+
+    public Image imgDifficultIcon;
+    public Image imgEventImage;
+    public Image imgMana;
+    public Image imgMawangSym;
+    public Image imgTempBossEndBlack;
+    public Image imgToggleAutoAtk;
+    public Image imgTopUnderScreen;
+
+    public RectTransform rtBattleResultPanel;
+    public RectTransform rtBattleRewardPanel;
+    public RectTransform rtBotPanel;
+    public RectTransform rtBottomBoard;
+    public RectTransform rtManaPanel;
+    public RectTransform rtMawngHP;
+    public RectTransform rtMonsterBachSortBG;
+    public RectTransform rtMonsterComposeLists;
+    public RectTransform rtPowerPanel;
+    public RectTransform rtTopBoard;
+
+    public Transform HeroGrp;
+    public Transform trAreaGrp;
+    public Transform trToggleAutoAtk;
+    public Transform trYB;
+    public Transform trYM;
+    public Transform trYT;
+
+    public ScrollRect ScrollRectCompareItems;
+    public ScrollRect ScrollRectMonsterComposeLists;
+    public ScrollRect ScrollRectMonsterLists;
+    public ScrollRect srPlayerCardListScroll;
+    public ScrollRect srStoreScroll;
+    public ScrollRect srTopbarMonListScroll;
+
+    public ScrollItemCard itemDungeonChn;
+    public ScrollItemCard itemDungeonSet;
+    public ScrollItemCard itemDungeonUpg;
+    public ScrollItemCard itemFreeSelectDetail;
+    public ScrollItemCard itemLeftCard;
+    public ScrollItemCard itemMWComposeCard;
+    public ScrollItemCard itemRightCard;
+    public ScrollItemCard itemSkillCngUnit;
+    public ScrollItemRoomSpecialModi itemSpecialModi;
+    public ScrollItemMonsterSpecialModi itemSpecialMonsterModi;
+    public ScrollItemCard monsterComposeFirst;
+    public ScrollItemCard monsterComposeSecond;
+    public ScrollItemCard MWMonsterLists;
+
+    public List<ScrollItemPlayerMonster> listBatchMonItem = new List<ScrollItemPlayerMonster>();
+    public List<ScrollItemBattleResult> listBattleResultItem = new List<ScrollItemBattleResult>();
+    public List<ScrollItemCard> listBattleRewardItem = new List<ScrollItemCard>();
+    public List<BattleText> listBattleText = new List<BattleText>();
+    public List<BuffText> listBuffText = new List<BuffText>();
+    public List<ScrollItemCard> listChoiceMonCom = new List<ScrollItemCard>();
+    public List<EventDistItem> listEventItem = new List<EventDistItem>();
+    public List<DicItem> listFreeSelectItem = new List<DicItem>();
+    public List<GameMsgBox> listGameMsgBox = new List<GameMsgBox>();
+    public List<ScrollItemHeroUpgrade> listHeroUpgradeItem = new List<ScrollItemHeroUpgrade>();
+    public List<ScrollItemCard> listMonsterComposeTargetLists = new List<ScrollItemCard>();
+    public List<ScrollItemCard> listMonsterLists = new List<ScrollItemCard>();
+    public List<Unit> listMonsterPool = new List<Unit>();
+    public List<ScrollItemActionStore> listMonsterSaleItem = new List<ScrollItemActionStore>();
+    public List<ScrollItemPlayerBuff> listMWBuff = new List<ScrollItemPlayerBuff>();
+    public List<ScrollItemCard> listMWComposeMon = new List<ScrollItemCard>();
+    public List<ScrollItemCard> listPlayerCardItem = new List<ScrollItemCard>();
+    public List<PowerElt> listPower = new List<PowerElt>();
+    public List<ScrollItemSkill> listSeleCngItem = new List<ScrollItemSkill>();
+    public List<ScrollItemPlayerRoom> listSelectedRoomExchangeItem = new List<ScrollItemPlayerRoom>();
+    public List<ScrollItemCard> listShowCard = new List<ScrollItemCard>();
+    public List<ScrollItemSkill> listSkillCngItem = new List<ScrollItemSkill>();
+    public List<ScrollItemRoomSpecialModi> listSpecialModiList = new List<ScrollItemRoomSpecialModi>();
+    public List<ScrollItemMonsterSpecialModi> listSpecialMonsterModiList = new List<ScrollItemMonsterSpecialModi>();
+    public List<ScrollItemCard> listSpecialMonsterModiMaterial = new List<ScrollItemCard>();
+    public List<ScrollItemActionStore> listStoreCard = new List<ScrollItemActionStore>();
+    public List<ScrollItemCard> listTopbarMonViewItem = new List<ScrollItemCard>();
+
+    // Tutorial: the same members as TutorialControl
+    public GameObject goTutorial;
+    public GameObject goTutorialButton;
+    public GameObject goTutoBackButton;
+    public GameObject goTutoNextButton;
+    public Text textTitle;
+    public Text TextTutorial;
+    private List<string> tutorialTextList = new List<string>();
+    private int tutorialTextListPos;
+    private CC.TutorialKinds nowTutorialKind;
+
+    // State
+    private ScrollItemPlayerBuff itemSelectBuff;
+    private DicItem itemSelectFreeItem;
+    private ScrollItemActionStore itemSpecialModiStore;
+    private ScrollItemActionStore itemSpecialMonModiStore;
+    [HideInInspector] public Room MWRoom;
+    [HideInInspector] public Unit MWUnit;
+
+    private Dictionary<long, Area> dictArea = new Dictionary<long, Area>();
+    public Dictionary<Vector2, Area> dictAreaByCenter = new Dictionary<Vector2, Area>();
+    private Dictionary<Vector2, List<long>> dictAreaByInout = new Dictionary<Vector2, List<long>>();
+    private Dictionary<GameObject, bool> dictAreaCursor = new Dictionary<GameObject, bool>();
+    public Dictionary<CC.BuffKey, int> dictDungeonVisitBuff = new Dictionary<CC.BuffKey, int>();
+    private Dictionary<CC.GoddessType, CC.GoddessData> dictGoddess = new Dictionary<CC.GoddessType, CC.GoddessData>();
+    private Dictionary<CC.BuffKey, ScrollItemPlayerBuff> dictMWBuffItem = new Dictionary<CC.BuffKey, ScrollItemPlayerBuff>();
+    private Dictionary<CC.HeroUpgradeCmd, List<CC.HeroUpgradeKey>> dictPlayerHeroUpgrade = new Dictionary<CC.HeroUpgradeCmd, List<CC.HeroUpgradeKey>>();
+    private Dictionary<long, Room> dictRoom = new Dictionary<long, Room>();
+    public Dictionary<long, CC.PlayerAreaData> dictSelectRoomExchange = new Dictionary<long, CC.PlayerAreaData>();
+    public Dictionary<Transform, Vector2> dictStartPos = new Dictionary<Transform, Vector2>();
+    private Dictionary<Button, bool> dictTopButton = new Dictionary<Button, bool>();
+    private Dictionary<GameObject, bool> dictUIActive;
+    [HideInInspector] public List<Unit> listAllUnit = new List<Unit>();
+    private List<float> listAttackSpd;
+    [HideInInspector] public List<long> listBatchParticleArea = new List<long>();
+    private List<GameObject> listCardSelectItem = new List<GameObject>();
+    private List<long> listChoiceMaterial;
+    [HideInInspector] public List<long> listComposeMon = new List<long>();
+    private List<Area> listPortal = new List<Area>();
+    private List<Unit> listDeadMonster = new List<Unit>();
+    private List<CC.GoddessType> listGoddess = new List<CC.GoddessType>();
+    private List<CC.KillData> listKill = new List<CC.KillData>();
+    private List<long> listSaleMonsterUID = new List<long>();
+    private List<short> listTempCreateHero = new List<short>();
+    [HideInInspector] public List<MonsterDataAddBattleStat> listUnLocationMonstersAddBattleStat = new List<MonsterDataAddBattleStat>();
+
+    private Coroutine crBattleResult;
+    private Coroutine crGetRelicAni;
+    private Coroutine crMainPanel;
+    private Coroutine crMenuTitle;
+    private Coroutine crRechargeMana;
+    private Coroutine crSetNight;
+    public Coroutine crShowCardSelect;
+    private Coroutine crSpindrift;
+
+    private CC.EventData dataActionEvent;
+    private CC.PlayerMonsterData dataChoiceMon;
+    private CC.PlayerAreaData dataDungeonChn;
+    private CC.PlayerAreaData dataDungeonSet;
+    private CC.PlayerAreaData dataDungeonUpg;
+    private CC.PlayerMonsterData dataSkillCngMon;
+    private CC.PlayerAreaData dataTempSelectExchnRoom;
+    public CC.TaskKey eBattleKind = CC.TaskKey.eNone;
+    public CC.CardCmd eCardSelectCmd;
+    private CC.CardCmd eCardSelectCmdBak;
+    private CC.DicKinds eFreeSelectKind = CC.DicKinds.eNone;
+    private SortType eFreeSelectSortType;
+    private CC.HeroUpgradeKey eHeroUpgradeKey;
+    private CC.PowerKey eLastClickPower = CC.PowerKey.eNone;
+    private SortType eMonsterSaleSort = SortType.eHP;
+    private CC.CardCmd eNowWork;
+    private CC.PowerKey eSelectedPower = CC.PowerKey.eNone;
+    public CC.ItemType eSeleType = CC.ItemType.eNone;
+    private CC.RoomKey eSpecialModiMain;
+    private CC.UIActionType eTempUIAction;
+    private SortType monsterBatchSort;
+
+    private bool bAutoAtk;
+    private bool bBattleResultEnd;
+    private bool bBattleRewardEnd;
+    private bool bClearHero;
+    private bool bEnterNight;
+    private bool bEventEnd;
+    public bool bGetRelicAni;
+    public bool bManaChanged;
+    public bool bMonCompose;
+    public bool bMonEquipSet;
+    public bool bMWAutoAtk;
+    public bool bMWCompose;
+    private bool bMWRoomEnter;
+    private bool bStartOptionEnd;
+    private bool bStoreEnd;
+    public bool bTopActionCardMenu;
+    public bool bTopDungeonMenu;
+    private bool bTopPlayerMonMenu;
+    private bool bTopQuestMenu;
+    private bool bTopRelicInvenMenu;
+    private bool bUIActiveSave;
+    public bool bUnitSkillChangeEnd;
+
+    private float fAttachVal;
+    private float fBossKillScore;
+    public float fBuffTimer;
+    private float fCardHeight;
+    private float fCardWidth;
+    private float fEliteKillScore;
+    private float fHeroBonus;
+    private float fHeroCreateCycle;
+    public float fHeroCreateEndTimePer;
+    private float fHeroCreateRandFactor;
+    private float fHeroKillScore;
+    private float fTempHeroCreateTime;
+    private int nAttackSpdIdx;
+    private int nBattleExp;
+    public ObscuredLong nBattleGold;
+    private int nBattleUnitExp;
+    private int nBossIndex;
+    private int nCardSelectCnt;
+    private int nCreateHeroListIdx;
+    private int nDay;
+    private int nMaxHeroCreate;
+    private int nResultTouch;
+    public int nSelectBatchMonsterPos;
+    private int nTempNotoriety;
+    private short sSpecialMonsterModiMain;
+    private long uBuildAreaUID;
+    private Vector2 vGoldTextPos;
+
+    private object objSeleItem;
+
     private ScrollItemSkill nextSkillChnItem
     {
         get
@@ -33,6 +386,78 @@ public partial class pageDefence : UIMgr
             newObject.transform.localPosition = listSkillCngItem[0].transform.localPosition;
             ScrollItemSkill result = newObject.GetComponent<ScrollItemSkill>();
             listSkillCngItem.Add(result);
+            return result;
+        }
+    }
+
+    private DicItem nextFreeSelectItem
+    {
+        get
+        {
+            for (int i = 0; i < listFreeSelectItem.Count; i++)
+                if (!listFreeSelectItem[i].gameObject.activeSelf)
+                    return listFreeSelectItem[i];
+            GameObject newObject = Instantiate(listFreeSelectItem[0].gameObject);
+            RectTransform newRect = newObject.transform as RectTransform;
+            newObject.transform.SetParent(listFreeSelectItem[0].transform.parent, false);
+            newObject.transform.localScale = new Vector2(1f, 1f);
+            newObject.transform.localPosition = listFreeSelectItem[0].transform.localPosition;
+            DicItem result = newObject.GetComponent<DicItem>();
+            listFreeSelectItem.Add(result);
+            return result;
+        }
+    }
+
+    private ScrollItemHeroUpgrade nextHeroUpgradeItem
+    {
+        get
+        {
+            for (int i = 0; i < listHeroUpgradeItem.Count; i++)
+                if (!listHeroUpgradeItem[i].gameObject.activeSelf)
+                    return listHeroUpgradeItem[i];
+            GameObject newObject = Instantiate(listHeroUpgradeItem[0].gameObject);
+            RectTransform newRect = newObject.transform as RectTransform;
+            newObject.transform.SetParent(listHeroUpgradeItem[0].transform.parent, false);
+            newObject.transform.localScale = new Vector2(1f, 1f);
+            newObject.transform.localPosition = listHeroUpgradeItem[0].transform.localPosition;
+            ScrollItemHeroUpgrade result = newObject.GetComponent<ScrollItemHeroUpgrade>();
+            listHeroUpgradeItem.Add(result);
+            return result;
+        }
+    }
+
+    private ScrollItemActionStore nextMonsterSaleItem
+    {
+        get
+        {
+            for (int i = 0; i < listMonsterSaleItem.Count; i++)
+                if (!listMonsterSaleItem[i].gameObject.activeSelf)
+                    return listMonsterSaleItem[i];
+            GameObject newObject = Instantiate(listMonsterSaleItem[0].gameObject);
+            RectTransform newRect = newObject.transform as RectTransform;
+            newObject.transform.SetParent(listMonsterSaleItem[0].transform.parent, false);
+            newObject.transform.localScale = new Vector2(1f, 1f);
+            newObject.transform.localPosition = listMonsterSaleItem[0].transform.localPosition;
+            ScrollItemActionStore result = newObject.GetComponent<ScrollItemActionStore>();
+            listMonsterSaleItem.Add(result);
+            return result;
+        }
+    }
+
+    private ScrollItemPlayerRoom nextSelectRoomExchange
+    {
+        get
+        {
+            for (int i = 0; i < listSelectedRoomExchangeItem.Count; i++)
+                if (!listSelectedRoomExchangeItem[i].gameObject.activeSelf)
+                    return listSelectedRoomExchangeItem[i];
+            GameObject newObject = Instantiate(listSelectedRoomExchangeItem[0].gameObject);
+            RectTransform newRect = newObject.transform as RectTransform;
+            newObject.transform.SetParent(listSelectedRoomExchangeItem[0].transform.parent, false);
+            newObject.transform.localScale = new Vector2(1f, 1f);
+            newObject.transform.localPosition = listSelectedRoomExchangeItem[0].transform.localPosition;
+            ScrollItemPlayerRoom result = newObject.GetComponent<ScrollItemPlayerRoom>();
+            listSelectedRoomExchangeItem.Add(result);
             return result;
         }
     }
@@ -359,7 +784,7 @@ public partial class pageDefence : UIMgr
             if(crGetRelicAni != null)
             {
                 StopCoroutine(crGetRelicAni);
-                WaitAndSettingUIUnder();
+                WaitAndSettingUIUnder(0f, 0f, 0f, 0f, true);
                 bGetRelicAni = false;
             }
             itemGetRelic.gameObject.SetActive(false);
@@ -415,7 +840,7 @@ public partial class pageDefence : UIMgr
     {
         GC.RefreshGlobalBonus();
         textGoldText.text = GC.nGold.ToString("N0");
-        GallanexGameCC.UnitData mawangInfo = BData.GetUnit(GC.current.dataMW.sID);
+        CC.UnitData mawangInfo = BData.GetUnit(GC.current.dataMW.sID);
         imgMawangSym.sprite = mawangInfo.imgSymbol;
         textMawangName.text = BData.GetStrings(mawangInfo.strName);
         textMawangName.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, textMawangName.preferredWidth);
@@ -537,8 +962,8 @@ public partial class pageDefence : UIMgr
             }
         }
 
-        if (GC.GetLog(GallanexGameCC.LogKey.eBatchMonsterCnt) < blockedCnt)
-            GC.SetLog(GallanexGameCC.LogKey.eBatchMonsterCnt, blockedCnt);
+        if (GC.GetLog(CC.LogKey.eBatchMonsterCnt) < blockedCnt)
+            GC.SetLog(CC.LogKey.eBatchMonsterCnt, blockedCnt);
 
         GC.CompleteQuest(CC.QuestType.eMonsterBatch);
 
@@ -560,9 +985,9 @@ public partial class pageDefence : UIMgr
         listTempCreateHero.Clear();
         List<CC.UnitData> listTempHero = new List<CC.UnitData>();
 
-        GallanexGameCC.BossBattleData bossBattleData = null;
-        bool bBossTask = eBattleKind == GallanexGameCC.TaskKey.eBossBattle;
-        GallanexGameCC.UnitData bossHero = null;
+        CC.BossBattleData bossBattleData = null;
+        bool bBossTask = eBattleKind == CC.TaskKey.eBossBattle;
+        CC.UnitData bossHero = null;
         if (bBossTask)
         {
             bossBattleData = BData.GetBossBattleData(GC.nBossBattle);
@@ -570,10 +995,10 @@ public partial class pageDefence : UIMgr
             nTempNotoriety--;
             listTempCreateHero.Add(bossHero.sID);
 
-            if (GC.CheckDifficult(CC.GameDifficult.eHell) && bossHero != null)
+            if (GC.CheckDifficult(14) && bossHero != null)
                 listTempCreateHero.Add(bossHero.sID);
 
-            var listTempMinions = new List<GallanexGameCC.UnitData>();
+            var listTempMinions = new List<CC.UnitData>();
             for (int i = 0; i < bossBattleData.listMinionSID.Count; i++)
             {
                 listTempMinions.Add(BData.GetUnit(bossBattleData.listMinionSID[i]));
@@ -582,14 +1007,14 @@ public partial class pageDefence : UIMgr
             listTempHero.AddRange(listTempMinions);
         }
         else
-            listTempHero.AddRange(BData.GetHeroByGrade(0, diffDiv, eBattleKind == GallanexGameCC.TaskKey.eSpecialBattle));
+            listTempHero.AddRange(BData.GetHeroByGrade(0, diffDiv, eBattleKind == CC.TaskKey.eSpecialBattle));
 
         fHeroBonus = 1f;
         while (nTempNotoriety > 0)
         {
             if (listTempCreateHero.Count < nMaxHeroCreate)
             {
-                GallanexGameCC.UnitData addItem = listTempHero[GC.GetRandom(0, listTempHero.Count)];
+                CC.UnitData addItem = listTempHero[GC.GetRandom(0, listTempHero.Count)];
                 listTempCreateHero.Add(addItem.sID);
             }
             else
@@ -608,7 +1033,7 @@ public partial class pageDefence : UIMgr
         #region -- 여신 세팅 --
         listGoddess.Clear();
         dictGoddess.Clear();
-        if (eBattleKind == GallanexGameCC.TaskKey.eBossBattle && GC.eDungeonUIType.Equals(GallanexGameCC.UIActionType.eBattle))
+        if (eBattleKind == CC.TaskKey.eBossBattle && GC.eDungeonUIType.Equals(CC.UIActionType.eBattle))
         {
             var listBuffData = new List<CC.BuffData>(BData.dictBuff.Values);
             var listGoddessType = bossBattleData.listGoddess;

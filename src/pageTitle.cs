@@ -2,9 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 using CALMENO;
-using TapticPlugin;
 using UnityEngine.Purchasing;
 
 public class pageTitle : UIMgr {
@@ -832,7 +830,7 @@ public class pageTitle : UIMgr {
 
                 List<RoomData> roomList = new List<RoomData>(BData.dictRoomKind.Values);
                 for (int i = 0; i < roomList.Count; i++){
-                    if (roomList[i].eRoomKey == RoomKey.eNone000){continue;}
+                    if (roomList[i].eRoomKey == RoomKey.eNone){continue;}
                     if (roomList[i].eRoomType == RoomType.eShrine) continue;
                     if (GC.current.listLogRoom.Contains(roomList[i].eRoomKey) &&
                         roomList[i].bLock == false){roombanList.Add(roomList[i].eRoomKey);}
@@ -859,7 +857,7 @@ public class pageTitle : UIMgr {
 		if (this.listTempRoomBan == null || listTempRoomBan.Count == 0){return;}
 
 		for (int i = 0; i < listTempRoomBan.Count; i++){
-			if (listTempRoomBan[i] == RoomKey.eNone || listTempRoomBan[i] == RoomKey.eNone000){continue;}
+			if (listTempRoomBan[i] == RoomKey.eNone || listTempRoomBan[i] == RoomKey.eNone){continue;}
             if (BData.GetRoom(listTempRoomBan[i]).listRecipe.Count > 0){continue;}
 			DicItem item = nextBanItem;
 			item.InitRoom(DicKinds.eRoom, BData.GetRoom(listTempRoomBan[i]),false);
@@ -1519,7 +1517,7 @@ public class pageTitle : UIMgr {
         List<PlayerAreaData> tempData = new List<PlayerAreaData>();
         for (int i = 0; i < listAllRoom.Count; i++)
         {
-            if (listAllRoom[i].eRoomID == RoomKey.eNone || listAllRoom[i].eRoomID == RoomKey.eNone000)continue;
+            if (listAllRoom[i].eRoomID == RoomKey.eNone || listAllRoom[i].eRoomID == RoomKey.eNone)continue;
             if (BData.GetRoom(listAllRoom[i].eRoomID).eRoomType == RoomType.eShrine) continue;
             tempData.Add(listAllRoom[i]);
         }
@@ -1560,7 +1558,7 @@ public class pageTitle : UIMgr {
         List<PlayerAreaData> tempData = new List<PlayerAreaData>();
         for (int i = 0; i < listAllRoom.Count; i++)
         {
-            if (listAllRoom[i].eRoomID == RoomKey.eNone || listAllRoom[i].eRoomID == RoomKey.eNone000)continue;
+            if (listAllRoom[i].eRoomID == RoomKey.eNone || listAllRoom[i].eRoomID == RoomKey.eNone)continue;
             if (BData.GetRoom(listAllRoom[i].eRoomID).eRoomType == RoomType.eShrine) continue;
             tempData.Add(listAllRoom[i]);
         }

@@ -22,11 +22,11 @@ namespace CALMENO
         public bool isUsable { get { return nDisuseTimes <= 0; } }
         public bool isUpgradable { get { return bRoomUpgrade; } }
 
-        public float fValue1 { get { return GC.GetRoomValue1(eRoomID, nLevel + (bRoomUpgrade ? 2 : 0)); } }
-        public float fValue2 { get { return GC.GetRoomValue2(eRoomID, nLevel + (bRoomUpgrade ? 2 : 0)); } }
-        public float fDamage { get { return GC.GetRoomDamage(eRoomID, nLevel + (bRoomUpgrade ? 2 : 0)); } }
-        public BuffKey[] arrBuffKey { get { return GC.GetRoomBuffKey(eRoomID, nLevel + (bRoomUpgrade ? 2 : 0)); } }
-        public int[] arrBuffValue { get { return GC.GetRoomBuffValue(eRoomID, nLevel + (bRoomUpgrade ? 2 : 0)); } }
+        public float fValue1 { get { return global::GC.GetRoomValue1(eRoomID, nLevel + (bRoomUpgrade ? 2 : 0)); } }
+        public float fValue2 { get { return global::GC.GetRoomValue2(eRoomID, nLevel + (bRoomUpgrade ? 2 : 0)); } }
+        public float fDamage { get { return global::GC.GetRoomDamage(eRoomID, nLevel + (bRoomUpgrade ? 2 : 0)); } }
+        public BuffKey[] arrBuffKey { get { return global::GC.GetRoomBuffKey(eRoomID, nLevel + (bRoomUpgrade ? 2 : 0)); } }
+        public int[] arrBuffValue { get { return global::GC.GetRoomBuffValue(eRoomID, nLevel + (bRoomUpgrade ? 2 : 0)); } }
 
         public PlayerAreaData copy {
             get {

@@ -22,11 +22,11 @@ namespace CALMENO
         {
             get
             {
-                return (!GC.CheckBuyRebirthStoreItem(ValueKey.eAutoPower) ? false : this.bAutoMWAtk);
+                return (!global::GC.CheckBuyRebirthStoreItem(ValueKey.eAutoPower) ? false : this.bAutoMWAtk);
             }
             set
             {
-                if (GC.CheckBuyRebirthStoreItem(ValueKey.eAutoPower))
+                if (global::GC.CheckBuyRebirthStoreItem(ValueKey.eAutoPower))
                 {
                     this.bAutoMWAtk = value;
                 }

@@ -1,0 +1,298 @@
+/*
+ * The engine's part that a Unity build would play: loads the tables into BData, fills ResourceMgr
+ * with blank placeholder assets and prefabs under the names the scripts ask for, builds the three
+ * scenes (what the scene files hold in Unity) and runs the typed commands frame by frame.
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.Json;
+using UnityEngine;
+using UnityEngine.UI;
+using CALMENO;
+
+public static class GameHost
+{
+    public const string strFirstScene = "0_Start";
+
+    static readonly Assembly asmGame = typeof(BData).Assembly;
+    static GameObject goPrefabs;
+
+    // 페이지 프리팹 이름 중 클래스 이름과 다른 것
+    static readonly Dictionary<string, Type> dictPrefabAlias = new Dictionary<string, Type>
+    {
+        { "PopupOption", typeof(pageOption) },
+        { "PopupHeroUpgrade", typeof(PopupHeroUpgarde) },
+        { "PopupSuccession", typeof(PopupSuccessionMsg) },
+        { "PopupRelicInven", typeof(popupRelicInven) },
+        { "PopupCongratulation", typeof(popupCongratulation) },
+        { "Tooltip", typeof(Tooltip) },
+        { "CardItem", typeof(ScrollItemCard) },
+        { "ActionCardItem", typeof(ActionCard) },
+        { "HeroUnit", typeof(Hero) },
+        { "Room", typeof(Room) },
+    };
+
+    public static string strDataDir = Path.Combine(AppContext.BaseDirectory, "data");
+
+    /// <summary>
+    /// Starts the game as the engine would: registers the scenes and loads the first one.
+    /// strSaveDir is the folder of the prefs file and the cloud saves.
+    /// </summary>
+    public static void Start(string strSaveDir)
+    {
+        EngineLoop.Reset();
+        Directory.CreateDirectory(strSaveDir);
+        Application.persistentDataPath = strSaveDir;
+        goPrefabs = null;
+
+        EngineLoop.RegisterScene(strFirstScene, BuildFirstScene);
+        EngineLoop.RegisterScene("1_Title", () => AddPage(typeof(pageTitle)));
+        EngineLoop.RegisterScene("2_Defence", () => AddPage(typeof(pageDefence)));
+        EngineLoop.LoadScene(strFirstScene);
+    }
+
+    static void BuildFirstScene()
+    {
+        GameObject goData = new GameObject("BData");
+        goData.SetActive(false);
+        BData data = goData.AddComponent<BData>();
+        LoadTables(data);
+        goData.SetActive(true);
+
+        GameObject goRes = new GameObject("ResourceMgr");
+        goRes.SetActive(false);
+        FillResources(goRes.AddComponent<ResourceMgr>());
+        goRes.SetActive(true);
+
+        new GameObject("SaveManager").AddComponent<SaveManager>();
+        new GameObject("GPGSMgr").AddComponent<GPGSMgr>();
+        new GameObject("Purchaser").AddComponent<Purchaser>();
+        AddPage(typeof(pageStart));
+    }
+
+    static GameObject AddPage(Type type)
+    {
+        GameObject go = new GameObject(type.Name);
+        go.AddComponent<Canvas>();
+        go.AddComponent<GraphicRaycaster>();
+        go.AddComponent(type);
+        return go;
+    }
+
+    /// <summary>
+    /// data/<Class>.json -> the field of BData that has that type.
+    /// </summary>
+    static void LoadTables(BData data)
+    {
+        JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+        foreach (FieldInfo field in typeof(BData).GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            string strPath = Path.Combine(strDataDir, field.FieldType.Name + ".json");
+            if (!typeof(ScriptableObject).IsAssignableFrom(field.FieldType) || !File.Exists(strPath))
+            {
+                continue;
+            }
+            object table = JsonSerializer.Deserialize(File.ReadAllText(strPath), field.FieldType, options);
+            ((ScriptableObject)table).name = field.FieldType.Name;
+            field.SetValue(data, table);
+        }
+    }
+
+    static T Asset<T>(string strName) where T : UnityEngine.Object, new()
+    {
+        return new T { name = strName };
+    }
+
+    static void AddSprites(List<Sprite> list, IEnumerable<string> names)
+    {
+        list.AddRange(names.Where(s => !string.IsNullOrEmpty(s)).Distinct().Select(Asset<Sprite>));
+    }
+
+    /// <summary>
+    /// Blank placeholders under every name that a throwing getter of ResourceMgr is asked for.
+    /// </summary>
+    static void FillResources(ResourceMgr res)
+    {
+        List<string> listController = new List<string>();
+        foreach (UnitData unit in BData.dictUnit.Values)
+        {
+            listController.Add(unit.strController);
+            AddSprites(res.listUnitSprite, new[] { unit.strSprite, unit.strIcon, unit.strSpriteDead, unit.strSprite + "_idle01", unit.strSprite + "_damage", unit.strSprite + "_icon" });
+        }
+        foreach (UnitSkinData skin in BData.dictUnitSkin.Values)
+        {
+            listController.Add(skin.strController);
+            AddSprites(res.listUnitSprite, new[] { skin.strSprite, skin.strSprite + "_idle01", skin.strSprite + "_damage", skin.strSprite + "_icon" });
+        }
+        res.listUnitController.AddRange(listController.Where(s => !string.IsNullOrEmpty(s))
+            .SelectMany(s => new[] { s, s + "_UI" }).Distinct().Select(Asset<RuntimeAnimatorController>));
+
+        AddSprites(res.listEventSprite, Enum.GetNames(typeof(EventKey)));
+        AddSprites(res.listRelicSprite, Enum.GetNames(typeof(RelicKey)));
+        AddSprites(res.listPowerSprite, Enum.GetNames(typeof(PowerKey)));
+        AddSprites(res.listRebirthStoreIcon, Enum.GetNames(typeof(ValueKey)));
+        AddSprites(res.listChallengeBattle, Enum.GetNames(typeof(ChallengeBattleKey)));
+        AddSprites(res.listEggSprite, BData.dictEgg.Values.Select(e => e.strSprite));
+        AddSprites(res.listEquipment, BData.dictEquipment.Values.Select(e => e.strIcon));
+        AddSprites(res.listBuffIcon, BData.dictBuff.Values.Select(b => b.strReplace.Replace("[", string.Empty).Replace("]", string.Empty)));
+        AddSprites(res.listQuestIcon, BData.dictQuest.Values.SelectMany(q => q.listMax.Select(n => q.eType + "_" + n)));
+        res.listFont.AddRange(new[] { "JKG-M_3", "AritaHeiti-Medium", "GyeonggiBatang" }.Select(Asset<Font>));
+
+        foreach (string strMap in new[] { "C01", "C02", "C03", "R01", "R02", "R03", "L01", "L02", "L03" })
+        {
+            res.listMap.Add(Prefab(strMap, typeof(Area)));
+        }
+        foreach (Type type in asmGame.GetTypes().Where(t => typeof(UIPage).IsAssignableFrom(t) && !typeof(UIMgr).IsAssignableFrom(t)))
+        {
+            res.listEtcPrefab.Add(Prefab(type.Name, type));
+        }
+        foreach (KeyValuePair<string, Type> pair in dictPrefabAlias)
+        {
+            res.listEtcPrefab.Add(Prefab(pair.Key, pair.Value));
+        }
+    }
+
+    /// <summary>
+    /// A prefab: an object kept under an inactive holder so that its scripts wake only in clones.
+    /// </summary>
+    static GameObject Prefab(string strName, Type type)
+    {
+        if (goPrefabs == null)
+        {
+            goPrefabs = new GameObject("Prefabs");
+            goPrefabs.SetActive(false);
+            UnityEngine.Object.DontDestroyOnLoad(goPrefabs);
+        }
+        GameObject go = new GameObject(strName);
+        go.transform.SetParent(goPrefabs.transform);
+        if (typeof(UIPage).IsAssignableFrom(type))
+        {
+            go.AddComponent<Canvas>();
+            go.AddComponent<GraphicRaycaster>();
+        }
+        go.AddComponent(type);
+        return go;
+    }
+
+    #region Commands
+    /// <summary>
+    /// Runs one typed command and the frame after it; returns what it prints.
+    /// </summary>
+    public static string Command(string strLine)
+    {
+        string[] words = strLine.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+        {
+            return string.Empty;
+        }
+        string strOut = string.Empty;
+        switch (words[0])
+        {
+            case "tap":
+                Input.QueueTap();
+                break;
+            case "key":
+                Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                break;
+            case "wait":
+                Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+                return string.Empty;
+            case "call":
+                strOut = Call(words[1], words.Skip(2).ToArray());
+                break;
+            case "screen":
+                return Screen();
+            default:
+                return "unknown command: " + words[0];
+        }
+        EngineLoop.Frame();
+        return strOut;
+    }
+
+    public static void Wait(float fSeconds)
+    {
+        for (float f = 0; f < fSeconds && !Application.bQuit; f += EngineLoop.fStep)
+        {
+            EngineLoop.Frame();
+        }
+    }
+
+    /// <summary>
+    /// TYPE[#N].METHOD ARGS: the public method of the first (or Nth, from 1) active component of
+    /// that type, as a button's click would call it.
+    /// </summary>
+    static string Call(string strTarget, string[] args)
+    {
+        int nDot = strTarget.LastIndexOf('.');
+        string strType = strTarget.Substring(0, nDot);
+        string strMethod = strTarget.Substring(nDot + 1);
+        int nIndex = 1;
+        int nHash = strType.IndexOf('#');
+        if (nHash >= 0)
+        {
+            nIndex = int.Parse(strType.Substring(nHash + 1));
+            strType = strType.Substring(0, nHash);
+        }
+        Type type = asmGame.GetTypes().FirstOrDefault(t => t.Name == strType);
+        if (type == null)
+        {
+            return "no type " + strType;
+        }
+        Component target = EngineLoop.AllObjects().Where(go => go.activeInHierarchy)
+            .Select(go => go.GetComponent(type)).Where(c => c != null).Skip(nIndex - 1).FirstOrDefault();
+        if (target == null)
+        {
+            return "no active " + strType;
+        }
+        MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+            .FirstOrDefault(m => m.Name == strMethod && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+        if (method == null)
+        {
+            return "no method " + strMethod + " with " + args.Length + " arguments";
+        }
+        ParameterInfo[] pars = method.GetParameters();
+        object[] values = new object[pars.Length];
+        for (int i = 0; i < pars.Length; i++)
+        {
+            values[i] = i < args.Length ? Convert(args[i], pars[i].ParameterType) : pars[i].DefaultValue;
+        }
+        object ret = method.Invoke(method.IsStatic ? null : target, values);
+        return ret == null ? string.Empty : ret.ToString();
+    }
+
+    static object Convert(string strArg, Type type)
+    {
+        if (type.IsEnum)
+        {
+            return Enum.Parse(type, strArg);
+        }
+        return System.Convert.ChangeType(strArg, type, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// The focused page's name and the words of its active Text components.
+    /// </summary>
+    public static string Screen()
+    {
+        StringBuilder sb = new StringBuilder();
+        UIPage page = UIMgr.focused;
+        if (page == null)
+        {
+            return "(no page)";
+        }
+        sb.AppendLine("[" + page.GetType().Name + "]");
+        foreach (Text text in page.GetComponentsInChildren<Text>(false))
+        {
+            if (!string.IsNullOrEmpty(text.text))
+            {
+                sb.AppendLine(text.name + ": " + text.text);
+            }
+        }
+        return sb.ToString().TrimEnd();
+    }
+    #endregion
+}

@@ -1,0 +1,6 @@
+public enum ChallengeDifficultType
+{
+    Easy = 0,
+    Normal,
+    Hard,
+}

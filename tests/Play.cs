@@ -1,0 +1,39 @@
+// Starts the game through the host's own setup, as a new start of the program, and types commands.
+using System;
+using System.IO;
+using System.Linq;
+using CALMENO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class Play
+{
+    public static string strSaveDir;
+
+    /// <summary>
+    /// A new start of the program; strSave keeps the save folder of an earlier start.
+    /// </summary>
+    public static void Start(string strSave = null)
+    {
+        GC.current = new SaveData();
+        GC.option = new SaveOption();
+        strSaveDir = strSave ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        GameHost.Start(strSaveDir);
+        GameHost.Wait(0.1f);
+    }
+
+    public static string Do(params string[] commands)
+    {
+        return string.Join("\n", commands.Select(GameHost.Command).Where(s => s.Length > 0));
+    }
+
+    /// <summary>
+    /// Starts the program and taps through the splash to the title.
+    /// </summary>
+    public static void ToTitle(string strSave = null)
+    {
+        Start(strSave);
+        Do("wait 3.5", "tap", "wait 3");
+    }
+}
