@@ -14,7 +14,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using CALMENO;
 
-public static class GameHost
+public static partial class GameHost
 {
     public const string strFirstScene = "0_Start";
 
@@ -50,8 +50,13 @@ public static class GameHost
         goPrefabs = null;
 
         EngineLoop.RegisterScene(strFirstScene, BuildFirstScene);
-        EngineLoop.RegisterScene("1_Title", () => AddPage(typeof(pageTitle)));
-        EngineLoop.RegisterScene("2_Defence", () => AddPage(typeof(pageDefence)));
+        EngineLoop.RegisterScene("1_Title", () => AddPage(typeof(pageTitle), SetupTitleScene));
+        EngineLoop.RegisterScene("2_Defence", () => AddPage(typeof(pageDefence), go =>
+        {
+            SetupDefenceScene(go);
+            SetupBattleScene(go);
+            SetupActionScene(go);
+        }));
         EngineLoop.LoadScene(strFirstScene);
     }
 
@@ -71,16 +76,49 @@ public static class GameHost
         new GameObject("SaveManager").AddComponent<SaveManager>();
         new GameObject("GPGSMgr").AddComponent<GPGSMgr>();
         new GameObject("Purchaser").AddComponent<Purchaser>();
-        AddPage(typeof(pageStart));
+        AddPage(typeof(pageStart), null);
     }
 
-    static GameObject AddPage(Type type)
+    // 씬마다, 프리팹마다 씬 파일이 하는 배선 (TitleScene.cs, DefenceScene.cs ...)
+    static partial void SetupTitleScene(GameObject go);
+    static partial void SetupDefenceScene(GameObject go);
+    static partial void SetupTitlePrefab(string strName, GameObject go);
+    static partial void SetupStorePrefab(string strName, GameObject go);
+    static partial void SetupDefencePrefab(string strName, GameObject go);
+    static partial void SetupPanelPrefab(string strName, GameObject go);
+    static partial void SetupBattleScene(GameObject go);
+    static partial void SetupBattlePrefab(string strName, GameObject go);
+    static partial void SetupActionScene(GameObject go);
+    static partial void SetupActionPrefab(string strName, GameObject go);
+
+    /// <summary>
+    /// A scene's page: its scripts wake once the setup has wired what the scene file would.
+    /// </summary>
+    static GameObject AddPage(Type type, Action<GameObject> setup)
     {
         GameObject go = new GameObject(type.Name);
+        go.SetActive(false);
         go.AddComponent<Canvas>();
         go.AddComponent<GraphicRaycaster>();
         go.AddComponent(type);
+        setup?.Invoke(go);
+        go.SetActive(true);
         return go;
+    }
+
+    /// <summary>
+    /// n blank children of go carrying T, for an array or list that the code indexes.
+    /// </summary>
+    public static T[] Children<T>(GameObject go, string strName, int n) where T : Component
+    {
+        T[] ary = new T[n];
+        for (int i = 0; i < n; i++)
+        {
+            GameObject goChild = new GameObject(strName + i);
+            goChild.transform.SetParent(go.transform);
+            ary[i] = goChild.AddComponent<T>();
+        }
+        return ary;
     }
 
     /// <summary>
@@ -175,6 +213,12 @@ public static class GameHost
             go.AddComponent<GraphicRaycaster>();
         }
         go.AddComponent(type);
+        SetupTitlePrefab(strName, go);
+        SetupStorePrefab(strName, go);
+        SetupDefencePrefab(strName, go);
+        SetupPanelPrefab(strName, go);
+        SetupBattlePrefab(strName, go);
+        SetupActionPrefab(strName, go);
         return go;
     }
 
