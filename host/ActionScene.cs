@@ -1,4 +1,5 @@
 // The wiring that the scene file and prefabs would hold in Unity, for the action cards of the defence scene (rest, books, dealer, events ...).
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -6,9 +7,66 @@ public static partial class GameHost
 {
     static partial void SetupActionScene(GameObject go)
     {
+        pageDefence page = go.GetComponent<pageDefence>();
+        // 풀의 견본 항목: 상점 카드 (카드 프리팹을 품은), 영웅 강화 카드
+        page.listStoreCard.AddRange(Children<ScrollItemActionStore>(page.goUIDealerStore, "StoreItem", 1));
+        page.listStoreCard[0].itemCard = CardItem(page.listStoreCard[0].gameObject);
+        // 페이지에 놓인 카드들 (좌우 비교 카드 ...)의 등급 별
+        foreach (ScrollItemCard card in go.GetComponentsInChildren<ScrollItemCard>(true))
+        {
+            if (card.listGradeStar == null)
+            {
+                card.listGradeStar = new List<Image>(Children<Image>(card.gameObject, "GradeStar", 5));
+            }
+        }
+        // 괴물 배치 목록 풀의 첫 항목 (이벤트가 괴물을 줄 때 그 화면으로 간다)
+        if (page.listBatchMonItem.Count == 0)
+        {
+            page.listBatchMonItem.AddRange(Children<ScrollItemPlayerMonster>(page.goUIMonsterSet, "BatchMonItem", 1));
+        }
+        page.listHeroUpgradeItem.AddRange(Children<ScrollItemHeroUpgrade>(page.goUIHeroUpgrade, "HeroUpgradeItem", 1));
+    }
+
+    /// <summary>
+    /// A clone of the "CardItem" prefab under goParent.
+    /// </summary>
+    static ScrollItemCard CardItem(GameObject goParent)
+    {
+        GameObject goCard = Object.Instantiate(ResourceMgr.GetEtcPrefab("CardItem"));
+        goCard.transform.SetParent(goParent.transform);
+        return goCard.GetComponent<ScrollItemCard>();
     }
 
     static partial void SetupActionPrefab(string strName, GameObject go)
     {
+        switch (strName)
+        {
+            case "Tooltip":
+                // 툴팁 줄 풀의 첫 항목
+                Tooltip tooltip = go.GetComponent<Tooltip>();
+                if (tooltip.listItem == null)
+                {
+                    tooltip.listItem = new List<TooltipItem>(Children<TooltipItem>(tooltip.vlLayout.gameObject, "TooltipItem", 1));
+                }
+                break;
+            // 팝업마다 목록 풀의 첫 항목
+            case "PopupQuest":
+                go.GetComponent<PopupQuest>().listQuest = new List<ScrollItemQuest>(Children<ScrollItemQuest>(go, "QuestItem", 1));
+                break;
+            case "PopupBook":
+                go.GetComponent<PopupBook>().listBook = new List<ScrollItemBook>(Children<ScrollItemBook>(go, "BookItem", 1));
+                break;
+            case "PopupRelicInven":
+                go.GetComponent<popupRelicInven>().listRelicItem = new List<TopRelicElt>(Children<TopRelicElt>(go, "RelicItem", 1));
+                break;
+            case "PopupRecipe":
+                PopupRecipe recipe = go.GetComponent<PopupRecipe>();
+                recipe.listMonsterRecipeItem = new List<ScrollItemMonsterSpecialModi>(Children<ScrollItemMonsterSpecialModi>(go, "MonsterRecipeItem", 1));
+                recipe.listRoomRecipeItem = new List<ScrollItemRoomSpecialModi>(Children<ScrollItemRoomSpecialModi>(go, "RoomRecipeItem", 1));
+                break;
+            case "PopupHeroUpgrade":
+                go.GetComponent<PopupHeroUpgarde>().listCard = new List<ScrollItemHeroUpgrade>(Children<ScrollItemHeroUpgrade>(go, "HeroUpgradeItem", 1));
+                break;
+        }
     }
 }

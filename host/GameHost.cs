@@ -179,6 +179,7 @@ public static partial class GameHost
         AddSprites(res.listBuffIcon, BData.dictBuff.Values.Select(b => b.strReplace.Replace("[", string.Empty).Replace("]", string.Empty)));
         AddSprites(res.listQuestIcon, BData.dictQuest.Values.SelectMany(q => q.listMax.Select(n => q.eType + "_" + n)));
         res.listFont.AddRange(new[] { "JKG-M_3", "AritaHeiti-Medium", "GyeonggiBatang" }.Select(Asset<Font>));
+        res.listAudioClip.AddRange(new[] { "intro" }.Select(Asset<AudioClip>));
 
         foreach (string strMap in new[] { "C01", "C02", "C03", "R01", "R02", "R03", "L01", "L02", "L03" })
         {
@@ -281,7 +282,7 @@ public static partial class GameHost
             nIndex = int.Parse(strType.Substring(nHash + 1));
             strType = strType.Substring(0, nHash);
         }
-        Type type = asmGame.GetTypes().FirstOrDefault(t => t.Name == strType);
+        Type type = asmGame.GetTypes().Concat(typeof(Slider).Assembly.GetTypes()).FirstOrDefault(t => t.Name == strType);
         if (type == null)
         {
             return "no type " + strType;
@@ -313,6 +314,19 @@ public static partial class GameHost
         if (type.IsEnum)
         {
             return Enum.Parse(type, strArg);
+        }
+        if (typeof(Component).IsAssignableFrom(type))
+        {
+            // TYPE[#N]: the first (or Nth) active component of that type, as a button passes its item
+            string[] parts = strArg.Split('#');
+            Type typeArg = asmGame.GetTypes().FirstOrDefault(t => t.Name == parts[0]);
+            if (typeArg == null)
+            {
+                // 오브젝트 이름: 그 이름의 활성 오브젝트가 가진 것 (분류 단추의 Image 등)
+                return EngineLoop.AllObjects().First(go => go.activeInHierarchy && go.name == strArg).GetComponent(type);
+            }
+            return EngineLoop.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent(typeArg))
+                .Where(c => c != null).Skip(parts.Length > 1 ? int.Parse(parts[1]) - 1 : 0).First();
         }
         return System.Convert.ChangeType(strArg, type, System.Globalization.CultureInfo.InvariantCulture);
     }

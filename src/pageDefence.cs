@@ -855,6 +855,7 @@ public partial class pageDefence : UIMgr
             var nPlayerQuestStep = GC.GetPlayerQuestCompleteStep(listQuest[i].eType);
 
             if (nPlayerQuestStep >= listQuest[i].listMax.Count) continue;   // 퀘스트 완료
+            nValidQuestCount++;
 
             if(GC.CheckQuest(listQuest[i]) >= 1.0f)
             {

@@ -1,5 +1,7 @@
 // Starts the game through the host's own setup, as a new start of the program, and types commands.
 using System;
+using System.Collections;
+using System.Reflection;
 using System.IO;
 using System.Linq;
 using CALMENO;
@@ -16,8 +18,13 @@ static class Play
     /// </summary>
     public static void Start(string strSave = null)
     {
+        // 새 프로세스처럼: 지난 시작의 상태를 버린다 (ResourceMgr keeps assets in static tables).
         GC.current = new SaveData();
         GC.option = new SaveOption();
+        foreach (var field in typeof(ResourceMgr).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+        {
+            ((IDictionary)field.GetValue(null)).Clear();
+        }
         strSaveDir = strSave ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         GameHost.Start(strSaveDir);
         GameHost.Wait(0.1f);

@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CALMENO;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+public class ActionTests
+{
+    readonly ITestOutputHelper output;
+
+    public ActionTests(ITestOutputHelper output)
+    {
+        this.output = output;
+    }
+
+    /// <summary>
+    /// A new run: the GC calls of pageTitle.OnNewGame, then the defence scene.
+    /// </summary>
+    static void ToRun()
+    {
+        Play.ToTitle();
+        GC.SetStartData(BattleMode.eNormal, MawangKey.eMWTest, 0, UnitSkinKey.eLilithDef);
+        GC.eBattleType = TaskKey.eNone;
+        GC.eDungeonUIType = UIActionType.eActionCardTree;
+        GC.bNewGame = true;
+        GC.eLastPower = PowerKey.eNone;
+        GC.bLoadDefence = false;
+        GC.RefreshAbsent();
+        GC.RefreshRebirthStoreFactor();
+        EngineLoop.LoadScene("2_Defence");
+        Play.Do("wait 3");
+    }
+
+    /// <summary>
+    /// The active T whose object lies under an object named strParent (the card rows of a panel).
+    /// </summary>
+    static List<T> Under<T>(string strParent) where T : Component
+    {
+        return EngineLoop.AllObjects().Where(go => go.activeInHierarchy && go.transform.parent != null && go.transform.parent.name == strParent)
+            .Select(go => go.GetComponent<T>()).Where(c => c != null).ToList();
+    }
+
+    static void DungeonCard(CardCmd eCmd)
+    {
+        Play.Do("call pageDefence.LoadActionCard eDungeon", "wait 2");
+        Under<ActionCard>("glgCardSelect").First(c => c.eCardCmd == eCmd).OnClick();
+        Play.Do("wait 1");
+    }
+
+    [Fact]
+    public void RestHealsThirtyPercentFailsNoRestQuestAndReturnsToTree()
+    {
+        ToRun();
+        GC.current.fMWHP = 10f;
+        float fExpected = Mathf.Min(10f + GC.statMW.fCalcHP * 0.3f, GC.statMW.fCalcHP);
+
+        DungeonCard(CardCmd.eRest);
+        Assert.Contains("[PopupMsg]", GameHost.Screen());
+        Play.Do("call PopupMsg.ClickYes", "wait 3");
+
+        Assert.Equal(fExpected, (float)GC.current.fMWHP, 3);
+        Assert.Contains(QuestType.eSurvivalNoRest, GC.current.listQuestFail);
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+    }
+
+    [Fact]
+    public void DealerSellsBuildPackAtStorePriceAndRefusesWhenShortOfGold()
+    {
+        ToRun();
+        GC.nGold = 100;
+        Play.Do("call pageDefence.LoadActionCard eDealer", "wait 3");
+        List<ScrollItemActionStore> listStore = EngineLoop.AllObjects().Where(go => go.activeInHierarchy)
+            .Select(go => go.GetComponent<ScrollItemActionStore>()).Where(c => c != null).ToList();
+        ScrollItemActionStore egg = listStore.First(c => c.data.eKey == ActionStoreKey.eEgg);
+        ScrollItemActionStore pack = listStore.First(c => c.data.eKey == ActionStoreKey.eBuildPack);
+        long nPrice = GC.GetStorePrice(ActionStoreKey.eBuildPack);
+        Assert.Contains(nPrice + "G", GameHost.Screen());
+
+        // 금화가 모자라면 사지 못한다
+        GC.nGold = 10;
+        egg.OnClick();
+        Assert.False(pageDefence.obj.btnActionStoreSelect.interactable);
+        Play.Do("call pageDefence.BuyStoreItem");
+        Assert.Equal(10, GC.nGold);
+        Assert.Equal(UIActionType.eActionDealer, GC.eDungeonUIType);
+
+        GC.nGold = 100;
+        pack.OnClick();
+        Play.Do("call pageDefence.BuyStoreItem", "wait 2");
+        Assert.Equal(100 - nPrice, GC.nGold);
+        Assert.Equal(1, GC.GetInt(ValueKey.eStoreBuyBuild));
+        Assert.Equal(UIActionType.eCardSelector, GC.eDungeonUIType);
+        Assert.Equal(3, Under<ScrollItemCard>("glgCardSelect").Count);
+    }
+
+    [Fact]
+    public void EventChoiceLeadsToItsSubEventThenPays()
+    {
+        ToRun();
+        GC.nGold = 0;
+        GC.current.eLastActionEventKey = EventKey.eAmber;
+        Play.Do("call pageDefence.LoadActionCard eEvent", "wait 3");
+        Assert.Contains("EVENT_eAmber", GameHost.Screen());
+        Assert.Contains(EventKey.eAmber, GC.current.listEvent);
+
+        // 두 번째 선택지는 하위 이벤트로 간다
+        Under<EventDistItem>("goUIActionEvent").Where(c => c.gameObject.activeSelf).ElementAt(1).OnClick();
+        Play.Do("wait 3");
+        Assert.Contains("EVENT_eAmberMining", GameHost.Screen());
+        Assert.Contains(EventKey.eAmberMining, GC.current.listEvent);
+
+        Under<EventDistItem>("goUIActionEvent").First(c => c.gameObject.activeSelf).OnClick();
+        Play.Do("wait 3");
+        Assert.Equal(80, GC.nGold);
+    }
+
+    [Fact]
+    public void TreasureGivesThePickedRelicShownInRelicView()
+    {
+        ToRun();
+        Play.Do("call pageDefence.LoadActionCard eTreasure", "wait 2");
+        List<ScrollItemCard> listCard = Under<ScrollItemCard>("glgCardSelect");
+        Assert.Equal(3, listCard.Count);
+        RelicKey eRelic = listCard[0].eRelicKey;
+
+        listCard[0].OnClick();
+        Play.Do("call pageDefence.OnSelectCard", "wait 4");
+
+        Assert.True(GC.CheckRelic(eRelic));
+        Play.Do("call pageDefence.OnClickRelicInvenMenu", "wait 1");
+        Assert.Contains("[popupRelicInven]", GameHost.Screen());
+    }
+
+    [Fact]
+    public void QuestMenuListsTheQuests()
+    {
+        ToRun();
+        Play.Do("call pageDefence.OnClickQuestInvenMenu", "wait 1");
+        string strScreen = GameHost.Screen();
+        Assert.Contains("[PopupQuest]", strScreen);
+        Assert.Contains("QUEST_eSurvivalDaysDiff1", strScreen);
+    }
+
+    [Fact]
+    public void ReadingABookAddsProgress()
+    {
+        ToRun();
+        DungeonCard(CardCmd.eReadBook);
+        Assert.Contains("[PopupBook]", GameHost.Screen());
+        ScrollItemBook book = EngineLoop.AllObjects().Where(go => go.activeInHierarchy)
+            .Select(go => go.GetComponent<ScrollItemBook>()).First(c => c != null);
+        int nBefore = GC.current.dictBook.Values.Sum(b => b.nTotalReadCnt);
+        book.OnClick();
+        Play.Do("call PopupBook.OnRead", "wait 2");
+        Assert.Equal(nBefore + 1, GC.current.dictBook.Values.Sum(b => b.nTotalReadCnt));
+    }
+
+    [Fact]
+    public void Try()
+    {
+        ToRun();
+        string strFile = "/tmp/action-cmds.txt";
+        if (!System.IO.File.Exists(strFile)) return;
+        foreach (string strLine in System.IO.File.ReadAllLines(strFile))
+        {
+            if (strLine.StartsWith("#")) continue;
+            if (strLine.StartsWith("?"))
+            {
+                Type type = typeof(BData).Assembly.GetType(strLine.Substring(1).Trim());
+                foreach (GameObject go in EngineLoop.AllObjects())
+                {
+                    if (go.activeInHierarchy && go.GetComponent(type) != null)
+                    {
+                        string strPath = go.name;
+                        for (Transform tr = go.transform.parent; tr != null; tr = tr.parent) strPath = tr.name + "/" + strPath;
+                        output.WriteLine("@" + strPath);
+                    }
+                }
+                continue;
+            }
+            Console.Error.WriteLine("> " + strLine);
+            output.WriteLine("> " + strLine);
+            string strOut;
+            try { strOut = GameHost.Command(strLine); }
+            catch (Exception e) { strOut = "Exception: " + (e.InnerException ?? e).ToString().Substring(0, 700); }
+            output.WriteLine(strOut);
+            Console.Error.WriteLine(strOut);
+        }
+    }
+}

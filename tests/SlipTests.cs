@@ -1,0 +1,44 @@
+using CALMENO;
+using UnityEngine;
+using Xunit;
+
+// The rules that the slips issue mended: each fails on the old line.
+public class SlipTests
+{
+    [Fact]
+    public void PowerCostsItsTableCost()
+    {
+        Play.Start();
+        Assert.Equal(BData.GetPower(PowerKey.eWhip).nCost, GC.GetPowerCost(PowerKey.eWhip));
+        Assert.True(GC.GetPowerCost(PowerKey.eWhip) > 0);
+    }
+
+    [Fact]
+    public void StorePackCostsItsTableCost()
+    {
+        Play.Start();
+        Assert.Equal(50, BData.dictRebirthStorePack[ValueKey.eKrCnJpMWSkinPack].nCost);
+    }
+
+    [Fact]
+    public void NewMonsterOutsideTheDefenceSceneShowsNothing()
+    {
+        Play.ToTitle();
+        long uID = GC.CreateNewPlayerMonster(GC.GetNewPlayerMonsterData(101));
+        Assert.True(GC.current.dictMonster.ContainsKey(uID));
+    }
+
+    [Fact]
+    public void CloudSummaryExpPercentUsesTheStoredLevel()
+    {
+        Play.Start();
+        SaveData data = new SaveData();
+        data.dictIntValues[ValueKey.eUserRebirthLv] = 0;
+        data.dictLongValues[ValueKey.eUserRebirthExp] = GC.CalcNeedExpUserRebirth(0) / 2;
+        PopupCloudData popup = new GameObject("cloud").AddComponent<PopupCloudData>();
+
+        string strDesc = popup.GetSaveDescription(data);
+
+        Assert.Contains(": 1 (50", strDesc.Replace("\u00a0", " "));
+    }
+}
