@@ -31,6 +31,7 @@ public static partial class GameHost
         ActionTreeCanvas tree = page.actionTreeCanvas;
         tree.gameObject.AddComponent<Canvas>();
         SetupActionCard(page.selectActionCard);
+        page.psUpgrade.ps = new ParticleSystem[0];
         tree.listActionCardD1.Add(SetupActionCard(Children<ActionCard>(tree.cvTree1.gameObject, "ActionCard", 1)[0]));
         tree.listActionCardD2.Add(SetupActionCard(Children<ActionCard>(tree.cvTree2.gameObject, "ActionCard", 1)[0]));
         tree.listActionCardD3.Add(SetupActionCard(Children<ActionCard>(tree.cvTree3.gameObject, "ActionCard", 1)[0]));

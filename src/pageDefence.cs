@@ -321,10 +321,10 @@ public partial class pageDefence : UIMgr
 
     private bool bAutoAtk;
     private bool bBattleResultEnd;
-    private bool bBattleRewardEnd;
+    private bool bBattleRewardEnd = true;
     private bool bClearHero;
     private bool bEnterNight;
-    private bool bEventEnd;
+    private bool bEventEnd = true;
     public bool bGetRelicAni;
     public bool bManaChanged;
     public bool bMonCompose;
@@ -332,8 +332,8 @@ public partial class pageDefence : UIMgr
     public bool bMWAutoAtk;
     public bool bMWCompose;
     private bool bMWRoomEnter;
-    private bool bStartOptionEnd;
-    private bool bStoreEnd;
+    private bool bStartOptionEnd = true;
+    private bool bStoreEnd = true;
     public bool bTopActionCardMenu;
     public bool bTopDungeonMenu;
     private bool bTopPlayerMonMenu;

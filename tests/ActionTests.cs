@@ -4,35 +4,9 @@ using System.Linq;
 using CALMENO;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class ActionTests
 {
-    readonly ITestOutputHelper output;
-
-    public ActionTests(ITestOutputHelper output)
-    {
-        this.output = output;
-    }
-
-    /// <summary>
-    /// A new run: the GC calls of pageTitle.OnNewGame, then the defence scene.
-    /// </summary>
-    static void ToRun()
-    {
-        Play.ToTitle();
-        GC.SetStartData(BattleMode.eNormal, MawangKey.eMWTest, 0, UnitSkinKey.eLilithDef);
-        GC.eBattleType = TaskKey.eNone;
-        GC.eDungeonUIType = UIActionType.eActionCardTree;
-        GC.bNewGame = true;
-        GC.eLastPower = PowerKey.eNone;
-        GC.bLoadDefence = false;
-        GC.RefreshAbsent();
-        GC.RefreshRebirthStoreFactor();
-        EngineLoop.LoadScene("2_Defence");
-        Play.Do("wait 3");
-    }
-
     /// <summary>
     /// The active T whose object lies under an object named strParent (the card rows of a panel).
     /// </summary>
@@ -52,7 +26,7 @@ public class ActionTests
     [Fact]
     public void RestHealsThirtyPercentFailsNoRestQuestAndReturnsToTree()
     {
-        ToRun();
+        Play.NewGame();
         GC.current.fMWHP = 10f;
         float fExpected = Mathf.Min(10f + GC.statMW.fCalcHP * 0.3f, GC.statMW.fCalcHP);
 
@@ -68,7 +42,7 @@ public class ActionTests
     [Fact]
     public void DealerSellsBuildPackAtStorePriceAndRefusesWhenShortOfGold()
     {
-        ToRun();
+        Play.NewGame();
         GC.nGold = 100;
         Play.Do("call pageDefence.LoadActionCard eDealer", "wait 3");
         List<ScrollItemActionStore> listStore = EngineLoop.AllObjects().Where(go => go.activeInHierarchy)
@@ -98,7 +72,7 @@ public class ActionTests
     [Fact]
     public void EventChoiceLeadsToItsSubEventThenPays()
     {
-        ToRun();
+        Play.NewGame();
         GC.nGold = 0;
         GC.current.eLastActionEventKey = EventKey.eAmber;
         Play.Do("call pageDefence.LoadActionCard eEvent", "wait 3");
@@ -119,7 +93,7 @@ public class ActionTests
     [Fact]
     public void TreasureGivesThePickedRelicShownInRelicView()
     {
-        ToRun();
+        Play.NewGame();
         Play.Do("call pageDefence.LoadActionCard eTreasure", "wait 2");
         List<ScrollItemCard> listCard = Under<ScrollItemCard>("glgCardSelect");
         Assert.Equal(3, listCard.Count);
@@ -129,6 +103,7 @@ public class ActionTests
         Play.Do("call pageDefence.OnSelectCard", "wait 4");
 
         Assert.True(GC.CheckRelic(eRelic));
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
         Play.Do("call pageDefence.OnClickRelicInvenMenu", "wait 1");
         Assert.Contains("[popupRelicInven]", GameHost.Screen());
     }
@@ -136,7 +111,7 @@ public class ActionTests
     [Fact]
     public void QuestMenuListsTheQuests()
     {
-        ToRun();
+        Play.NewGame();
         Play.Do("call pageDefence.OnClickQuestInvenMenu", "wait 1");
         string strScreen = GameHost.Screen();
         Assert.Contains("[PopupQuest]", strScreen);
@@ -146,7 +121,7 @@ public class ActionTests
     [Fact]
     public void ReadingABookAddsProgress()
     {
-        ToRun();
+        Play.NewGame();
         DungeonCard(CardCmd.eReadBook);
         Assert.Contains("[PopupBook]", GameHost.Screen());
         ScrollItemBook book = EngineLoop.AllObjects().Where(go => go.activeInHierarchy)
@@ -158,35 +133,14 @@ public class ActionTests
     }
 
     [Fact]
-    public void Try()
+    public void TopBarOpensDifficultyOptionAndDungeonInfo()
     {
-        ToRun();
-        string strFile = "/tmp/action-cmds.txt";
-        if (!System.IO.File.Exists(strFile)) return;
-        foreach (string strLine in System.IO.File.ReadAllLines(strFile))
-        {
-            if (strLine.StartsWith("#")) continue;
-            if (strLine.StartsWith("?"))
-            {
-                Type type = typeof(BData).Assembly.GetType(strLine.Substring(1).Trim());
-                foreach (GameObject go in EngineLoop.AllObjects())
-                {
-                    if (go.activeInHierarchy && go.GetComponent(type) != null)
-                    {
-                        string strPath = go.name;
-                        for (Transform tr = go.transform.parent; tr != null; tr = tr.parent) strPath = tr.name + "/" + strPath;
-                        output.WriteLine("@" + strPath);
-                    }
-                }
-                continue;
-            }
-            Console.Error.WriteLine("> " + strLine);
-            output.WriteLine("> " + strLine);
-            string strOut;
-            try { strOut = GameHost.Command(strLine); }
-            catch (Exception e) { strOut = "Exception: " + (e.InnerException ?? e).ToString().Substring(0, 700); }
-            output.WriteLine(strOut);
-            Console.Error.WriteLine(strOut);
-        }
+        Play.NewGame();
+        Play.Do("call pageDefence.OnClickDifficultMenu", "wait 1");
+        Assert.Contains("[PopupDifficult]", GameHost.Screen());
+        Play.Do("key Escape", "wait 1", "call pageDefence.CallDungeonInfo", "wait 1");
+        Assert.Contains("[PopupDungeonInfo]", GameHost.Screen());
+        Play.Do("key Escape", "wait 1", "call pageDefence.OnClickOptionMenu", "wait 1");
+        Assert.Contains("[pageOption]", GameHost.Screen());
     }
 }

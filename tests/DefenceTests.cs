@@ -47,6 +47,21 @@ public class DefenceTests
             sw.WriteLine("D1 " + string.Join(",", pageDefence.obj.actionTreeCanvas.listActionCardD1.Select(c => c.dataAction.eKey + "@" + c.nActionCardIdxX + "," + c.nActionCardIdxY + " " + c.gameObject.activeSelf)));
             foreach (string s in (Environment.GetEnvironmentVariable("DEFCMDS") ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries))
             {
+                if (s.StartsWith("sel "))
+                {
+                    GC.listCardSelector.Add(s.Substring(4));
+                    continue;
+                }
+                if (s == "cards")
+                {
+                    sw.WriteLine("cards " + string.Join(",", EngineLoop.AllObjects().Where(go => go.activeInHierarchy && go.GetComponent<ScrollItemCard>() != null).Select(go => go.name + "<" + go.transform.parent.name)));
+                    continue;
+                }
+                if (s == "state")
+                {
+                    sw.WriteLine("rooms " + string.Join(",", GC.current.dictAreaBlueprint.Values.Select(a => a.uID + ":" + a.eRoomID)) + " mons " + string.Join(",", GC.current.dictMonster.Values.Select(m => m.uID + ":" + m.sID + "@" + m.uBattleArea)) + " ui " + GC.eDungeonUIType + " day " + GC.nDay + " gold " + GC.nGold + " set " + GC.listDungeonSetData.Count);
+                    continue;
+                }
                 sw.WriteLine("=== " + s + "\n" + Play.Do(s));
             }
             sw.WriteLine("=== SCREEN\n" + GameHost.Screen());

@@ -43,4 +43,13 @@ static class Play
         Start(strSave);
         Do("wait 3.5", "tap", "wait 3");
     }
+
+    /// <summary>
+    /// A new run from the title's wizard with its first picks, into the defence scene.
+    /// </summary>
+    public static void NewGame()
+    {
+        ToTitle();
+        Do("call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 4");
+    }
 }

@@ -7,12 +7,6 @@ public class TitleTests
 {
     static pageTitle Title { get { return pageTitle.obj; } }
 
-    // 마왕 선택, 전투 방식, 난이도, 미리보기, 시작 (빈 칸이 없는 저장)
-    static void NewGame()
-    {
-        Play.Do("call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 4");
-    }
-
     [Fact]
     public void NewGameWizardBuildsTheRunAndOpensDefence()
     {
@@ -40,8 +34,7 @@ public class TitleTests
     [Fact]
     public void ContinueOpensDefenceOnTheSavedRun()
     {
-        Play.ToTitle();
-        NewGame();
+        Play.NewGame();
         int nMonster = GC.current.dictMonster.Count;
 
         Play.ToTitle(Play.strSaveDir);
@@ -59,8 +52,7 @@ public class TitleTests
     [Fact]
     public void RetireAsksThenEndsTheRunInGameOver()
     {
-        Play.ToTitle();
-        NewGame();
+        Play.NewGame();
         Play.ToTitle(Play.strSaveDir);
 
         Play.Do("call pageTitle.OnRetire");
@@ -131,8 +123,7 @@ public class TitleTests
     // 한 판을 마치고(포기) 환생 상점에서 산 것을 가진 저장으로 다시 시작한다
     static void RetiredRunWith(params ValueKey[] items)
     {
-        Play.ToTitle();
-        NewGame();
+        Play.NewGame();
         Play.ToTitle(Play.strSaveDir);
         Play.Do("call pageTitle.OnRetire", "call PopupMsg.ClickYes", "call PopupGameOver.GoToTitle", "call PopupGameOver.GoToTitle", "wait 4");
         GC.BuyRebirthStore(ValueKey.eRebirthPack1, 1);
