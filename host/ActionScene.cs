@@ -24,6 +24,8 @@ public static partial class GameHost
         {
             page.listBatchMonItem.AddRange(Children<ScrollItemPlayerMonster>(page.goUIMonsterSet, "BatchMonItem", 1));
         }
+        // 내 카드 목록 (괴물/방 강화, 점성술사 ...) 풀의 첫 항목
+        page.listPlayerCardItem.Add(CardItem(page.goUIPlayerCardList));
         page.listHeroUpgradeItem.AddRange(Children<ScrollItemHeroUpgrade>(page.goUIHeroUpgrade, "HeroUpgradeItem", 1));
     }
 

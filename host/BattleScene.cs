@@ -15,8 +15,13 @@ public static partial class GameHost
         page.listPower.AddRange(Children<PowerElt>(page.goUIBattle, "PowerElt", 4));
 
         // 풀의 틀 (꺼진 채로): 피해 숫자, 버프 숫자, 전투 알림, 마왕 버프, 전투 결과 줄, 전투 보상 카드
-        page.listBattleText.Add(Template<BattleText>(page.HeroGrp.gameObject, "BattleText"));
-        page.listBuffText.Add(Template<BuffText>(page.HeroGrp.gameObject, "BuffText"));
+        BattleText battleText = Template<BattleText>(page.HeroGrp.gameObject, "BattleText");
+        battleText.gameObject.AddComponent<MeshRenderer>();
+        battleText.damageTxt = battleText.gameObject.AddComponent<TextMesh>();
+        page.listBattleText.Add(battleText);
+        BuffText buffText = Template<BuffText>(page.HeroGrp.gameObject, "BuffText");
+        buffText.textBuffCnt.gameObject.AddComponent<MeshRenderer>();
+        page.listBuffText.Add(buffText);
         page.listGameMsgBox.Add(Template<GameMsgBox>(page.goUIBattle, "GameMsgBox"));
         page.listMWBuff.Add(Template<ScrollItemPlayerBuff>(page.goUIBattle, "MWBuff"));
         ScrollItemBattleResult result = Template<ScrollItemBattleResult>(page.goUIBattleResult, "BattleResultItem");

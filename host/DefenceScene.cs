@@ -26,12 +26,33 @@ public static partial class GameHost
         GameObject goMonster = new GameObject("Monster");
         goMonster.SetActive(false);
         goMonster.transform.SetParent(page.trAreaGrp);
-        page.listMonsterPool.Add(goMonster.AddComponent<Monster>());
+        page.listMonsterPool.Add(NoArea(goMonster.AddComponent<Monster>()));
         // 행동 트리: 캔버스 위에 네 줄, 줄마다 카드 풀의 첫 카드
         ActionTreeCanvas tree = page.actionTreeCanvas;
         tree.gameObject.AddComponent<Canvas>();
         SetupActionCard(page.selectActionCard);
         page.psUpgrade.ps = new ParticleSystem[0];
+        // 패널 안에 있는 것들 (패널이 꺼지면 같이 꺼진다)
+        Under(page.goUIDungeonSet, page.btnDungeonSet, page.btnDungeonUpg, page.btnDungeonChn, page.itemDungeonSet, page.itemDungeonUpg, page.itemDungeonChn, page.textBuildSkip);
+        Under(page.btnDungeonSet.gameObject, page.txtDungeonSet);
+        Under(page.btnDungeonUpg.gameObject, page.txtDungeonUpg);
+        Under(page.btnDungeonChn.gameObject, page.txtDungeonChn);
+        Under(page.goItemLeftCard, page.itemLeftCard);
+        Under(page.goItemRightCard, page.itemRightCard);
+        Under(page.goUICardSelect, page.glgCardSelect, page.goCardSkip.transform, page.goCardSelectSave.transform);
+        Under(page.goCardSkip, page.textCardSkip);
+        Under(page.goCardSelectSave, page.textCardSelect);
+        Under(page.goUIMonsterSet, page.textAutoBatch, page.textReBatch, page.btTextMonsterBatchSort, page.rtMonsterBachSortBG);
+        Under(page.goUIMonsterList, page.MWMonsterLists);
+        Under(page.goUIMWCompose, page.itemMWComposeCard, page.textMWComposeBack, page.textMWComposeConfirm, page.textMWComposeNext);
+        Under(page.goUIMonsterComposeList, page.monsterComposeFirst, page.monsterComposeSecond, page.txtMonsterComposeConfirm, page.txtMonsterComposeBack);
+        Under(page.goUIUnitSkillChange, page.itemSkillCngUnit, page.textSkillCng, page.textSkillCngBack);
+        Under(page.goUIFreeSelectItem, page.goFreeSelectDetail.transform, page.textFreeSelectAdd, page.textFreeSelectClose);
+        Under(page.goFreeSelectDetail, page.itemFreeSelectDetail);
+        Under(page.goUIActionEvent, page.txtEventDesc, page.imgEventImage);
+        // 배치할 몬스터 목록의 첫 항목
+        page.listBatchMonItem.AddRange(Children<ScrollItemPlayerMonster>(page.goUIMonsterSet, "BatchMonItem", 1));
+        page.listBatchMonItem[0].gameObject.SetActive(false);
         tree.listActionCardD1.Add(SetupActionCard(Children<ActionCard>(tree.cvTree1.gameObject, "ActionCard", 1)[0]));
         tree.listActionCardD2.Add(SetupActionCard(Children<ActionCard>(tree.cvTree2.gameObject, "ActionCard", 1)[0]));
         tree.listActionCardD3.Add(SetupActionCard(Children<ActionCard>(tree.cvTree3.gameObject, "ActionCard", 1)[0]));
@@ -42,10 +63,10 @@ public static partial class GameHost
         GameObject goShutter = new GameObject("Shutter");
         goShutter.transform.SetParent(go.transform);
         Shutter shutter = goShutter.AddComponent<Shutter>();
-        GameObject goCard = Object.Instantiate(ResourceMgr.GetEtcPrefab("CardItem"));
-        goCard.transform.SetParent(goShutter.transform);
-        goCard.SetActive(false);
-        shutter.listCard = new List<ScrollItemCard> { goCard.GetComponent<ScrollItemCard>() };
+        shutter.listCard = new List<ScrollItemCard> { CardItem(goShutter.transform) };
+        // 비교 목록 (장비를 줄 괴물)의 첫 카드
+        Under(page.goUIMWCompose, page.ScrollRectCompareItems);
+        page.listMWComposeMon.Add(CardItem(page.ScrollRectCompareItems.transform));
     }
 
     static partial void SetupDefencePrefab(string strName, GameObject go)
@@ -54,6 +75,25 @@ public static partial class GameHost
         {
             go.GetComponent<Area>().listWayPointDir = new List<Vector2>(dictMapWay[strName]);
         }
+        // 방과 유닛의 Area 는 코드가 넣는다 (InitRoom, SetUnit)
+        if (strName == "Room")
+        {
+            Room room = go.GetComponent<Room>();
+            room.scArea.transform.SetParent(null);
+            Object.Destroy(room.scArea.gameObject);
+            room.scArea = null;
+        }
+        if (strName == "HeroUnit")
+        {
+            NoArea(go.GetComponent<Hero>());
+        }
+        if (strName == "PopupSuccession")
+        {
+            // 이어받은 괴물, 방 목록의 첫 항목
+            PopupSuccessionMsg popup = go.GetComponent<PopupSuccessionMsg>();
+            popup.listSuccMonster = new List<ScrollItemPlayerMonster>(Children<ScrollItemPlayerMonster>(popup.goMon, "SuccMonster", 1));
+            popup.listSuccRoom = new List<ScrollItemPlayerRoom>(Children<ScrollItemPlayerRoom>(popup.goRoom, "SuccRoom", 1));
+        }
         if (strName == "ActionCardItem")
         {
             SetupActionCard(go.GetComponent<ActionCard>());
@@ -61,6 +101,31 @@ public static partial class GameHost
         if (strName == "CardItem")
         {
             go.GetComponent<ScrollItemCard>().listGradeStar = new List<Image>(Children<Image>(go, "GradeStar", 5));
+        }
+    }
+
+    // 풀의 첫 카드: 꺼진 "CardItem" 하나
+    static ScrollItemCard CardItem(Transform trParent)
+    {
+        GameObject goCard = Object.Instantiate(ResourceMgr.GetEtcPrefab("CardItem"));
+        goCard.transform.SetParent(trParent);
+        goCard.SetActive(false);
+        return goCard.GetComponent<ScrollItemCard>();
+    }
+
+    static Unit NoArea(Unit unit)
+    {
+        unit.nowArea.transform.SetParent(null);
+        Object.Destroy(unit.nowArea.gameObject);
+        unit.nowArea = null;
+        return unit;
+    }
+
+    static void Under(GameObject goPanel, params Component[] items)
+    {
+        foreach (Component item in items)
+        {
+            item.transform.SetParent(goPanel.transform);
         }
     }
 

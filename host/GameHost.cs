@@ -350,6 +350,11 @@ public static partial class GameHost
                 sb.AppendLine(text.name + ": " + text.text);
             }
         }
+        // 던전의 방들 (그림으로만 보이는 것): 칸 번호와 방
+        foreach (Room room in page.GetComponentsInChildren<Room>(false))
+        {
+            sb.AppendLine("Room" + room.scArea.uAreaUID + ": " + room.eRoom);
+        }
         return sb.ToString().TrimEnd();
     }
     #endregion

@@ -143,4 +143,60 @@ public class ActionTests
         Play.Do("key Escape", "wait 1", "call pageDefence.OnClickOptionMenu", "wait 1");
         Assert.Contains("[pageOption]", GameHost.Screen());
     }
+    [Fact]
+    public void CompletingAQuestRaisesItsStepAndPaysMaseog()
+    {
+        Play.NewGame();
+        Play.Do("call pageDefence.OnClickQuestInvenMenu", "wait 1");
+        ScrollItemQuest quest = EngineLoop.AllObjects().Where(go => go.activeInHierarchy)
+            .Select(go => go.GetComponent<ScrollItemQuest>()).First(c => c != null && c.data.eType == QuestType.eSurvivalDaysDiff1);
+        long nMaseog = GC.uMaseog;
+
+        // 아직 다 못 채우면 완료되지 않는다
+        quest.CompleteQuest();
+        Assert.Equal(0, GC.GetPlayerQuestCompleteStep(QuestType.eSurvivalDaysDiff1));
+
+        GC.SetLog(LogKey.eDaysMaxDiff1, quest.data.listMax[0]);
+        quest.CompleteQuest();
+        Play.Do("wait 1");
+        Assert.Equal(1, GC.GetPlayerQuestCompleteStep(QuestType.eSurvivalDaysDiff1));
+        Assert.Equal(nMaseog + quest.data.listReward[0], GC.uMaseog);
+        Assert.Contains(GC.uMaseog.ToString("N0"), GameHost.Screen());
+    }
+    static List<ScrollItemCard> Cards(CardCmd eCmd)
+    {
+        return EngineLoop.AllObjects().Where(go => go.activeInHierarchy)
+            .Select(go => go.GetComponent<ScrollItemCard>()).Where(c => c != null && c.eCardCmd == eCmd).ToList();
+    }
+
+    [Fact]
+    public void MonsterUpgradeUpgradesThePickedMonster()
+    {
+        Play.NewGame();
+        DungeonCard(CardCmd.eMonUpgrade);
+        ScrollItemCard card = Cards(CardCmd.eMonUpgradeItem).First();
+        long uID = card.dataPlayerMonster.uID;
+        Assert.False(GC.GetPlayerMonster(uID).bUpgrade);
+
+        card.OnClick();
+        Play.Do("call pageDefence.OnSelectCard", "wait 4");
+        Assert.True(GC.GetPlayerMonster(uID).bUpgrade);
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+    }
+
+    [Fact]
+    public void RoomUpgradeUpgradesThePickedRoom()
+    {
+        Play.NewGame();
+        DungeonCard(CardCmd.eRoomUpgrade);
+        Assert.Equal(UIActionType.eRoomUpgrade, GC.eDungeonUIType);
+        PlayerAreaData area = GC.current.dictAreaBlueprint.Values.First(a => a.eRoomID != RoomKey.eNone && a.eRoomID != RoomKey.eDarkRoad
+            && BData.GetRoom(a.eRoomID).eRoomType != RoomType.eShrine);
+
+        Play.Do("call pageDefence.SelectRoomUpgrade " + area.uID);
+        Assert.True(pageDefence.obj.goRoomUpgradeConfirm.activeSelf);
+        Play.Do("call pageDefence.StartRoomUpgrade", "wait 4");
+        Assert.True(GC.GetPlayerAreaData(area.uID).bRoomUpgrade);
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+    }
 }

@@ -1,19 +1,17 @@
-using System;
+// Battles, powers, game over and rebirth, challenge clear: the defence scene's jobs of issue 10.
+using System.Linq;
 using CALMENO;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class BattleTests
 {
-    readonly ITestOutputHelper output;
-    public BattleTests(ITestOutputHelper output) { this.output = output; }
-
     /// <summary>
-    /// The title's new game (pageTitle.OnNewGame's GC calls), then the defence scene.
+    /// A challenge run: the GC calls of pageTitle.OnNewGame, then the defence scene.
     /// </summary>
-    static void EnterRun(BattleMode eMode = BattleMode.eNormal, ChallengeBattleKey eChallenge = ChallengeBattleKey.eNone, int nChallengeDiff = -1)
+    static void EnterChallenge(ChallengeBattleKey eChallenge, int nChallengeDiff)
     {
+        BattleMode eMode = BattleMode.eChallenge;
         Play.ToTitle();
         GC.SetStartData(eMode, MawangKey.eMWTest, 0, UnitSkinKey.eLilithDef, eChallenge, nChallengeDiff);
         GC.eBattleType = TaskKey.eNone;
@@ -27,22 +25,144 @@ public class BattleTests
         Play.Do("wait 2");
     }
 
-    static object F(object o, string s) { return o.GetType().GetField(s, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(o); }
+    /// <summary>
+    /// A run in the battle of a general battle card, heroes on their way.
+    /// </summary>
+    static void EnterBattle()
+    {
+        Play.NewGame();
+        Play.Do("call pageDefence.LoadActionCard eGeneralBattle", "wait 8");
+    }
+
+    static void WaitBattleOver()
+    {
+        for (int i = 0; i < 40 && GC.eDungeonUIType == UIActionType.eBattle; i++)
+        {
+            Play.Do("wait 5");
+        }
+    }
+
+    static Unit[] Heroes()
+    {
+        return pageDefence.obj.listAllUnit.Where(u => u.isHero && !u.isDead).ToArray();
+    }
 
     [Fact]
-    public void Scratch()
+    public void BattleCardFightsToResultRewardAndNextDay()
     {
-        EnterRun();
-        GC.eBattleType = TaskKey.eGeneralBattle;
-        GC.eDungeonUIType = UIActionType.eBattle;
-        EngineLoop.LoadScene("2_Defence");
-        Play.Do("wait 2");
-        output.WriteLine(EngineLoop.strCurrentScene + " ui=" + GC.eDungeonUIType + " units=" + pageDefence.obj.listAllUnit.Count + " mana=" + GC.fMana + " heroes=" + ((System.Collections.Generic.List<short>)F(pageDefence.obj, "listTempCreateHero")).Count + " idx=" + F(pageDefence.obj, "nCreateHeroListIdx"));
-        foreach (var a in GC.current.dictAreaBlueprint.Values) output.WriteLine(a.uID + " " + a.nGridX + "," + a.nGridY + " " + a.eRoomID + " " + string.Join(";", ((System.Collections.Generic.Dictionary<long, Area>)F(pageDefence.obj, "dictArea")).ContainsKey(a.uID) ? ((System.Collections.Generic.Dictionary<long, Area>)F(pageDefence.obj, "dictArea"))[a.uID].listWayPointPos : new System.Collections.Generic.List<Vector2>()));
-        foreach (var kv in pageDefence.obj.dictStartPos) output.WriteLine("start " + kv.Key.position + " -> " + kv.Value);
-        Play.Do("wait 20");
-        foreach (var u in pageDefence.obj.listAllUnit) output.WriteLine((u.isHero ? "H " : "M ") + u.eState + " " + u.eMoving + " " + u.transform.position + " area=" + (u.nowArea == null ? "null" : u.nowArea.uAreaUID.ToString()) + " hp=" + u.fCurrentHP + " pts=" + string.Join(";", u.listMovePoint));
-        output.WriteLine(EngineLoop.strCurrentScene + " ui=" + GC.eDungeonUIType + " units=" + pageDefence.obj.listAllUnit.Count + " mana=" + GC.fMana + " heroes=" + ((System.Collections.Generic.List<short>)F(pageDefence.obj, "listTempCreateHero")).Count + " idx=" + F(pageDefence.obj, "nCreateHeroListIdx"));
-        output.WriteLine(GameHost.Screen());
+        EnterBattle();
+        Assert.Equal(UIActionType.eBattle, GC.eDungeonUIType);
+        Assert.Equal(TaskKey.eGeneralBattle, pageDefence.obj.eBattleKind);
+        Assert.NotEmpty(Heroes());
+
+        WaitBattleOver();
+        Assert.Equal(UIActionType.eBattleResult, GC.eDungeonUIType);
+        Assert.Contains(ItemType.eBattleReward, GC.listBattleReward);
+        Assert.True(GC.GetLong(ValueKey.eNormalHeroKill) > 0);
+
+        Play.Do("call pageDefence.ViewBattleResult");
+        Assert.Equal(UIActionType.eBattleReward, GC.eDungeonUIType);
+        ScrollItemCard gold = pageDefence.obj.listBattleRewardItem.First(c => c.gameObject.activeSelf);
+        long nGold = GC.nGold;
+        gold.SelectBattleReward();
+        Assert.True(GC.nGold > nGold);
+        Assert.DoesNotContain(ItemType.eGold, GC.listBattleReward);
+
+        Play.Do("call pageDefence.NextDay", "call PopupMsg.ClickYes", "wait 4");
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+        Assert.Empty(GC.listBattleReward);
+    }
+
+    [Fact]
+    public void DamageKillsAHeroWhoLeavesTheFight()
+    {
+        EnterBattle();
+        Unit hero = Heroes()[0];
+        int nKill = ((System.Collections.IList)typeof(pageDefence).GetField("listKill", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pageDefence.obj)).Count;
+
+        float fHP = hero.fCurrentHP;
+        hero.SetDamage(1f, true);
+        Assert.True(hero.fCurrentHP < fHP);
+
+        hero.SetDamage(hero.fCurrentHP + 1f, true);
+        Play.Do("wait 3");
+        Assert.True(hero == null);
+        Assert.DoesNotContain(hero, pageDefence.obj.listAllUnit);
+        Assert.True(((System.Collections.IList)typeof(pageDefence).GetField("listKill", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pageDefence.obj)).Count > nKill);
+    }
+
+    [Fact]
+    public void PowerSpendsManaAndIsRefusedWithout()
+    {
+        EnterBattle();
+        PowerElt power = pageDefence.obj.listPower[0];
+        int nCost = GC.GetPowerCost(power.eID);
+        Assert.True(nCost > 0);
+
+        GC.fMana = nCost - 1;
+        power.OnClick();
+        Assert.Equal(nCost - 1, GC.fMana, 2);
+
+        GC.fMana = nCost;
+        power.OnClick();
+        Assert.Equal(0f, GC.fMana, 2);
+
+        // auto-cast and x3 speed stay off without their store items
+        Play.Do("call pageDefence.toggledAutoAtk");
+        Assert.False(pageDefence.obj.bMWAutoAtk);
+        float[] arySpeed = Enumerable.Range(0, 5).Select(i => { Play.Do("call pageDefence.ChageAttach"); return Time.timeScale; }).ToArray();
+        Assert.Contains(2f, arySpeed);
+        Assert.DoesNotContain(3f, arySpeed);
+    }
+
+    [Fact]
+    public void DeathOfTheDemonLordEndsTheRunAndRebirthReturnsToTitle()
+    {
+        Play.NewGame();
+        int nRebirthExp = (int)GC.nUserRebirthExp;
+        GC.AddLong(ValueKey.eNormalHeroKill, 10);
+
+        GC.HealMawangByNumber(-GC.current.fMWHP);
+        Play.Do("wait 1");
+        Assert.IsType<PopupGameOver>(UIMgr.focused);
+        Assert.False(GC.current.bActive);
+        Assert.True(GC.nUserRebirthExp > nRebirthExp);
+        Assert.Equal(0, GC.nClearDiff);
+
+        Play.Do("call PopupGameOver.GoToTitle", "wait 2", "call PopupGameOver.GoToTitle", "call PopupGameOver.GoToTitle", "wait 5");
+        Assert.Equal("1_Title", EngineLoop.strCurrentScene);
+    }
+
+    [Fact]
+    public void GameOverScoreIsCappedAndDay100UnlocksNextDifficulty()
+    {
+        Play.NewGame();
+        GC.nDay = 100;
+        GC.AddLong(ValueKey.eNormalHeroKill, long.MaxValue / 4);
+        // 새 판은 상한이 없다 (GC.Rebirth가 표시를 켠다): 표시가 없는 판만 int 최대로 자른다
+        GC.SetBool(ValueKey.eScoreUnlimitFromIntMaximum, false);
+
+        Play.Do("call pageDefence.GameOver", "wait 1");
+        Assert.Equal(int.MaxValue.ToString(), PopupGameOver.single.txtTotalPt.text);
+        Assert.Equal(GC.nDifficult + 1, GC.nClearDiff);
+    }
+
+    [Fact]
+    public void ChallengeClearsOnItsDayAndEarthquakeTakesRooms()
+    {
+        EnterChallenge(ChallengeBattleKey.eEarthquake, 0);
+        GC.nDay = GC.GetChallengeBattleClear(0);
+        GC.nBossBattle = 1;
+        int nRooms = GC.current.dictAreaBlueprint.Values.Count(a => a.eRoomID != RoomKey.eNone);
+
+        pageDefence.obj.actionTreeCanvas.InitActionTree();
+        Play.Do("wait 1");
+        Assert.Equal(1, GC.GetChallengeBattleClearCnt(ChallengeBattleKey.eEarthquake, 0));
+        Assert.Equal(nRooms - 1, GC.current.dictAreaBlueprint.Values.Count(a => a.eRoomID != RoomKey.eNone));
+
+        Play.Do("call PopupMsg.ClickYes", "call PopupChallengeClear.GetReward", "wait 1");
+        Assert.IsType<PopupMsg>(UIMgr.focused);
+        Play.Do("call PopupMsg.ClickYes", "call PopupChallengeClear.GameOver", "wait 1");
+        Assert.IsType<PopupGameOver>(UIMgr.focused);
     }
 }

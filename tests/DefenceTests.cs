@@ -1,6 +1,5 @@
 // The defence scene ("2_Defence"): entering a run, start options, carry-overs, the day's card, rooms, monsters, card pickers.
-using System;
-using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using CALMENO;
 using UnityEngine;
@@ -10,10 +9,19 @@ public class DefenceTests
 {
     /// <summary>
     /// A new run as pageTitle.OnNewGame starts it (the first demon lord, normal mode), then the scene "2_Defence".
+    /// eFirstDay puts that card on every slot of the tree's first row; the carry-overs are what the title's wizard picks.
     /// </summary>
-    static void NewRun(bool bBossKill = false, TaskKey eFirstDay = TaskKey.eNone)
+    static void NewRun(bool bBossKill = false, TaskKey eFirstDay = TaskKey.eNone, RoomKey eSuccRoom = RoomKey.eNone, short sSuccMonster = 0)
     {
         Play.ToTitle();
+        if (eSuccRoom != RoomKey.eNone)
+        {
+            GC.current.listSuccRoom.Add(GC.GetNewPlayerRoom(eSuccRoom));
+        }
+        if (sSuccMonster != 0)
+        {
+            GC.current.listSuccMonster.Add(GC.GetNewPlayerMonsterData(sSuccMonster));
+        }
         GC.current.bBossKill = bBossKill;
         GC.SetStartData(BattleMode.eNormal, BData.dictMawang.Keys.First(), 0, UnitSkinKey.eNone);
         for (int x = 0; eFirstDay != TaskKey.eNone && x < GC.current.eTaskTree.GetLength(0); x++)
@@ -34,41 +42,239 @@ public class DefenceTests
         Play.Do("wait 4");
     }
 
-    [Fact]
-    public void Scratch()
+    // The tap on the area of that slot (its OnMouseUpAsButton)
+    static string TapArea(long uID)
     {
-        TextWriter err = Console.Error;
-        using (StreamWriter sw = new StreamWriter("/tmp/defence/log.txt"))
+        List<Area> list = EngineLoop.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<Area>()).Where(a => a != null).ToList();
+        return Play.Do("call Area#" + (list.FindIndex(a => a.uAreaUID == uID) + 1) + ".OnMouseUpAsButton");
+    }
+
+    static long EmptySlot()
+    {
+        return GC.current.dictAreaBlueprint.Values.First(a => a.eRoomID == RoomKey.eNone).uID;
+    }
+
+    static long RoomSlot(RoomKey eRoom)
+    {
+        return GC.current.dictAreaBlueprint.Values.First(a => a.eRoomID == eRoom).uID;
+    }
+
+    static List<ActionCard> TreeRowOne()
+    {
+        return pageDefence.obj.actionTreeCanvas.listActionCardD1.Where(c => c.gameObject.activeSelf).ToList();
+    }
+
+    [Fact]
+    public void EnteringARunShowsTopBarDungeonAndTheReachableCards()
+    {
+        NewRun();
+
+        string strScreen = GameHost.Screen();
+        Assert.Contains("[pageDefence]", strScreen);
+        Assert.Contains("textDay: D+0", strScreen);
+        Assert.Contains("textGoldText: " + GC.nGold.ToString("N0"), strScreen);
+        Assert.Contains("Room" + RoomSlot(RoomKey.eBattle) + ": eBattle", strScreen);
+        Assert.Contains("Room" + RoomSlot(RoomKey.eDarkRoad) + ": eDarkRoad", strScreen);
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+        Assert.Equal(3, TreeRowOne().Count);
+        Assert.Contains("ACTION_eGeneralBattle", strScreen);
+    }
+
+    [Fact]
+    public void StartOptionAppliesItsCommandsThenTheEndOptionLeadsToTheTree()
+    {
+        NewRun(bBossKill: true);
+        Assert.Equal(UIActionType.eStartOption, GC.eDungeonUIType);
+        Assert.Equal(3, pageDefence.obj.listEventItem.Count(i => i.gameObject.activeSelf));
+
+        pageDefence.obj.InitStartOptionEvnet(new List<StartOptionData> { BData.GetStartOption(EventKey.eStartOption1) });
+        long nGold = GC.nGold;
+        Play.Do("call EventDistItem.OnClick", "wait 1");
+
+        Assert.Equal(nGold + 50, GC.nGold);
+        Assert.Contains("textGoldText: " + GC.nGold.ToString("N0"), GameHost.Screen());
+        Assert.Single(pageDefence.obj.listEventItem, i => i.gameObject.activeSelf);
+
+        Play.Do("call EventDistItem.OnClick", "wait 4");
+
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+        Assert.Equal(3, TreeRowOne().Count);
+    }
+
+    [Fact]
+    public void CarriedRoomIsBuiltThenCarriedMonsterPlaced()
+    {
+        NewRun(eSuccRoom: RoomKey.eArena, sSuccMonster: 101);
+        Assert.Contains("[PopupSuccessionMsg]", GameHost.Screen());
+        long uCarried = GC.current.dictMonster.Values.First(m => m.uBattleArea == 0 && m.sID == 101).uID;
+
+        Play.Do("call PopupSuccessionMsg.OnClick", "wait 1");
+        Assert.Equal(UIActionType.eDungeonSet, GC.eDungeonUIType);
+        long uSlot = EmptySlot();
+        TapArea(uSlot);
+        Play.Do("call pageDefence.OnDungeonRoomSet", "wait 1");
+
+        Assert.Equal(RoomKey.eArena, GC.GetPlayerAreaData(uSlot).eRoomID);
+        Assert.Equal(UIActionType.eMonsterSet, GC.eDungeonUIType);
+        TapArea(uSlot);
+        Assert.Equal(uSlot, GC.GetPlayerMonster(uCarried).uBattleArea);
+    }
+
+    [Fact]
+    public void PickingADayCardAddsADayAndNextSceneRebuildsTheTree()
+    {
+        NewRun(eFirstDay: TaskKey.eDungeon);
+        int nX = TreeRowOne()[0].nActionCardIdxX;
+
+        Play.Do("call ActionCard.OnClick", "wait 3");
+
+        Assert.Equal(1, GC.nDay);
+        Assert.Equal(nX, GC.nNowTaskTreeX);
+        Assert.Equal(0, GC.nNowTaskTreeY);
+        string strScreen = GameHost.Screen();
+        Assert.Contains("textDay: D+1", strScreen);
+        Assert.Contains("ACTION_eRest", strScreen);
+
+        // 휴식 카드: 묻고, 예 -> 그날이 끝나고 트리가 다시 선다
+        Play.Do("call ActionCard.OnClick");
+        Assert.Contains("[PopupMsg]", GameHost.Screen());
+        Play.Do("call PopupMsg.ClickYes", "wait 3");
+
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+        Assert.Null(GC.current.arrLastActionPoint);
+        Assert.All(TreeRowOne(), c => Assert.Equal(1, c.nActionCardIdxY));
+    }
+
+    [Fact]
+    public void TreeOffersOnlyTheCardsNextToThePoint()
+    {
+        NewRun(eFirstDay: TaskKey.eDungeon);
+        Play.Do("call ActionCard.OnClick", "wait 3", "call pageDefence.NextScene", "wait 3");
+
+        int nX = GC.nNowTaskTreeX;
+        int nDeployed = Enumerable.Range(0, GC.current.eTaskTree.GetLength(0)).Count(x => GC.current.eTaskTree[x, 1] != TaskKey.eUnDeploy);
+        List<ActionCard> listShown = TreeRowOne();
+        Assert.True(nDeployed > listShown.Count);
+        Assert.All(listShown, c => Assert.InRange(c.nActionCardIdxX, nX - 1, nX + 1));
+    }
+
+    [Fact]
+    public void BuildingARoomUpgradingAndSkipping()
+    {
+        NewRun();
+        GC.listDungeonSetData.Add(GC.GetNewPlayerRoom(RoomKey.eHole));
+        GC.listDungeonSetData.Add(GC.GetNewPlayerRoom(RoomKey.eBattle));
+        GC.listDungeonSetData.Add(GC.GetNewPlayerRoom(RoomKey.eArena));
+        Play.Do("call pageDefence.SettingUI eDungeonSet");
+
+        long uSlot = EmptySlot();
+        TapArea(uSlot);
+        Play.Do("call pageDefence.OnDungeonRoomSet", "wait 1");
+        Assert.Equal(RoomKey.eHole, GC.GetPlayerAreaData(uSlot).eRoomID);
+        Assert.Contains("Room" + uSlot + ": eHole", GameHost.Screen());
+
+        // 이미 방이 있는 칸: 강화
+        long uBattle = RoomSlot(RoomKey.eBattle);
+        long nExp = GC.GetPlayerAreaData(uBattle).nNewExp;
+        TapArea(uBattle);
+        Play.Do("call pageDefence.OnDungeonRoomUpg", "wait 1");
+        Assert.True(GC.GetPlayerAreaData(uBattle).nNewExp > nExp || GC.GetPlayerAreaData(uBattle).nLevel > 0);
+
+        // 건너뛰기: 묻고, 예 -> 남은 방 없이 다음으로
+        Play.Do("call pageDefence.SkipBuild");
+        Assert.Contains("[PopupMsg]", GameHost.Screen());
+        Play.Do("call PopupMsg.ClickYes", "wait 3");
+        Assert.Empty(GC.listDungeonSetData);
+        Assert.DoesNotContain(GC.current.dictAreaBlueprint.Values, a => a.eRoomID == RoomKey.eArena);
+    }
+
+    [Fact]
+    public void FullDungeonOffersNoSlotForANewRoom()
+    {
+        NewRun();
+        foreach (PlayerAreaData area in GC.current.dictAreaBlueprint.Values.Where(a => a.eRoomID == RoomKey.eNone).ToList())
         {
-            Console.SetError(sw);
-            NewRun(Environment.GetEnvironmentVariable("DEFBOSS") == "1", Enum.Parse<TaskKey>(Environment.GetEnvironmentVariable("DEFFIRST") ?? "eNone"));
-            sw.WriteLine("=== SCREEN\n" + GameHost.Screen());
-            sw.WriteLine("row0 " + string.Join(",", Enumerable.Range(0, 11).Select(x => GC.current.eTaskTree[x, 0])) + " point " + GC.nNowTaskTreeX + "," + GC.nNowTaskTreeY);
-            sw.WriteLine("D1 " + string.Join(",", pageDefence.obj.actionTreeCanvas.listActionCardD1.Select(c => c.dataAction.eKey + "@" + c.nActionCardIdxX + "," + c.nActionCardIdxY + " " + c.gameObject.activeSelf)));
-            foreach (string s in (Environment.GetEnvironmentVariable("DEFCMDS") ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries))
-            {
-                if (s.StartsWith("sel "))
-                {
-                    GC.listCardSelector.Add(s.Substring(4));
-                    continue;
-                }
-                if (s == "cards")
-                {
-                    sw.WriteLine("cards " + string.Join(",", EngineLoop.AllObjects().Where(go => go.activeInHierarchy && go.GetComponent<ScrollItemCard>() != null).Select(go => go.name + "<" + go.transform.parent.name)));
-                    continue;
-                }
-                if (s == "state")
-                {
-                    sw.WriteLine("rooms " + string.Join(",", GC.current.dictAreaBlueprint.Values.Select(a => a.uID + ":" + a.eRoomID)) + " mons " + string.Join(",", GC.current.dictMonster.Values.Select(m => m.uID + ":" + m.sID + "@" + m.uBattleArea)) + " ui " + GC.eDungeonUIType + " day " + GC.nDay + " gold " + GC.nGold + " set " + GC.listDungeonSetData.Count);
-                    continue;
-                }
-                sw.WriteLine("=== " + s + "\n" + Play.Do(s));
-            }
-            sw.WriteLine("=== SCREEN\n" + GameHost.Screen());
-            pageDefence p = pageDefence.obj;
-            sw.WriteLine("textDay " + p.textDay.text + " " + p.textDay.gameObject.activeInHierarchy + " parent " + p.textDay.transform.parent.name + " gold " + p.textGoldText.text + " " + p.textGoldText.gameObject.activeInHierarchy);
-            sw.WriteLine("day " + GC.current.nDay + " gold " + GC.nGold + " ui " + GC.eDungeonUIType);
-            Console.SetError(err);
+            GC.CreateNewPlayerRoom(area.uID, GC.GetNewPlayerRoom(RoomKey.eHole));
         }
+        pageDefence.obj.RefreshDungeon();
+        GC.listDungeonSetData.Add(GC.GetNewPlayerRoom(RoomKey.eArena));
+        Play.Do("call pageDefence.SettingUI eDungeonSet");
+
+        foreach (long uID in GC.current.dictAreaBlueprint.Keys.ToList())
+        {
+            TapArea(uID);
+            Assert.False(pageDefence.obj.btnDungeonSet.gameObject.activeSelf);
+        }
+        TapArea(RoomSlot(RoomKey.eHole));
+        Assert.True(pageDefence.obj.btnDungeonChn.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PlacingMonstersAsksWhileSlotsAreFree()
+    {
+        NewRun();
+        GC.listDungeonSetData.Add(GC.GetNewPlayerRoom(RoomKey.eArena));
+        Play.Do("call pageDefence.SettingUI eDungeonSet");
+        long uSlot = EmptySlot();
+        TapArea(uSlot);
+        Play.Do("call pageDefence.OnDungeonRoomSet", "wait 1");
+        Assert.Equal(UIActionType.eMonsterSet, GC.eDungeonUIType);
+        int nFree = GC.current.dictMonster.Values.Count(m => m.uBattleArea == 0);
+        Assert.True(nFree > 0);
+
+        Play.Do("call pageDefence.SaveMonsterBatch");
+        Assert.Contains("[PopupMsg]", GameHost.Screen());
+        Play.Do("call PopupMsg.ClickNo");
+
+        TapArea(uSlot);
+        Assert.Equal(nFree - 1, GC.current.dictMonster.Values.Count(m => m.uBattleArea == 0));
+        Play.Do("call pageDefence.PlayerMonsterReBatch");
+        Assert.All(GC.current.dictMonster.Values, m => Assert.Equal(0, m.uBattleArea));
+        Play.Do("call pageDefence.SortMonsterBatch", "call pageDefence.AutoMonsterBatch");
+        Assert.All(GC.current.dictMonster.Values, m => Assert.NotEqual(0, m.uBattleArea));
+        Assert.Contains(GC.current.dictMonster.Values, m => m.uBattleArea == uSlot);
+
+        Play.Do("call pageDefence.SaveMonsterBatch", "wait 3");
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+    }
+
+    [Fact]
+    public void CardPickersApplyThePick()
+    {
+        NewRun();
+        // 유물
+        GC.listCardSelector.Add("eRelic,3");
+        Play.Do("call pageDefence.SettingUI eCardSelector", "wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 3");
+        Assert.Single(GC.current.dictRelic);
+        // 희귀 유물
+        GC.listCardSelector.Add("eRareRelic,3");
+        Play.Do("call pageDefence.SettingUI eCardSelector", "wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 3");
+        Assert.Equal(2, GC.current.dictRelic.Count);
+        // 배양: 괴물 하나, 그리고 배치로
+        int nMonster = GC.current.dictMonster.Count;
+        GC.listCardSelector.Add("eCulture,3");
+        Play.Do("call pageDefence.SettingUI eCardSelector", "wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 1");
+        Assert.Equal(nMonster + 1, GC.current.dictMonster.Count);
+        Assert.Equal(UIActionType.eMonsterSet, GC.eDungeonUIType);
+        // 방: 건설 목록으로
+        GC.listCardSelector.Add("eRoom,3");
+        Play.Do("call pageDefence.SettingUI eCardSelector", "wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 1");
+        Assert.Single(GC.listDungeonSetData);
+        Assert.Equal(UIActionType.eDungeonSet, GC.eDungeonUIType);
+        Play.Do("call pageDefence.RealSkipBuild", "wait 3");
+        // 장비: 비교 목록에서 마왕에게
+        GC.listCardSelector.Add("eEquipment,3");
+        Play.Do("call pageDefence.SettingUI eCardSelector", "wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 1",
+            "call ScrollItemCard#2.OnClick", "call pageDefence.OnSelectCard", "wait 3");
+        Assert.Single(GC.current.dataMW.listEquipment);
+        // 알 -> 배양
+        GC.listCardSelector.Add("eEgg,3");
+        Play.Do("call pageDefence.SettingUI eCardSelector", "wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 1");
+        Assert.Equal(CardCmd.eCulture, pageDefence.obj.eCardSelectCmd);
+        // 건너뛰기는 묻는다
+        Play.Do("call pageDefence.SkipCardSelect");
+        Assert.Contains("[PopupMsg]", GameHost.Screen());
+        Play.Do("call PopupMsg.ClickYes", "wait 3");
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
     }
 }
