@@ -1,5 +1,6 @@
 // The wiring that the scene file and prefabs would hold in Unity, for the action cards of the defence scene (rest, books, dealer, events ...).
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -26,6 +27,12 @@ public static partial class GameHost
         }
         // 내 카드 목록 (괴물/방 강화, 점성술사 ...) 풀의 첫 항목
         page.listPlayerCardItem.Add(CardItem(page.goUIPlayerCardList));
+        // 점성술사: 기술 줄 풀의 첫 항목
+        page.listSkillCngItem.AddRange(Children<ScrollItemSkill>(page.goUIUnitSkillChange, "SkillCngItem", 1));
+        // 방 교환: 고른 방 칸 풀의 첫 항목
+        page.listSelectedRoomExchangeItem.AddRange(Children<ScrollItemPlayerRoom>(page.goUIRoomExchange, "RoomExchangeItem", 1));
+        // 윗줄 괴물 목록 풀의 첫 항목
+        page.listMonsterLists.Add(CardItem(page.goUIMonsterList));
         page.listHeroUpgradeItem.AddRange(Children<ScrollItemHeroUpgrade>(page.goUIHeroUpgrade, "HeroUpgradeItem", 1));
     }
 
@@ -65,6 +72,20 @@ public static partial class GameHost
                 PopupRecipe recipe = go.GetComponent<PopupRecipe>();
                 recipe.listMonsterRecipeItem = new List<ScrollItemMonsterSpecialModi>(Children<ScrollItemMonsterSpecialModi>(go, "MonsterRecipeItem", 1));
                 recipe.listRoomRecipeItem = new List<ScrollItemRoomSpecialModi>(Children<ScrollItemRoomSpecialModi>(go, "RoomRecipeItem", 1));
+                // 레시피 줄마다 재료 칸 풀의 첫 항목
+                recipe.listMonsterRecipeItem[0].listMaterialItem = new List<ScrollItemMonsterSpecialModiItem>(
+                    Children<ScrollItemMonsterSpecialModiItem>(recipe.listMonsterRecipeItem[0].gameObject, "MaterialItem", 1));
+                recipe.listRoomRecipeItem[0].listMaterialItem = new List<ScrollItemRoomSpecialModiItem>(
+                    Children<ScrollItemRoomSpecialModiItem>(recipe.listRoomRecipeItem[0].gameObject, "MaterialItem", 1));
+                // 방/괴물 칸마다 등급 별
+                foreach (ScrollItemMonsterSpecialModiItem item in go.GetComponentsInChildren<ScrollItemMonsterSpecialModiItem>(true))
+                {
+                    item.listGradeStar = Children<Image>(item.gameObject, "GradeStar", 5).Select(img => img.gameObject).ToList();
+                }
+                foreach (ScrollItemRoomSpecialModiItem item in go.GetComponentsInChildren<ScrollItemRoomSpecialModiItem>(true))
+                {
+                    item.listGradeStar = Children<Image>(item.gameObject, "GradeStar", 5).Select(img => img.gameObject).ToList();
+                }
                 break;
             case "PopupHeroUpgrade":
                 go.GetComponent<PopupHeroUpgarde>().listCard = new List<ScrollItemHeroUpgrade>(Children<ScrollItemHeroUpgrade>(go, "HeroUpgradeItem", 1));

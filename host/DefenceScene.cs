@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public static partial class GameHost
 {
-    // 맵 프리팹마다 통로 방향: 위(T), 아래(B) 줄은 바깥으로, 오른쪽(R) 열은 입구 쪽으로, 왼쪽(L) 열은 마왕방 쪽으로 막혀 있다
+    // 맵 프리팹마다 통로 방향 (x 는 오른쪽, y 는 위): 01 은 맨 위 줄, 03 은 맨 아래 줄, R 은 입구 쪽(오른쪽) 끝 열, L 은 마왕방 쪽(왼쪽) 끝 열
     static readonly Dictionary<string, Vector2[]> dictMapWay = new Dictionary<string, Vector2[]>
     {
         { "C01", new[] { new Vector2(-1, 0), new Vector2(1, 0), new Vector2(0, -1) } },

@@ -199,4 +199,79 @@ public class ActionTests
         Assert.True(GC.GetPlayerAreaData(area.uID).bRoomUpgrade);
         Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
     }
+    [Fact]
+    public void AstrologerChangesThePickedSkillForGoldAndRefusesWhenShortOfGold()
+    {
+        Play.NewGame();
+        PlayerMonsterData mon = GC.current.dictMonster.Values.First();
+        mon.listSkill.Add(BData.listLearableSkill[0]);
+        int nIdx = mon.listSkill.Count - 1;
+        GC.nGold = 10;
+        Play.Do("call pageDefence.LoadActionCard eAstrologer", "wait 2");
+        Cards(CardCmd.eSpAstrologerMon).First(c => c.dataPlayerMonster.uID == mon.uID).OnClick();
+        Play.Do("call pageDefence.OnSelectCard", "wait 1");
+        Assert.Equal(UIActionType.eUnitSkillChange, GC.eDungeonUIType);
+        ScrollItemSkill skill = EngineLoop.AllObjects().Where(go => go.activeInHierarchy)
+            .Select(go => go.GetComponent<ScrollItemSkill>()).First(c => c != null && c.nIdx == nIdx);
+        skill.OnClick();
+        int nPrice = 10 + 5 * (GC.GetInt(ValueKey.eChangeUnitSkill) + 1);
+        Assert.Equal(nPrice.ToString(), pageDefence.obj.textChangeUnitSkillPrice.text);
+
+        // 금화가 모자라면 바꾸지 못한다
+        Assert.False(pageDefence.obj.goSkillCng.activeSelf);
+        Play.Do("call pageDefence.OnChangeSkill");
+        Assert.Equal(10, GC.nGold);
+
+        GC.nGold = 100;
+        skill.OnClick();
+        skill.OnClick();
+        Play.Do("call pageDefence.OnChangeSkill", "wait 2");
+        Assert.Equal(100 - nPrice, GC.nGold);
+        Assert.Equal(1, GC.GetInt(ValueKey.eChangeUnitSkill));
+        Assert.Contains(mon.listSkill[nIdx], BData.listLearableSkill.Concat(GC.current.listUnlockSkill));
+    }
+    [Fact]
+    public void RoomExchangeIsOfferedOnlyOnceBoughtAndSwapsTwoRooms()
+    {
+        Play.NewGame();
+        Play.Do("call pageDefence.LoadActionCard eDungeon", "wait 2");
+        Assert.DoesNotContain(Under<ActionCard>("glgCardSelect"), c => c.eCardCmd == CardCmd.eRoomExchange);
+
+        Play.NewGame();
+        // 마석 상점에서 산 것처럼
+        GC.BuyRebirthStore(ValueKey.eRebirthPack1, 1);
+        GC.UnlockRebirthStoreItem(ValueKey.eRebirthPack1, ValueKey.eRoomExchange);
+        // 두 번째 방 (빌드 팩으로 지은 것처럼)
+        RoomKey eFirst = GC.current.dictAreaBlueprint.Values.First(a => a.eRoomID != RoomKey.eNone && a.eRoomID != RoomKey.eDarkRoad
+            && BData.GetRoom(a.eRoomID).eRoomType != RoomType.eShrine).eRoomID;
+        GC.current.dictAreaBlueprint.Values.First(a => a.eRoomID == RoomKey.eNone).eRoomID
+            = BData.listUnlockRoom.First(r => r.eRoomType != RoomType.eShrine && r.eRoomKey != eFirst).eRoomKey;
+        DungeonCard(CardCmd.eRoomExchange);
+        Assert.Equal(UIActionType.eRoomExchange, GC.eDungeonUIType);
+        List<PlayerAreaData> listRoom = GC.current.dictAreaBlueprint.Values.Where(a => a.eRoomID != RoomKey.eNone && a.eRoomID != RoomKey.eDarkRoad
+            && BData.GetRoom(a.eRoomID).eRoomType != RoomType.eShrine).Take(2).ToList();
+        Assert.Equal(2, listRoom.Count);
+        foreach (PlayerAreaData area in listRoom)
+        {
+            Play.Do("call pageDefence.SelectExchangeRoom " + area.uID, "call pageDefence.SaveExchangeRoom");
+        }
+        Assert.True(pageDefence.obj.goExchangeRoom.activeSelf);
+        Play.Do("call pageDefence.StartExchangeRoom", "wait 4");
+        Assert.Equal(listRoom[1].eRoomID, GC.GetPlayerAreaData(listRoom[0].uID).eRoomID);
+        Assert.Equal(listRoom[0].eRoomID, GC.GetPlayerAreaData(listRoom[1].uID).eRoomID);
+    }
+    [Fact]
+    public void TopBarListsMonstersAndRecipes()
+    {
+        Play.NewGame();
+        Play.Do("call pageDefence.OnClickMonsterListMenu", "wait 1");
+        List<long> listShown = Under<ScrollItemCard>("goUIMonsterList").Select(c => c.dataPlayerMonster.uID).ToList();
+        Assert.Subset(listShown.ToHashSet(), GC.current.dictMonster.Keys.ToHashSet());
+
+        Play.Do("key Escape", "wait 1", "call pageDefence.OnClickRecipeMenu", "wait 1");
+        Assert.Contains("[PopupRecipe]", GameHost.Screen());
+        Assert.Contains(EngineLoop.AllObjects().Where(go => go.activeInHierarchy), go => go.GetComponent<ScrollItemMonsterSpecialModi>() != null);
+        Play.Do("call PopupRecipe.SelectCategoryRoom", "wait 1");
+        Assert.Contains(EngineLoop.AllObjects().Where(go => go.activeInHierarchy), go => go.GetComponent<ScrollItemRoomSpecialModi>() != null);
+    }
 }

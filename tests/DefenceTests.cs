@@ -8,36 +8,46 @@ using Xunit;
 public class DefenceTests
 {
     /// <summary>
-    /// A new run as pageTitle.OnNewGame starts it (the first demon lord, normal mode), then the scene "2_Defence".
-    /// eFirstDay puts that card on every slot of the tree's first row; the carry-overs are what the title's wizard picks.
+    /// A new run from the title's wizard (first picks) into "2_Defence"; bBossKill as after a boss kill (start options);
+    /// eFirstDay puts that card on every slot of the tree's first row and shows the tree again.
     /// </summary>
-    static void NewRun(bool bBossKill = false, TaskKey eFirstDay = TaskKey.eNone, RoomKey eSuccRoom = RoomKey.eNone, short sSuccMonster = 0)
+    static void NewRun(bool bBossKill = false, TaskKey eFirstDay = TaskKey.eNone)
     {
         Play.ToTitle();
-        if (eSuccRoom != RoomKey.eNone)
-        {
-            GC.current.listSuccRoom.Add(GC.GetNewPlayerRoom(eSuccRoom));
-        }
-        if (sSuccMonster != 0)
-        {
-            GC.current.listSuccMonster.Add(GC.GetNewPlayerMonsterData(sSuccMonster));
-        }
         GC.current.bBossKill = bBossKill;
-        GC.SetStartData(BattleMode.eNormal, BData.dictMawang.Keys.First(), 0, UnitSkinKey.eNone);
-        for (int x = 0; eFirstDay != TaskKey.eNone && x < GC.current.eTaskTree.GetLength(0); x++)
+        Play.Do("call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 4");
+        if (eFirstDay != TaskKey.eNone)
         {
-            if (GC.current.eTaskTree[x, 0] != TaskKey.eUnDeploy)
+            SetTreeRow(GC.nNowTaskTreeY + 1, eFirstDay);
+        }
+    }
+
+    static void SetTreeRow(int nY, TaskKey eKey)
+    {
+        for (int x = 0; x < GC.current.eTaskTree.GetLength(0); x++)
+        {
+            if (GC.current.eTaskTree[x, nY] != TaskKey.eUnDeploy)
             {
-                GC.current.eTaskTree[x, 0] = eFirstDay;
+                GC.current.eTaskTree[x, nY] = eKey;
             }
         }
+        Play.Do("call ActionTreeCanvas.InitActionTree");
+    }
+
+    /// <summary>
+    /// A run with carry-overs: the GC calls of pageTitle.OnNewGame with a carried room and monster (the wizard offers
+    /// them only after rebirth-store buys), then the scene.
+    /// </summary>
+    static void SuccRun(RoomKey eSuccRoom, short sSuccMonster)
+    {
+        Play.ToTitle();
+        GC.current.listSuccRoom.Add(GC.GetNewPlayerRoom(eSuccRoom));
+        GC.current.listSuccMonster.Add(GC.GetNewPlayerMonsterData(sSuccMonster));
+        GC.SetStartData(BattleMode.eNormal, BData.dictMawang.Keys.First(), 0, UnitSkinKey.eNone);
         GC.eBattleType = TaskKey.eNone;
-        GC.eDungeonUIType = GC.isBossKilled ? UIActionType.eStartOption : UIActionType.eActionCardTree;
+        GC.eDungeonUIType = UIActionType.eActionCardTree;
         GC.bNewGame = true;
-        GC.eLastPower = PowerKey.eNone;
         GC.bLoadDefence = false;
-        GC.RefreshAbsent();
-        GC.RefreshRebirthStoreFactor();
         UIMgr.ChangeScene("2_Defence", 1f, 2f, Color.black);
         Play.Do("wait 4");
     }
@@ -104,7 +114,7 @@ public class DefenceTests
     [Fact]
     public void CarriedRoomIsBuiltThenCarriedMonsterPlaced()
     {
-        NewRun(eSuccRoom: RoomKey.eArena, sSuccMonster: 101);
+        SuccRun(RoomKey.eArena, 101);
         Assert.Contains("[PopupSuccessionMsg]", GameHost.Screen());
         long uCarried = GC.current.dictMonster.Values.First(m => m.uBattleArea == 0 && m.sID == 101).uID;
 
@@ -276,5 +286,42 @@ public class DefenceTests
         Assert.Contains("[PopupMsg]", GameHost.Screen());
         Play.Do("call PopupMsg.ClickYes", "wait 3");
         Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+    }
+
+    [Fact]
+    public void RunGoesThroughDaysWithRoomsBuiltAndMonstersPlaced()
+    {
+        NewRun();
+        long nGold = GC.nGold;
+
+        // 1일: 추격전 -> 결과, 보상 -> 다음 날
+        Play.Do("call ActionCard.OnClick", "wait 8");
+        for (int i = 0; i < 40 && GC.eDungeonUIType == UIActionType.eBattle; i++)
+        {
+            Play.Do("wait 5");
+        }
+        Play.Do("call pageDefence.ViewBattleResult", "call ScrollItemCard.OnClick", "call pageDefence.NextDay", "call PopupMsg.ClickYes", "wait 4");
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+
+        // 2일: 던전 카드 -> 방 하나를 받아 짓고 괴물을 배치
+        SetTreeRow(GC.nNowTaskTreeY + 1, TaskKey.eDungeon);
+        Play.Do("call ActionCard.OnClick", "wait 3");
+        GC.listDungeonSetData.Add(GC.GetNewPlayerRoom(RoomKey.eArena));
+        Play.Do("call pageDefence.SettingUI eDungeonSet");
+        long uSlot = EmptySlot();
+        TapArea(uSlot);
+        Play.Do("call pageDefence.OnDungeonRoomSet", "wait 1", "call pageDefence.AutoMonsterBatch", "call pageDefence.SaveMonsterBatch", "wait 3");
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+
+        // 3일
+        SetTreeRow(GC.nNowTaskTreeY + 1, TaskKey.eDungeon);
+        Play.Do("call ActionCard.OnClick", "wait 3");
+
+        string strScreen = GameHost.Screen();
+        Assert.Contains("textDay: D+3", strScreen);
+        Assert.NotEqual(nGold, GC.nGold);
+        Assert.Contains("textGoldText: " + GC.nGold.ToString("N0"), strScreen);
+        Assert.Contains("Room" + uSlot + ": eArena", strScreen);
+        Assert.Contains(GC.current.dictMonster.Values, m => m.uBattleArea == uSlot);
     }
 }

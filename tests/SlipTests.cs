@@ -41,4 +41,15 @@ public class SlipTests
 
         Assert.Contains(": 1 (50", strDesc.Replace("\u00a0", " "));
     }
+
+    [Fact]
+    public void GameOverScoresItsLastLine()
+    {
+        Play.NewGame();
+        GC.SetLong(ValueKey.eGetMonEquipment, 3);
+
+        Play.Do("call pageDefence.GameOver", "wait 1");
+
+        Assert.Contains(BData.GetStrings("UI0168"), GameHost.Screen());
+    }
 }
