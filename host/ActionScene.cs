@@ -36,16 +36,6 @@ public static partial class GameHost
         page.listHeroUpgradeItem.AddRange(Children<ScrollItemHeroUpgrade>(page.goUIHeroUpgrade, "HeroUpgradeItem", 1));
     }
 
-    /// <summary>
-    /// A clone of the "CardItem" prefab under goParent.
-    /// </summary>
-    static ScrollItemCard CardItem(GameObject goParent)
-    {
-        GameObject goCard = Object.Instantiate(ResourceMgr.GetEtcPrefab("CardItem"));
-        goCard.transform.SetParent(goParent.transform);
-        return goCard.GetComponent<ScrollItemCard>();
-    }
-
     static partial void SetupActionPrefab(string strName, GameObject go)
     {
         switch (strName)

@@ -50,6 +50,19 @@ public static partial class GameHost
         Under(page.goUIFreeSelectItem, page.goFreeSelectDetail.transform, page.textFreeSelectAdd, page.textFreeSelectClose);
         Under(page.goFreeSelectDetail, page.itemFreeSelectDetail);
         Under(page.goUIActionEvent, page.txtEventDesc, page.imgEventImage);
+        Under(page.goUIBattle, page.textAutoAtkDesc);
+        Under(page.goUIBattleResult, page.textBattleResultNext);
+        Under(page.goUIBattleReward, page.textBattleRewardBack, page.textBattleRewardNext);
+        Under(page.goUIPlayerCardList, page.textPlayerCardListNext, page.textPlayerCardListSelect, page.textPlayerCardListSkip);
+        Under(page.goUIDealerStore, page.txtBack, page.txtActionStoreSelect, page.txtStoreBuy);
+        Under(page.goUIRoomExchange, page.textExchangeBack, page.textExchangeRoom, page.textSaveExchangeRoom);
+        Under(page.goUIRoomUpgrade, page.textRoomUpgradeBack, page.textRoomUpgradeConfirm);
+        Under(page.goUIMonsterSale, page.textMonsterSaleBack, page.textMonsterSaleBtn);
+        Under(page.goUIRoomSpecialModiList, page.textRoomSpecialModiListTitle, page.textRoomSpecialModiListNext, page.textRoomSpecialModiListSelect);
+        Under(page.goUIMonsterSpecialModiList, page.textMonsterSpecialModiListTitle, page.textMonsterSpecialModiListNext, page.textMonsterSpecialModiListSelect);
+        Under(page.goUIChoiceMonCompose, page.textChoiceBack, page.textChoiceConfirm);
+        Under(page.goUIHeroUpgrade, page.textHeroUpgradeConfirm);
+        Under(page.goTutorial, page.textTitle, page.TextTutorial);
         // 배치할 몬스터 목록의 첫 항목
         page.listBatchMonItem.AddRange(Children<ScrollItemPlayerMonster>(page.goUIMonsterSet, "BatchMonItem", 1));
         page.listBatchMonItem[0].gameObject.SetActive(false);
@@ -63,10 +76,10 @@ public static partial class GameHost
         GameObject goShutter = new GameObject("Shutter");
         goShutter.transform.SetParent(go.transform);
         Shutter shutter = goShutter.AddComponent<Shutter>();
-        shutter.listCard = new List<ScrollItemCard> { CardItem(goShutter.transform) };
+        shutter.listCard = new List<ScrollItemCard> { CardItem(goShutter, false) };
         // 비교 목록 (장비를 줄 괴물)의 첫 카드
         Under(page.goUIMWCompose, page.ScrollRectCompareItems);
-        page.listMWComposeMon.Add(CardItem(page.ScrollRectCompareItems.transform));
+        page.listMWComposeMon.Add(CardItem(page.ScrollRectCompareItems.gameObject, false));
     }
 
     static partial void SetupDefencePrefab(string strName, GameObject go)
@@ -104,29 +117,12 @@ public static partial class GameHost
         }
     }
 
-    // 풀의 첫 카드: 꺼진 "CardItem" 하나
-    static ScrollItemCard CardItem(Transform trParent)
-    {
-        GameObject goCard = Object.Instantiate(ResourceMgr.GetEtcPrefab("CardItem"));
-        goCard.transform.SetParent(trParent);
-        goCard.SetActive(false);
-        return goCard.GetComponent<ScrollItemCard>();
-    }
-
     static Unit NoArea(Unit unit)
     {
         unit.nowArea.transform.SetParent(null);
         Object.Destroy(unit.nowArea.gameObject);
         unit.nowArea = null;
         return unit;
-    }
-
-    static void Under(GameObject goPanel, params Component[] items)
-    {
-        foreach (Component item in items)
-        {
-            item.transform.SetParent(goPanel.transform);
-        }
     }
 
     // 행동 카드의 [HideInInspector] 참조: 자기 RectTransform, 배경 그림, 이름 글

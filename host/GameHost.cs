@@ -122,6 +122,29 @@ public static partial class GameHost
     }
 
     /// <summary>
+    /// Puts the objects (GameObjects or components) under parent, as the scene's hierarchy holds them.
+    /// </summary>
+    static void Under(UnityEngine.Object parent, params UnityEngine.Object[] items)
+    {
+        Transform tParent = parent is GameObject goParent ? goParent.transform : ((Component)parent).transform;
+        foreach (UnityEngine.Object item in items)
+        {
+            (item is GameObject goItem ? goItem.transform : ((Component)item).transform).SetParent(tParent);
+        }
+    }
+
+    /// <summary>
+    /// A clone of the "CardItem" prefab under goParent.
+    /// </summary>
+    static ScrollItemCard CardItem(GameObject goParent, bool bActive = true)
+    {
+        GameObject goCard = UnityEngine.Object.Instantiate(ResourceMgr.GetEtcPrefab("CardItem"));
+        goCard.transform.SetParent(goParent.transform);
+        goCard.SetActive(bActive);
+        return goCard.GetComponent<ScrollItemCard>();
+    }
+
+    /// <summary>
     /// data/<Class>.json -> the field of BData that has that type.
     /// </summary>
     static void LoadTables(BData data)

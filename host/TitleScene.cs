@@ -33,9 +33,9 @@ public static partial class GameHost
         itemBan.frames = new List<Sprite> { new Sprite { name = "frame_relic" }, new Sprite { name = "frame_monster" }, new Sprite { name = "frame_equip" }, new Sprite { name = "frame_room" }, new Sprite { name = "frame_hero" } };
         itemBan.listGradeStar = Children<Image>(itemBan.gameObject, "star", 5).ToList();
         // 카드 자리: "CardItem" 프리팹의 복제
-        page.itemBanDetailCard = TitleCard(page.goBanDetail);
-        page.listMonsterSucc[0].itemCard = TitleCard(page.listMonsterSucc[0].gameObject);
-        page.listRoomSucc[0].itemCard = TitleCard(page.listRoomSucc[0].gameObject);
+        page.itemBanDetailCard = CardItem(page.goBanDetail);
+        page.listMonsterSucc[0].itemCard = CardItem(page.listMonsterSucc[0].gameObject);
+        page.listRoomSucc[0].itemCard = CardItem(page.listRoomSucc[0].gameObject);
         page.listBattlePreview = Children<ScrollItemBattlePreview>(page.goBattlePreview, "BattlePreview", 1).ToList();
         ScrollItemBattlePreview preview = page.listBattlePreview[0];
         preview.listMonster = Children<ScrollItemPlayerMonster>(preview.rtMonsterContent.gameObject, "Monster", 1).ToList();
@@ -79,25 +79,6 @@ public static partial class GameHost
             page.goChallengeBattlePreview, page.goLanguageList, page.textMiddle.gameObject })
         {
             goPanel.SetActive(false);
-        }
-    }
-
-    static ScrollItemCard TitleCard(GameObject goParent)
-    {
-        GameObject goCard = Object.Instantiate(ResourceMgr.GetEtcPrefab("CardItem"));
-        goCard.transform.SetParent(goParent.transform);
-        return goCard.GetComponent<ScrollItemCard>();
-    }
-
-    /// <summary>
-    /// Puts the objects (GameObjects or components) under goParent, as the scene's hierarchy holds them.
-    /// </summary>
-    static void Under(Object parent, params Object[] items)
-    {
-        Transform tParent = parent is GameObject goParent ? goParent.transform : ((Component)parent).transform;
-        foreach (Object item in items)
-        {
-            (item is GameObject goItem ? goItem.transform : ((Component)item).transform).SetParent(tParent);
         }
     }
 
