@@ -33,7 +33,41 @@ public static partial class GameHost
         page.listSelectedRoomExchangeItem.AddRange(Children<ScrollItemPlayerRoom>(page.goUIRoomExchange, "RoomExchangeItem", 1));
         // 윗줄 괴물 목록 풀의 첫 항목
         page.listMonsterLists.Add(CardItem(page.goUIMonsterList));
+        // 괴물 판매: 판매 줄 풀의 첫 항목 (카드를 품은)
+        page.listMonsterSaleItem.AddRange(Children<ScrollItemActionStore>(page.goUIMonsterSale, "MonsterSaleItem", 1));
+        page.listMonsterSaleItem[0].itemCard = CardItem(page.listMonsterSaleItem[0].gameObject);
+        // 방/괴물 각인: 레시피 목록 풀의 첫 줄, 만들기 화면의 줄, 괴물 재료 카드 풀의 첫 항목
+        page.listSpecialModiList.Add(RoomRecipeRow(Children<ScrollItemRoomSpecialModi>(page.goUIRoomSpecialModiList, "RoomRecipeItem", 1)[0]));
+        page.listSpecialMonsterModiList.Add(MonsterRecipeRow(Children<ScrollItemMonsterSpecialModi>(page.goUIMonsterSpecialModiList, "MonsterRecipeItem", 1)[0]));
+        RoomRecipeRow(page.itemSpecialModi);
+        MonsterRecipeRow(page.itemSpecialMonsterModi);
+        page.listSpecialMonsterModiMaterial.Add(CardItem(page.goUIMonsterSpecialModi));
+        // 괴물 합성: 재료 목록 풀의 첫 항목
+        page.listMonsterComposeTargetLists.Add(CardItem(page.goUIMonsterComposeList));
         page.listHeroUpgradeItem.AddRange(Children<ScrollItemHeroUpgrade>(page.goUIHeroUpgrade, "HeroUpgradeItem", 1));
+    }
+
+    /// <summary>
+    /// A recipe row's pool of material cells (first item) and the grade stars of its cells.
+    /// </summary>
+    static ScrollItemRoomSpecialModi RoomRecipeRow(ScrollItemRoomSpecialModi row)
+    {
+        row.listMaterialItem = new List<ScrollItemRoomSpecialModiItem>(Children<ScrollItemRoomSpecialModiItem>(row.gameObject, "MaterialItem", 1));
+        foreach (ScrollItemRoomSpecialModiItem item in row.GetComponentsInChildren<ScrollItemRoomSpecialModiItem>(true))
+        {
+            item.listGradeStar = Children<Image>(item.gameObject, "GradeStar", 5).Select(img => img.gameObject).ToList();
+        }
+        return row;
+    }
+
+    static ScrollItemMonsterSpecialModi MonsterRecipeRow(ScrollItemMonsterSpecialModi row)
+    {
+        row.listMaterialItem = new List<ScrollItemMonsterSpecialModiItem>(Children<ScrollItemMonsterSpecialModiItem>(row.gameObject, "MaterialItem", 1));
+        foreach (ScrollItemMonsterSpecialModiItem item in row.GetComponentsInChildren<ScrollItemMonsterSpecialModiItem>(true))
+        {
+            item.listGradeStar = Children<Image>(item.gameObject, "GradeStar", 5).Select(img => img.gameObject).ToList();
+        }
+        return row;
     }
 
     static partial void SetupActionPrefab(string strName, GameObject go)
@@ -60,22 +94,8 @@ public static partial class GameHost
                 break;
             case "PopupRecipe":
                 PopupRecipe recipe = go.GetComponent<PopupRecipe>();
-                recipe.listMonsterRecipeItem = new List<ScrollItemMonsterSpecialModi>(Children<ScrollItemMonsterSpecialModi>(go, "MonsterRecipeItem", 1));
-                recipe.listRoomRecipeItem = new List<ScrollItemRoomSpecialModi>(Children<ScrollItemRoomSpecialModi>(go, "RoomRecipeItem", 1));
-                // 레시피 줄마다 재료 칸 풀의 첫 항목
-                recipe.listMonsterRecipeItem[0].listMaterialItem = new List<ScrollItemMonsterSpecialModiItem>(
-                    Children<ScrollItemMonsterSpecialModiItem>(recipe.listMonsterRecipeItem[0].gameObject, "MaterialItem", 1));
-                recipe.listRoomRecipeItem[0].listMaterialItem = new List<ScrollItemRoomSpecialModiItem>(
-                    Children<ScrollItemRoomSpecialModiItem>(recipe.listRoomRecipeItem[0].gameObject, "MaterialItem", 1));
-                // 방/괴물 칸마다 등급 별
-                foreach (ScrollItemMonsterSpecialModiItem item in go.GetComponentsInChildren<ScrollItemMonsterSpecialModiItem>(true))
-                {
-                    item.listGradeStar = Children<Image>(item.gameObject, "GradeStar", 5).Select(img => img.gameObject).ToList();
-                }
-                foreach (ScrollItemRoomSpecialModiItem item in go.GetComponentsInChildren<ScrollItemRoomSpecialModiItem>(true))
-                {
-                    item.listGradeStar = Children<Image>(item.gameObject, "GradeStar", 5).Select(img => img.gameObject).ToList();
-                }
+                recipe.listMonsterRecipeItem = new List<ScrollItemMonsterSpecialModi> { MonsterRecipeRow(Children<ScrollItemMonsterSpecialModi>(go, "MonsterRecipeItem", 1)[0]) };
+                recipe.listRoomRecipeItem = new List<ScrollItemRoomSpecialModi> { RoomRecipeRow(Children<ScrollItemRoomSpecialModi>(go, "RoomRecipeItem", 1)[0]) };
                 break;
             case "PopupHeroUpgrade":
                 go.GetComponent<PopupHeroUpgarde>().listCard = new List<ScrollItemHeroUpgrade>(Children<ScrollItemHeroUpgrade>(go, "HeroUpgradeItem", 1));

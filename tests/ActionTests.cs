@@ -274,4 +274,257 @@ public class ActionTests
         Play.Do("call PopupRecipe.SelectCategoryRoom", "wait 1");
         Assert.Contains(EngineLoop.AllObjects().Where(go => go.activeInHierarchy), go => go.GetComponent<ScrollItemRoomSpecialModi>() != null);
     }
+
+    static ScrollItemActionStore StoreItem(ActionStoreKey eKey)
+    {
+        return EngineLoop.AllObjects().Where(go => go.activeInHierarchy)
+            .Select(go => go.GetComponent<ScrollItemActionStore>()).First(c => c != null && c.data.eKey == eKey);
+    }
+
+    [Fact]
+    public void DealerEggHatchesThePickedMonster()
+    {
+        Play.NewGame();
+        GC.nGold = 1000;
+        Play.Do("call pageDefence.LoadActionCard eDealer", "wait 3");
+        StoreItem(ActionStoreKey.eEgg).OnClick();
+        Play.Do("call pageDefence.BuyStoreItem", "wait 2");
+        Assert.Equal(1, GC.GetInt(ValueKey.eStoreBuyEgg));
+        List<ScrollItemCard> listEgg = Cards(CardCmd.eCulture);
+        Assert.Equal(3, listEgg.Count);
+        int nBefore = GC.current.dictMonster.Count;
+
+        listEgg[0].OnClick();
+        Play.Do("call pageDefence.OnSelectCard", "wait 4");
+        Assert.Equal(nBefore + 1, GC.current.dictMonster.Count);
+        Assert.Contains(GC.current.dictMonster.Values, m => m.sID == listEgg[0].dataPlayerMonster.sID);
+        Assert.Equal(UIActionType.eMonsterSet, GC.eDungeonUIType);
+    }
+
+    static void BuyAtDealer(ActionStoreKey eKey)
+    {
+        GC.nGold = 1000;
+        // 나무의 상인 칸으로 간다
+        int nX = Enumerable.Range(0, 11).First(x => Enumerable.Range(0, 20).Any(y => GC.current.eTaskTree[x, y] == TaskKey.eDealer));
+        int nY = Enumerable.Range(0, 20).First(y => GC.current.eTaskTree[nX, y] == TaskKey.eDealer);
+        Play.Do("call pageDefence.SelectActionCard eDealer " + nX + " " + nY, "wait 3");
+        StoreItem(eKey).OnClick();
+        Play.Do("call pageDefence.BuyStoreItem", "wait 2");
+    }
+
+    [Fact]
+    public void MonsterFusionMakesOneFromTwoAndRefusesWithoutBothMaterials()
+    {
+        Play.NewGame();
+        GC.CreateNewPlayerMonster(GC.GetNewPlayerMonsterData(GC.current.dictMonster.Values.First().sID, 0, -1, null, -1, true), false);
+        BuyAtDealer(ActionStoreKey.eMonCompose);
+        Assert.Equal(UIActionType.eMonsterCompose, GC.eDungeonUIType);
+        List<long> listBefore = GC.current.dictMonster.Keys.ToList();
+        Func<ScrollItemCard> next = () => Cards(CardCmd.eMonComposeItem).First(c => c != pageDefence.obj.monsterComposeFirst
+            && c != pageDefence.obj.monsterComposeSecond && !pageDefence.obj.listComposeMon.Contains(c.dataPlayerMonster.uID));
+
+        // 재료가 하나뿐이면 합성되지 않는다
+        next().OnClick();
+        Play.Do("call pageDefence.OnSelectCard", "wait 1");
+        Assert.Equal(listBefore, GC.current.dictMonster.Keys.ToList());
+
+        next().OnClick();
+        List<long> listMaterial = pageDefence.obj.listComposeMon.ToList();
+        Assert.Equal(2, listMaterial.Count);
+        Play.Do("call pageDefence.OnSelectCard", "wait 4");
+        Assert.Equal(listBefore.Count - 1, GC.current.dictMonster.Count);
+        Assert.DoesNotContain(GC.current.dictMonster.Keys, uID => listMaterial.Contains(uID));
+        Assert.True(GC.current.bFinishMonsterCompose);
+    }
+
+    [Fact]
+    public void DemonLordFusionFeedsTheMonsterToTheDemonLord()
+    {
+        Play.NewGame();
+        BuyAtDealer(ActionStoreKey.eMWCompose);
+        ScrollItemCard card = Cards(CardCmd.eMWComposeItem).First();
+        long uID = card.dataPlayerMonster.uID;
+
+        card.OnClick();
+        Play.Do("call pageDefence.OnSelectCard", "wait 4");
+        Assert.DoesNotContain(uID, GC.current.dictMonster.Keys);
+        Assert.Equal(1, GC.GetLong(ValueKey.eMWRein));
+        Assert.Equal(UIActionType.eMonsterSet, GC.eDungeonUIType);
+    }
+
+    [Fact]
+    public void MonsterSaleSellsThePickedMonstersForGoldThenStoreEndLeaves()
+    {
+        Play.NewGame();
+        BuyAtDealer(ActionStoreKey.eMonSale);
+        Assert.Equal(UIActionType.eMonsterSale, GC.eDungeonUIType);
+        Assert.Equal(1000, GC.nGold);
+        ScrollItemCard card = Cards(CardCmd.eMonSaleItem).First();
+        PlayerMonsterData mon = card.dataPlayerMonster;
+        int nPrice = GC.GetMonsterSalePrice(mon);
+
+        card.OnClick();
+        Assert.Equal(nPrice.ToString("N0") + "G", pageDefence.obj.textMonsterSaleBtn.text);
+        Play.Do("call pageDefence.MonsterSale", "wait 1");
+        Assert.Equal(1000 + nPrice, GC.nGold);
+        Assert.DoesNotContain(mon.uID, GC.current.dictMonster.Keys);
+        Assert.DoesNotContain(Cards(CardCmd.eMonSaleItem), c => c.dataPlayerMonster.uID == mon.uID);
+
+        Play.Do("call pageDefence.StoreBuyEnd", "wait 4");
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+    }
+
+    [Fact]
+    public void RoomRecipeMakesTheSpecialRoomFromItsMaterialsForGold()
+    {
+        Play.NewGame();
+        // 재료 방 둘 (빌드 팩으로 지은 것처럼)
+        List<PlayerAreaData> listMaterial = GC.current.dictAreaBlueprint.Values.Where(a => a.eRoomID == RoomKey.eNone).Take(2).ToList();
+        listMaterial[0].eRoomID = RoomKey.eExplode;
+        listMaterial[1].eRoomID = RoomKey.eRock;
+        Play.Do("call pageDefence.RefreshDungeon");
+        BuyAtDealer(ActionStoreKey.eRoomModi);
+        Assert.Equal(UIActionType.eRoomSpecialModiList, GC.eDungeonUIType);
+        EngineLoop.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<ScrollItemRoomSpecialModi>())
+            .First(c => c != null && c.itemMain.eRoomKey == RoomKey.eSpecialOperation).OnClick();
+        Assert.True(pageDefence.obj.btnSpecialModiSelect.interactable);
+        Play.Do("call pageDefence.InitSpecialModiRoomMake", "wait 1");
+        Assert.Equal(UIActionType.eRoomSpecialModi, GC.eDungeonUIType);
+
+        // 재료를 다 고르지 않으면 만들지 않는다
+        Play.Do("call pageDefence.SelectSpecialModiMaterial " + listMaterial[0].uID, "call pageDefence.StartSpecialModi", "wait 1");
+        Assert.Equal(1000, GC.nGold);
+
+        long nPrice = GC.GetStorePrice(ActionStoreKey.eRoomModi);
+        Play.Do("call pageDefence.SelectSpecialModiMaterial " + listMaterial[1].uID, "call pageDefence.StartSpecialModi", "wait 4");
+        Assert.Equal(1000 - nPrice, GC.nGold);
+        Assert.All(listMaterial, a => Assert.Equal(RoomKey.eNone, GC.GetPlayerAreaData(a.uID).eRoomID));
+        Assert.Contains(GC.listDungeonSetData, a => a.eRoomID == RoomKey.eSpecialOperation);
+        Assert.Equal(UIActionType.eDungeonSet, GC.eDungeonUIType);
+    }
+
+    [Fact]
+    public void MonsterRecipeAwakensThePairIntoTheSpecialMonster()
+    {
+        Play.NewGame();
+        // 재료 괴물 둘 (알에서 깬 것처럼)
+        foreach (short sID in BData.GetUnit(131).listRecipe)
+        {
+            GC.CreateNewPlayerMonster(GC.GetNewPlayerMonsterData(sID, 0, -1, null, -1, true), false);
+        }
+        List<long> listMaterial = GC.current.dictMonster.Values.Where(m => m.sID == 105 || m.sID == 108).Select(m => m.uID).ToList();
+        BuyAtDealer(ActionStoreKey.eMonModi);
+        Assert.Equal(UIActionType.eMonsterSpeicalModiList, GC.eDungeonUIType);
+        EngineLoop.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<ScrollItemMonsterSpecialModi>())
+            .First(c => c != null && c.itemMain.sUnitID == 131).OnClick();
+        Assert.True(pageDefence.obj.btnSpecialMonsterModiSelect.interactable);
+        Play.Do("call pageDefence.InitSpecialModiMonsterMake", "wait 1");
+        long nPrice = GC.GetStorePrice(ActionStoreKey.eMonModi);
+
+        foreach (ScrollItemCard card in Cards(CardCmd.eMonModiMaterial))
+        {
+            card.OnClick();
+        }
+        Play.Do("call pageDefence.StartSpecialMonsterModi", "wait 4");
+        Assert.Equal(1000 - nPrice, GC.nGold);
+        Assert.DoesNotContain(GC.current.dictMonster.Keys, uID => listMaterial.Contains(uID));
+        Assert.Contains(GC.current.dictMonster.Values, m => m.sID == 131);
+        Assert.Equal(UIActionType.eMonsterSet, GC.eDungeonUIType);
+    }
+
+    [Fact]
+    public void ReadingABookToItsClearGivesItsEffectAndClearLeadsOn()
+    {
+        Play.NewGame();
+        GC.AddBook(BookKey.eMWImperial1);
+        GC.GetPlayerBook(BookKey.eMWImperial1).nTotalReadCnt = BData.GetMaxBookReadCnt(BookKey.eMWImperial1, 0) - 1;
+        Assert.DoesNotContain(LevelUpKey.eLVATK2, GC.current.listLevelUp);
+        DungeonCard(CardCmd.eReadBook);
+        Play.Do("call PopupBook.OpenDetail eMWImperial1", "call PopupBook.OnRead", "wait 3");
+
+        Assert.Equal(1, GC.GetBookReadCount(BookKey.eMWImperial1));
+        Assert.Contains(LevelUpKey.eLVATK2, GC.current.listLevelUp);
+        Assert.Contains("[PopupMsg]", GameHost.Screen());
+        Play.Do("call PopupMsg.ClickYes", "wait 4");
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+    }
+
+    [Fact]
+    public void HeroUpgradeCardIsKeptAndShownInItsPopup()
+    {
+        Play.NewGame();
+        Play.Do("call pageDefence.LoadActionCard eHeroUpgrade", "wait 2");
+        List<ScrollItemHeroUpgrade> listCard = EngineLoop.AllObjects().Where(go => go.activeInHierarchy)
+            .Select(go => go.GetComponent<ScrollItemHeroUpgrade>()).Where(c => c != null).ToList();
+        Assert.Equal(3, listCard.Count);
+        HeroUpgradeKey eKey = listCard[1].eKey;
+
+        listCard[1].OnClick();
+        Assert.True(pageDefence.obj.goHeroUpgradeConfirm.activeSelf);
+        Play.Do("call pageDefence.OnSaveHeroUpgrade", "wait 4");
+        Assert.Contains(GC.current.dictHeroUpgrade.Values, h => h.eKey == eKey);
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+
+        Play.Do("call pageDefence.OnClickDifficultMenu", "wait 1", "call PopupDifficult.OnClickHeroUpgrade", "wait 1");
+        Assert.Contains("[PopupHeroUpgarde]", GameHost.Screen());
+        PopupHeroUpgarde popup = EngineLoop.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<PopupHeroUpgarde>()).First(c => c != null);
+        Assert.Contains(popup.listCard, c => c.gameObject.activeSelf && c.eKey == eKey);
+    }
+
+    [Fact]
+    public void ActionCardTutorialStepsNextAndBackAndIsShownOnce()
+    {
+        Play.NewGame();
+        pageDefence page = pageDefence.obj;
+        Assert.True(page.goTutorial.activeSelf);
+        Assert.Equal(1, PlayerPrefs.GetInt("TutorialActionCard", 0));
+        Assert.Equal(BData.GetStrings("UI0226"), page.TextTutorial.text);
+        Assert.False(page.goTutoBackButton.activeSelf);
+
+        Play.Do("call pageDefence.OnClickTutorialNextButton", "call pageDefence.OnClickTutorialNextButton");
+        Assert.Equal(BData.GetStrings("UI0228"), page.TextTutorial.text);
+        Assert.False(page.goTutoNextButton.activeSelf);
+        Play.Do("call pageDefence.OnClickTutorialBackButton");
+        Assert.Equal(BData.GetStrings("UI0227"), page.TextTutorial.text);
+        Assert.True(page.goTutoNextButton.activeSelf);
+        Play.Do("call pageDefence.CloseTutorial");
+        Assert.False(page.goTutorial.activeSelf);
+
+        // 던전 카드의 설명은 처음 한 번만 나온다
+        DungeonCard(CardCmd.eRest);
+        Assert.Equal(BData.GetStrings("UI0231"), page.textTitle.text);
+        Assert.Equal(1, PlayerPrefs.GetInt("TutorialDungeon", 0));
+        Play.Do("call pageDefence.CloseTutorial", "call PopupMsg.ClickYes", "wait 3");
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+        Assert.False(page.goTutorial.activeSelf);
+        Play.Do("call pageDefence.LoadActionCard eDungeon", "wait 2");
+        Assert.False(page.goTutorial.activeSelf);
+    }
+
+    [Fact]
+    public void DungeonAndActionCardMenusShowTheirViewAndRollBackToTheCard()
+    {
+        Play.NewGame();
+        Play.Do("call pageDefence.CloseTutorial", "call pageDefence.LoadActionCard eDealer", "wait 3");
+        pageDefence page = pageDefence.obj;
+
+        Play.Do("call pageDefence.OnClickDungeonMenu", "wait 1");
+        Assert.Equal(UIActionType.eNone, GC.eDungeonUIType);
+        Assert.Contains(BData.GetStrings("UI0089"), GameHost.Screen());
+        Assert.False(page.goUIDealerStore.activeInHierarchy);
+        Assert.True(page.topMenuRollbackButton.activeSelf);
+        Play.Do("call pageDefence.RollbackUI", "wait 1");
+        Assert.Equal(UIActionType.eActionDealer, GC.eDungeonUIType);
+        Assert.True(page.goUIDealerStore.activeInHierarchy);
+        Assert.False(page.topMenuRollbackButton.activeSelf);
+
+        Play.Do("call pageDefence.OnClickActionCardMenu", "wait 1");
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
+        Assert.True(page.actionTreeCanvas.gameObject.activeInHierarchy);
+        Assert.False(page.goUIDealerStore.activeInHierarchy);
+        // 같은 단추를 다시 누르면 돌아간다
+        Play.Do("call pageDefence.OnClickActionCardMenu", "wait 1");
+        Assert.Equal(UIActionType.eActionDealer, GC.eDungeonUIType);
+        Assert.True(page.goUIDealerStore.activeInHierarchy);
+    }
 }

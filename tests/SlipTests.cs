@@ -52,4 +52,16 @@ public class SlipTests
 
         Assert.Contains(BData.GetStrings("UI0168"), GameHost.Screen());
     }
+
+    [Fact]
+    public void TopBarCountsTheQuestsStillOpen()
+    {
+        Play.NewGame();
+        int nOpen = int.Parse(pageDefence.obj.textQuestCnt.text);
+        GC.current.dictQuest[QuestType.eSurvivalDays] = BData.dictQuest[QuestType.eSurvivalDays].listMax.Count;
+
+        pageDefence.obj.RefreshTopBar();
+
+        Assert.Equal((nOpen - 1).ToString("N0"), pageDefence.obj.textQuestCnt.text);
+    }
 }
