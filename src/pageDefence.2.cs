@@ -563,7 +563,7 @@ public partial class pageDefence : UIMgr
 		
 		if(fBossKillScore > 0)
 		{
-			GC.AddLong(ValueKey.eBossKill, Mathf.CeilToInt(fBossKillScore * fHeroBonus));
+			GC.AddLong(ValueKey.eBossBattle, Mathf.CeilToInt(fBossKillScore * fHeroBonus));
 		}
 		
 		if(listAllUnit.Count == 1)

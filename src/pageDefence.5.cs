@@ -201,7 +201,7 @@ public partial class pageDefence : UIMgr
 
                     _uiCamera.orthographicSize = 225;
 
-                    if (GC.GetRandom(0, 2) == 0)
+                    if (GC.GetRandom(0, 1) == 0)
                     {
                         strMusicKey = "battle03";
                     }
