@@ -52,4 +52,23 @@ static class Play
         ToTitle();
         Do("call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 4");
     }
+
+    /// <summary>
+    /// Runs the commands and returns the log lines they printed.
+    /// </summary>
+    public static string Log(params string[] commands)
+    {
+        StringWriter sw = new StringWriter();
+        TextWriter old = Console.Error;
+        Console.SetError(sw);
+        try
+        {
+            Do(commands);
+        }
+        finally
+        {
+            Console.SetError(old);
+        }
+        return sw.ToString();
+    }
 }

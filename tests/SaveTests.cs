@@ -7,22 +7,6 @@ using Xunit;
 
 public class SaveTests
 {
-    static string Log(params string[] commands)
-    {
-        StringWriter sw = new StringWriter();
-        TextWriter old = Console.Error;
-        Console.SetError(sw);
-        try
-        {
-            Play.Do(commands);
-        }
-        finally
-        {
-            Console.SetError(old);
-        }
-        return sw.ToString();
-    }
-
     [Fact]
     public void RunAndOptionsSavedInOneStartAreLoadedByTheNext()
     {
@@ -118,8 +102,8 @@ public class SaveTests
         Play.Do("call GPGSMgr.ReportLeaderBoard eMWTest eNone 0 1234");
         Assert.Equal(1234, PlayGamesClient.dictScore[GPGSIds.leaderboard_lilith]);
 
-        Assert.Contains(GPGSIds.leaderboard_lilith + " 1234", Log("call pageTitle.OnShowLeaderboard"));
-        Assert.Contains(GPGSIds.achievement_survive_20_days_in_any_difficulty, Log("call pageTitle.OnShowAchievement"));
+        Assert.Contains(GPGSIds.leaderboard_lilith + " 1234", Play.Log("call pageTitle.OnShowLeaderboard"));
+        Assert.Contains(GPGSIds.achievement_survive_20_days_in_any_difficulty, Play.Log("call pageTitle.OnShowAchievement"));
 
         // 새 게임: 그 마왕의 업적
         Play.Do("call pageTitle.OnNext", "call pageTitle.SelectMW eMWTest", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle",

@@ -18,22 +18,6 @@ public class StoreTests
         GC.nUserRebirthLv = nLv;
     }
 
-    static string Log(params string[] commands)
-    {
-        StringWriter sw = new StringWriter();
-        TextWriter old = Console.Error;
-        Console.SetError(sw);
-        try
-        {
-            Play.Do(commands);
-        }
-        finally
-        {
-            Console.SetError(old);
-        }
-        return sw.ToString();
-    }
-
     static void OpenForbiddenTab()
     {
         Play.Do("call pageTitle.OnShowDavilShop", "call PopupRebirthStore.SelectCategoryForbidden Category1", "call PopupMsg.ClickYes");
@@ -112,7 +96,7 @@ public class StoreTests
         OpenForbiddenTab();
         Assert.Contains("textName: SHOP_eOriMawangPack", GameHost.Screen());
 
-        string strLog = Log("call ScrollItemMaseogStore.OnClick", "call PopupRebirthStore.ItemBuy", "call PopupRebirthStore.RealBuy");
+        string strLog = Play.Log("call ScrollItemMaseogStore.OnClick", "call PopupRebirthStore.ItemBuy", "call PopupRebirthStore.RealBuy");
         Assert.Contains("Purchasing product asychronously: 'originalmawangpackage'", strLog);
         Assert.Contains("OnPurchaseFailed", strLog);
         Assert.Empty(GC.current.dictShop);
@@ -120,7 +104,7 @@ public class StoreTests
         StoreStandIn.bAnswerPaid = true;
         try
         {
-            strLog = Log("call PopupRebirthStore.ItemBuy", "call PopupRebirthStore.RealBuy");
+            strLog = Play.Log("call PopupRebirthStore.ItemBuy", "call PopupRebirthStore.RealBuy");
         }
         finally
         {
@@ -145,11 +129,11 @@ public class StoreTests
 
         Play.Do("call ScrollItemMaseogStore.OnClick", "call PopupRebirthStore.ItemBuy", "call PopupRebirthStore.RealBuy");
         Assert.Contains("[PopupMsg]", GameHost.Screen());
-        Assert.DoesNotContain("Purchasing product", Log("call PopupMsg.ClickYes"));
+        Assert.DoesNotContain("Purchasing product", Play.Log("call PopupMsg.ClickYes"));
 
         ObscuredPrefs.SetBool("VIP", false);
         Play.Do("call PopupRebirthStore.ItemBuy", "call PopupRebirthStore.RealBuy");
-        Assert.Contains("OnPurchaseFailed", Log("call PopupMsg.ClickYes"));
+        Assert.Contains("OnPurchaseFailed", Play.Log("call PopupMsg.ClickYes"));
     }
 
     [Fact]
@@ -161,19 +145,19 @@ public class StoreTests
         field.SetValue(null, null);
         try
         {
-            Assert.Contains("RestorePurchases FAIL. Not initialized.", Log("call Purchaser.RestorePurchases"));
+            Assert.Contains("RestorePurchases FAIL. Not initialized.", Play.Log("call Purchaser.RestorePurchases"));
         }
         finally
         {
             field.SetValue(null, controller);
         }
 
-        Assert.Contains("RestorePurchases FAIL. Not supported on this platform. Current = Android", Log("call Purchaser.RestorePurchases"));
+        Assert.Contains("RestorePurchases FAIL. Not supported on this platform. Current = Android", Play.Log("call Purchaser.RestorePurchases"));
 
         Application.platform = RuntimePlatform.IPhonePlayer;
         try
         {
-            string strLog = Log("call Purchaser.RestorePurchases");
+            string strLog = Play.Log("call Purchaser.RestorePurchases");
             Assert.Contains("RestorePurchases continuing: True", strLog);
             Assert.DoesNotContain("ProcessPurchase", strLog);
         }
