@@ -1,5 +1,6 @@
 // The wiring that the scene file and prefabs would hold in Unity, for the defence scene ("2_Defence") and the prefabs its jobs open.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -77,9 +78,28 @@ public static partial class GameHost
         goShutter.transform.SetParent(go.transform);
         Shutter shutter = goShutter.AddComponent<Shutter>();
         shutter.listCard = new List<ScrollItemCard> { CardItem(goShutter, false) };
+        // 효과 관리자와 그 효과들
+        Children<ParticleMgr>(go, "ParticleMgr", 1)[0].listParticle.AddRange(Effects());
         // 비교 목록 (장비를 줄 괴물)의 첫 카드
         Under(page.goUIMWCompose, page.ScrollRectCompareItems);
         page.listMWComposeMon.Add(CardItem(page.ScrollRectCompareItems.gameObject, false));
+    }
+
+    // 코드와 표가 부르는 이름마다 빈 효과 (그림은 없다), 시작마다 한 번 만든다
+    static List<ParticleElt> listEffect;
+
+    static List<ParticleElt> Effects()
+    {
+        if (listEffect == null)
+        {
+            IEnumerable<string> names = new[] { "Pheonix", "BloodMoon", "DeathCorps", "DeathHowl", "Explosion", "HitLine", "Spawn", "UICardSelect" }
+                .Concat(BData.dictSkill.Values.Select(d => d.strEffect)).Concat(BData.dictPower.Values.Select(d => d.strEffect))
+                .Concat(BData.dictRoomKind.Values.Select(d => d.strEffect));
+            listEffect = names.Where(n => !string.IsNullOrEmpty(n)).Distinct()
+                .Select(n => Prefab(n, typeof(ParticleElt)).GetComponent<ParticleElt>()).ToList();
+            listEffect.ForEach(elt => elt.ps = new ParticleSystem[0]);
+        }
+        return listEffect;
     }
 
     static partial void SetupDefencePrefab(string strName, GameObject go)

@@ -48,6 +48,7 @@ public static partial class GameHost
         Directory.CreateDirectory(strSaveDir);
         Application.persistentDataPath = strSaveDir;
         goPrefabs = null;
+        listEffect = null;
 
         EngineLoop.RegisterScene(strFirstScene, BuildFirstScene);
         EngineLoop.RegisterScene("1_Title", () => AddPage(typeof(pageTitle), SetupTitleScene));

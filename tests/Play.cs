@@ -18,10 +18,11 @@ static class Play
     /// </summary>
     public static void Start(string strSave = null)
     {
-        // 새 프로세스처럼: 지난 시작의 상태를 버린다 (ResourceMgr keeps assets in static tables).
+        // 새 프로세스처럼: 지난 시작의 상태를 버린다 (ResourceMgr and ParticleMgr keep assets in static tables).
         GC.current = new SaveData();
         GC.option = new SaveOption();
-        foreach (var field in typeof(ResourceMgr).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+        foreach (var field in typeof(ResourceMgr).GetFields(BindingFlags.NonPublic | BindingFlags.Static)
+            .Concat(typeof(ParticleMgr).GetFields(BindingFlags.NonPublic | BindingFlags.Static)))
         {
             ((IDictionary)field.GetValue(null)).Clear();
         }
