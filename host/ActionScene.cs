@@ -39,8 +39,8 @@ public static partial class GameHost
         // 방/괴물 각인: 레시피 목록 풀의 첫 줄, 만들기 화면의 줄, 괴물 재료 카드 풀의 첫 항목
         page.listSpecialModiList.Add(RoomRecipeRow(Children<ScrollItemRoomSpecialModi>(page.goUIRoomSpecialModiList, "RoomRecipeItem", 1)[0]));
         page.listSpecialMonsterModiList.Add(MonsterRecipeRow(Children<ScrollItemMonsterSpecialModi>(page.goUIMonsterSpecialModiList, "MonsterRecipeItem", 1)[0]));
-        RoomRecipeRow(page.itemSpecialModi);
-        MonsterRecipeRow(page.itemSpecialMonsterModi);
+        Under(page.goUIRoomSpecialModi, RoomRecipeRow(page.itemSpecialModi));
+        Under(page.goUIMonsterSpecialModi, MonsterRecipeRow(page.itemSpecialMonsterModi));
         page.listSpecialMonsterModiMaterial.Add(CardItem(page.goUIMonsterSpecialModi));
         // 괴물 합성: 재료 목록 풀의 첫 항목
         page.listMonsterComposeTargetLists.Add(CardItem(page.goUIMonsterComposeList));
@@ -87,10 +87,13 @@ public static partial class GameHost
                 go.GetComponent<PopupQuest>().listQuest = new List<ScrollItemQuest>(Children<ScrollItemQuest>(go, "QuestItem", 1));
                 break;
             case "PopupBook":
-                go.GetComponent<PopupBook>().listBook = new List<ScrollItemBook>(Children<ScrollItemBook>(go, "BookItem", 1));
+                PopupBook book = go.GetComponent<PopupBook>();
+                book.listBook = new List<ScrollItemBook>(Children<ScrollItemBook>(go, "BookItem", 1));
+                OnClick(book.listBook[0].btnBook, book.listBook[0], "OnClick");
+                Buttons(book.goDetail, book, (book.btnRead, "OnRead"), (book.goDetailClose, "OnDetailClose"));
                 break;
             case "PopupRelicInven":
-                go.GetComponent<popupRelicInven>().listRelicItem = new List<TopRelicElt>(Children<TopRelicElt>(go, "RelicItem", 1));
+                go.GetComponent<popupRelicInven>().listRelicItem = new List<TopRelicElt> { Template<TopRelicElt>(go, "RelicItem") };
                 break;
             case "PopupRecipe":
                 PopupRecipe recipe = go.GetComponent<PopupRecipe>();

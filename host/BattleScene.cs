@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using CALMENO;
 
 public static partial class GameHost
 {
@@ -10,6 +11,12 @@ public static partial class GameHost
         pageDefence page = go.GetComponent<pageDefence>();
         // 용사가 다 나오기까지: (30 + 용사 수)초의 이 비율
         page.fHeroCreateEndTimePer = 0.5f;
+        // 용사가 나오는 자리: 입구 칸(0,0)의 한 칸 바깥 (위/아래 줄의 것은 코드가 그 줄의 높이로 옮긴다)
+        PlayerAreaData dataOutside = new PlayerAreaData { nGridX = -1 };
+        foreach (Transform trStart in new[] { page.trYM, page.trYT, page.trYB })
+        {
+            trStart.position = page.trAreaGrp.position + new Vector3(dataOutside.fAreaPositionX, dataOutside.fAreaPositionY);
+        }
 
         // 마왕의 권능 칸 넷 (마왕마다 권능 넷)
         page.listPower.AddRange(Children<PowerElt>(page.goUIBattle, "PowerElt", 4));

@@ -31,6 +31,12 @@ public static partial class GameHost
         // 행동 트리: 캔버스 위에 네 줄, 줄마다 카드 풀의 첫 카드
         ActionTreeCanvas tree = page.actionTreeCanvas;
         tree.gameObject.AddComponent<Canvas>();
+        // 첫 줄은 cgTree1 아래에; 둘째 줄부터는 미리 보기라 누를 수 없다
+        Under(tree.cgTree1, tree.cvTree1);
+        foreach (Canvas cvPreview in new[] { tree.cvTree2, tree.cvTree3, tree.cvTree4 })
+        {
+            cvPreview.gameObject.AddComponent<CanvasGroup>().blocksRaycasts = false;
+        }
         SetupActionCard(page.selectActionCard);
         page.psUpgrade.ps = new ParticleSystem[0];
         // 패널 안에 있는 것들 (패널이 꺼지면 같이 꺼진다)
@@ -64,6 +70,54 @@ public static partial class GameHost
         Under(page.goUIChoiceMonCompose, page.textChoiceBack, page.textChoiceConfirm);
         Under(page.goUIHeroUpgrade, page.textHeroUpgradeConfirm);
         Under(page.goTutorial, page.textTitle, page.TextTutorial);
+        Buttons(page.goTutorial, page, (page.goTutoBackButton, "OnClickTutorialBackButton"), (page.goTutoNextButton, "OnClickTutorialNextButton"));
+        OnClick(page.goTutorial, page, "CloseTutorial");
+        OnClick(page.goTutorialButton, page, "ClickTutorialButton");
+        // 윗줄의 단추들은 그 레이캐스터(grTopbar) 아래에
+        Buttons(page.grTopbar.gameObject, page, (page.btnTopBarDungeon, "OnClickDungeonMenu"), (page.btnTopBarMonster, "OnClickMonsterListMenu"),
+            (page.btnTopBarActionCard, "OnClickActionCardMenu"), (page.btnTopBarQuest, "OnClickQuestInvenMenu"), (page.topMenuRollbackButton, "RollbackUI"),
+            (page.imgDifficultIcon, "OnClickDifficultMenu"), (page.txtRelicCnt, "OnClickRelicInvenMenu"));
+        // 패널마다 그 안의 단추와 그것이 부르는 처리기
+        Buttons(page.goUIDungeonSet, page, (page.btnDungeonSet, "OnDungeonRoomSet"), (page.btnDungeonUpg, "OnDungeonRoomUpg"), (page.btnDungeonChn, "OnDungeonRoomChn"),
+            (page.textBuildSkip, "SkipBuild"));
+        Buttons(page.goUICardSelect, page, (page.goCardSkip, "SkipCardSelect"), (page.goCardSelectSave, "OnSelectCard"));
+        Buttons(page.goUIMonsterSet, page, (page.textAutoBatch, "AutoMonsterBatch"), (page.textReBatch, "PlayerMonsterReBatch"),
+            (page.btTextMonsterBatchSort, "SortMonsterBatch"));
+        OnClick(page.goUIMonsterSet, page, "SaveMonsterBatch");
+        Buttons(page.goUIBattle, page, (page.goGameSpeed, "ChageAttach"), (page.goAutoAtkElt, "toggledAutoAtk"));
+        Under(page.goGameSpeed, page.AttachTxt);
+        Buttons(page.goUIBattleResult, page, (page.textBattleResultNext, "ViewBattleResult"));
+        Buttons(page.goUIBattleReward, page, (page.goBattleRewardBack, "BackBattleReward"), (page.textBattleRewardNext, "NextDay"));
+        Under(page.goBattleRewardBack, page.textBattleRewardBack);
+        Buttons(page.goUIPlayerCardList, page, (page.goPlayerCardListSkip, "ReturnToDungeonCardSelector"), (page.goPlayerCardListSelect, "OnSelectCard"),
+            (page.goPlayerCardListNext, "NextScene"));
+        Under(page.goPlayerCardListSkip, page.textPlayerCardListSkip);
+        Under(page.goPlayerCardListSelect, page.textPlayerCardListSelect);
+        Under(page.goPlayerCardListNext, page.textPlayerCardListNext);
+        Buttons(page.goUIMWCompose, page, (page.goMWComposeConfirm, "OnSelectCard"), (page.textMWComposeNext, "NextScene"));
+        Under(page.goMWComposeConfirm, page.textMWComposeConfirm);
+        Buttons(page.goUIMonsterComposeList, page, (page.goMonsterComposeSelect, "OnSelectCard"), (page.goMonsterComposeNext, "NextScene"));
+        Under(page.goMonsterComposeSelect, page.txtMonsterComposeConfirm);
+        Buttons(page.goUIChoiceMonCompose, page, (page.btnChoiceConfirm, "OnChoiceMonCompose"), (page.textChoiceBack, "CancleMonComposeChoice"));
+        Under(page.btnChoiceConfirm, page.textChoiceConfirm);
+        Buttons(page.goUIDealerStore, page, (page.btnStoreBuy, "BuyStoreItem"), (page.txtBack, "StoreBuyEnd"));
+        Under(page.btnStoreBuy, page.txtStoreBuy);
+        Buttons(page.goUIMonsterSale, page, (page.textMonsterSaleBtn, "MonsterSale"), (page.textMonsterSaleSort, "SortMonsterSale"), (page.textMonsterSaleBack, "StoreBuyEnd"));
+        Buttons(page.goUIRoomExchange, page, (page.goSaveExchangeRoom, "SaveExchangeRoom"), (page.goExchangeRoom, "StartExchangeRoom"));
+        Under(page.goSaveExchangeRoom, page.textSaveExchangeRoom);
+        Under(page.goExchangeRoom, page.textExchangeRoom);
+        Buttons(page.goUIRoomUpgrade, page, (page.goRoomUpgradeConfirm, "StartRoomUpgrade"));
+        Under(page.goRoomUpgradeConfirm, page.textRoomUpgradeConfirm);
+        Buttons(page.goUIRoomSpecialModiList, page, (page.btnSpecialModiSelect, "InitSpecialModiRoomMake"));
+        Buttons(page.goUIRoomSpecialModi, page, (page.txtSpecialModiStart, "StartSpecialModi"));
+        Buttons(page.goUIMonsterSpecialModiList, page, (page.btnSpecialMonsterModiSelect, "InitSpecialModiMonsterMake"));
+        Buttons(page.goUIMonsterSpecialModi, page, (page.txtSpecialMonsterModiStart, "StartSpecialMonsterModi"));
+        Buttons(page.goUIUnitSkillChange, page, (page.goSkillCng, "OnChangeSkill"), (page.textSkillCngBack, "CancelChangeUnitSkill"));
+        Under(page.goSkillCng, page.textSkillCng);
+        Buttons(page.goUIHeroUpgrade, page, (page.goHeroUpgradeConfirm, "OnSaveHeroUpgrade"));
+        Under(page.goHeroUpgradeConfirm, page.textHeroUpgradeConfirm);
+        Buttons(page.goUIFreeSelectItem, page, (page.textFreeSelectSortType, "SortFreeSelectItem"));
+        Buttons(page.goFreeSelectDetail, page, (page.textFreeSelectAdd, "GetFreeSelectItem"), (page.textFreeSelectClose, "OnFreeSelectItemDetailClose"));
         // 배치할 몬스터 목록의 첫 항목
         page.listBatchMonItem.AddRange(Children<ScrollItemPlayerMonster>(page.goUIMonsterSet, "BatchMonItem", 1));
         page.listBatchMonItem[0].gameObject.SetActive(false);

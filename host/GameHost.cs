@@ -203,19 +203,27 @@ public static partial class GameHost
         AddSprites(res.listBuffIcon, BData.dictBuff.Values.Select(b => b.strReplace.Replace("[", string.Empty).Replace("]", string.Empty)));
         AddSprites(res.listQuestIcon, BData.dictQuest.Values.SelectMany(q => q.listMax.Select(n => q.eType + "_" + n)));
         res.listFont.AddRange(new[] { "JKG-M_3", "AritaHeiti-Medium", "GyeonggiBatang" }.Select(Asset<Font>));
-        res.listAudioClip.AddRange(new[] { "intro" }.Select(Asset<AudioClip>));
+        // 코드와 표가 틀거나 울리는 소리마다 빈 소리
+        res.listAudioClip.AddRange(new[] { "intro", "bgm_event", "readyForBattle2", "battle03", "battle04", "Menu3D_pageStart", "Pickup&Clicks114_btClick",
+            "DropScroll02", "DropBones01_selectCard", "DropAmuletGemsRingsSounds07_getReward", "Sword confirm", "010_01", "010_02", "011_01", "011_02",
+            "033_01", "033_02", "033_04", "033_05", "se_051_monCom", "se_097_actioncardselect", "se_101_onbattle", "se_108_gold", "se_110_lvup",
+            "se_111_rebirth", "PowerUp04_culture", "PowerUp68_getReward", "Dead0", "Dead1", "Dead2", "victory2", "mawangDead", "MonsterShot",
+            "DropGems08_getMs", "DropGauntlets01_setEq", "CraftingWood01_build", "heroBoss" }
+            .Concat(BData.dictSkill.Values.Select(d => d.strSound)).Concat(BData.dictPower.Values.Select(d => d.strSound))
+            .Concat(BData.dictRoomKind.Values.Select(d => d.strSound)).Where(s => !string.IsNullOrEmpty(s)).Distinct().Select(Asset<AudioClip>));
 
         foreach (string strMap in new[] { "C01", "C02", "C03", "R01", "R02", "R03", "L01", "L02", "L03" })
         {
             res.listMap.Add(Prefab(strMap, typeof(Area)));
         }
-        foreach (Type type in asmGame.GetTypes().Where(t => typeof(UIPage).IsAssignableFrom(t) && !typeof(UIMgr).IsAssignableFrom(t)))
-        {
-            res.listEtcPrefab.Add(Prefab(type.Name, type));
-        }
+        // 별칭이 먼저: ResourceMgr 는 소문자 이름이 같은 것 중 처음 것을 쓴다 (PopupRelicInven, popupRelicInven)
         foreach (KeyValuePair<string, Type> pair in dictPrefabAlias)
         {
             res.listEtcPrefab.Add(Prefab(pair.Key, pair.Value));
+        }
+        foreach (Type type in asmGame.GetTypes().Where(t => typeof(UIPage).IsAssignableFrom(t) && !typeof(UIMgr).IsAssignableFrom(t)))
+        {
+            res.listEtcPrefab.Add(Prefab(type.Name, type));
         }
     }
 
@@ -317,20 +325,33 @@ public static partial class GameHost
         {
             return "no active " + strType;
         }
-        MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-            .FirstOrDefault(m => m.Name == strMethod && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
-        if (method == null)
+        // 인자를 받을 수 있는 첫 오버로드, 단추가 부르는 것부터 (단추가 넘기는 항목이면 그 항목을 받는 것)
+        foreach (MethodInfo method in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+            .Where(m => m.Name == strMethod && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length)
+            .OrderBy(m => IsHandler(m) ? 0 : 1))
         {
-            return "no method " + strMethod + " with " + args.Length + " arguments";
+            ParameterInfo[] pars = method.GetParameters();
+            object[] values = new object[pars.Length];
+            try
+            {
+                for (int i = 0; i < pars.Length; i++)
+                {
+                    values[i] = i < args.Length ? Convert(args[i], pars[i].ParameterType) : pars[i].DefaultValue;
+                }
+            }
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidCastException || e is InvalidOperationException)
+            {
+                continue;
+            }
+            string strRefusal = Refusal(target, method, args, values);
+            if (strRefusal != null)
+            {
+                return strRefusal;
+            }
+            object ret = method.Invoke(method.IsStatic ? null : target, values);
+            return ret == null ? string.Empty : ret.ToString();
         }
-        ParameterInfo[] pars = method.GetParameters();
-        object[] values = new object[pars.Length];
-        for (int i = 0; i < pars.Length; i++)
-        {
-            values[i] = i < args.Length ? Convert(args[i], pars[i].ParameterType) : pars[i].DefaultValue;
-        }
-        object ret = method.Invoke(method.IsStatic ? null : target, values);
-        return ret == null ? string.Empty : ret.ToString();
+        return "no method " + strMethod + " that takes " + string.Join(" ", args);
     }
 
     static object Convert(string strArg, Type type)
@@ -343,7 +364,7 @@ public static partial class GameHost
         {
             // TYPE[#N]: the first (or Nth) active component of that type, as a button passes its item
             string[] parts = strArg.Split('#');
-            Type typeArg = asmGame.GetTypes().FirstOrDefault(t => t.Name == parts[0]);
+            Type typeArg = asmGame.GetTypes().FirstOrDefault(t => t.Name == parts[0] && type.IsAssignableFrom(t));
             if (typeArg == null)
             {
                 // 오브젝트 이름: 그 이름의 활성 오브젝트가 가진 것 (분류 단추의 Image 등)

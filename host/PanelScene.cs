@@ -22,6 +22,17 @@ public static partial class GameHost
                 // 타이틀로, 포기 버튼의 글자는 그 버튼 아래에
                 option.textTitleMenu.transform.SetParent(option.goTitle.transform);
                 option.textRetireMenu.transform.SetParent(option.goRetire.transform);
+                OnClick(option.goTitle, option, "GotoMain");
+                OnClick(option.goRetire, option, "OnRetire");
+                OnClick(option.goQuit, option, "OnQuit");
+                OnClick(option.goTutorial, option, "CloseTutorial");
+                break;
+            case "PopupMsg":
+                PopupMsg msg = go.GetComponent<PopupMsg>();
+                OnClick(msg.goConfirm, msg, "ClickYes");
+                OnClick(msg.goYes, msg, "ClickYes");
+                OnClick(msg.goNo, msg, "ClickNo");
+                OnClick(msg.goClose, msg, "Close");
                 break;
             case "PopupDic":
                 // 도감 목록 풀의 첫 항목: 종류별 테두리 5개, 등급 별 5개

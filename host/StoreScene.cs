@@ -33,6 +33,27 @@ public static partial class GameHost
                 Under(store.goPackDetail, store.rtPackDetailTitle, store.textDetailTitle, store.textDetailCate1, store.textDetailCate2, store.textDetailCate3);
                 Under(store.goUnlockCardSelect, store.textSelectCardTitle, store.btnUnlockCardSelect, store.textUnlockCard);
                 Under(store.goBuyConfirmPanel, store.textBuyConfirmTitle, store.textBuyCancel, store.textBuyConfirm, store.srBuyConfirm);
+
+                // 단추마다 그것이 부르는 처리기; 금단의 상점 분류는 goForbidden 안에
+                Under(store.goForbidden, store.listCategoryImg[1]);
+                OnClick(store.listCategoryImg[0], store, "SelectCategoryMaseog");
+                OnClick(store.listCategoryImg[1], store, "SelectCategoryForbidden");
+                OnClick(store.listDetailCateImg[0], store, "SelectCategoryAbility");
+                OnClick(store.listDetailCateImg[1], store, "SelectCategoryFunction");
+                OnClick(store.listDetailCateImg[2], store, "SelectCategoryPack");
+                OnClick(store.listDetailCateImg[3], store, "SelectCategoryUnlock");
+                OnClick(store.goPackDetail, store, "OnDetailClose");
+                OnClick(store.btnBuy, store, "ItemBuy");
+                OnClick(store.btnUnlockCardSelect, store, "SaveUnlockCard");
+                OnClick(store.textBuyConfirm, store, "RealBuy");
+                OnClick(store.textBuyCancel, store, "CloseBuyConfirm");
+                // 열려 있는 동안 상점의 나머지를 덮는 패널
+                Covers(store.goPackDetail, store.goUnlockCardSelect, store.goBuyConfirmPanel);
+                break;
+            case "PopupCloudData":
+                PopupCloudData cloud = go.GetComponent<PopupCloudData>();
+                OnClick(cloud.btnCloudSave, cloud, "CloudSave");
+                OnClick(cloud.btnCloudLoad, cloud, "CloudLoad");
                 break;
         }
     }

@@ -73,6 +73,53 @@ public static partial class GameHost
         Under(page.goChallengeBattlePreview, page.textChallengeBattlePreviewTitle, page.textSelectChallengeBattleName, page.imgSelectChallengeBattleDiff,
             page.imgSelectChallengeBattleThumb, page.textChallengeBattlePreviewMWLv, page.imgChallengeBattlePreviewMWIcon, page.textChallengeBattlePreviewStatDiff,
             page.textChallengeBattlePreviewStatDesc);
+        // 튜토리얼 창: 그 글과 뒤/다음 단추는 창 안에, 창은 꺼진 채로
+        TutorialControl tutorial = page.Tutorial;
+        Under(tutorial.goTutorial, tutorial.textTitle, tutorial.TextTutorial);
+        Buttons(tutorial.goTutorial, tutorial, (tutorial.goTutoBackButton, "OnClickTutorialBackButton"), (tutorial.goTutoNextButton, "OnClickTutorialNextButton"));
+        OnClick(tutorial.goTutorial, tutorial, "CloseTutorial");
+        tutorial.goTutorial.SetActive(false);
+
+        // 단추마다 그것이 부르는 처리기 (코드가 끄거나 못 누르게 하는 단추, 꺼지는 패널 안의 단추)
+        OnClick(page.textNewGame, page, "OnNext");
+        OnClick(page.goGameStart, page, "OnNext");
+        OnClick(page.textContinue, page, "OnContinuingGame");
+        OnClick(page.textRetire, page, "OnRetire");
+        OnClick(page.textQuit, page, "OnQuit");
+        OnClick(page.textDictionary, page, "OnDictionary");
+        OnClick(page.textOption, page, "OnOption");
+        OnClick(page.textRebirthStore, page, "OnShowDavilShop");
+        OnClick(page.textCloud, page, "OnShowCloudData");
+        OnClick(page.textLeader, page, "OnShowLeaderboard");
+        OnClick(page.textAhieve, page, "OnShowAchievement");
+        OnClick(page.textRestorePurchase, page, "OnRestorePurchase");
+        OnClick(page.LanguageButton, page, "OnclickLanuageButton");
+        for (int i = 0; i < page.ImagelanguageList.Length; i++)
+        {
+            OnClick(page.ImagelanguageList[i], page, "OnLanguage", i.ToString());
+        }
+        OnClick(page.goNext, page, "OnNext");
+        OnClick(page.goBack, page, "OnBack");
+        OnClick(page.goDiffSelectLeft, page, "ChangeDiff", "-1");
+        OnClick(page.btnDiffSelectRight, page, "ChangeDiff", "1");
+        OnClick(page.goDiffSelectLock, page, "WarnDiffLock");
+        OnClick(page.goMWSkinChangeLeft, page, "SelectSkin", "-1");
+        OnClick(page.goMWSkinChangeRight, page, "SelectSkin", "1");
+        OnClick(page.btnSkinSale, page, "OnBuySkin");
+        OnClick(page.btnAddBanDetail, page, "AddBanMonster");
+        OnClick(page.textCloseBanDetail, page, "OnUnSelectBanItem");
+        OnClick(page.imgNormalBattleFrame, page, "SelectNormalBattle");
+        OnClick(page.imgChallengeBattleFrame, page, "SelectChallengeBattle");
+        OnClick(page.goSelectBattleMode, page, "SelectUnknownBattle");
+        OnClick(page.goNextChallenge, page, "NextChallenge");
+        OnClick(page.goBackChallenge, page, "BackChallenge");
+        OnClick(page.textShowChallengeBtn, page, "ViewChallengeBattle");
+        OnClick(page.imgBattlePreviewMWIcon, page, "OnEditMW");
+        OnClick(page.imgChallengeBattlePreviewMWIcon, page, "OnEditMW");
+        OnClick(page.imgBattlePreviewDiffIcon, page, "OnEditDifficult");
+        OnClick(page.imgSelectChallengeBattleThumb, page, "OnEditChallenge");
+        OnClick(page.imgSelectChallengeBattleDiff, page, "ViewChallengeDifficult");
+
         // 씬에서 꺼진 채 놓인 패널
         foreach (GameObject goPanel in new[] { page.goCharSelect, page.goDiffSelect, page.goMonSucc, page.goRoomSucc, page.goSucc, page.goSave, page.goMonsterBan,
             page.goBanDetail, page.goBanCnt, page.goNext, page.goBack, page.goBattlePreview, page.goGameStart, page.goSelectBattleMode, page.goBattleModeList,
@@ -94,11 +141,27 @@ public static partial class GameHost
                 PopupDifficult diff = go.GetComponent<PopupDifficult>();
                 diff.textDiffDescLeft = Children<Text>(go, "DiffDescLeft", 10);
                 diff.textDiffDescRight = Children<Text>(go, "DiffDescRight", 10);
+                OnClick(diff.goHeroUpgrade, diff, "OnClickHeroUpgrade");
+                break;
+            case "PopupChallengeBattle":
+                PopupChallengeBattle challenge = go.GetComponent<PopupChallengeBattle>();
+                OnClick(challenge.btnEasy, challenge, "SelectEasy");
+                OnClick(challenge.btnNormal, challenge, "SelectNormal");
+                OnClick(challenge.btnHard, challenge, "SelectHard");
+                OnClick(challenge.goSelect, challenge, "SelectChallenge");
+                OnClick(challenge.goHeroUpgrade, challenge, "OnClickHeroUpgrade");
                 break;
             case "PopupGameOver":
                 PopupGameOver over = go.GetComponent<PopupGameOver>();
                 over.listItem = Children<ScrollItemGameOver>(over.goBattleInfo, "Item", 1).ToList();
                 over.listMaseog = Children<ScrollItemMaseog>(over.srMaseog.gameObject, "Maseog", 1).ToList();
+                // 마왕과 환생 패널의 글과 그림, 뒤로 단추의 글 (첫 화면에는 꺼져 있다)
+                Under(over.goMWInfo, over.txtName, over.imgMW, over.aniMW, over.textMWExp, over.imgMWExp, over.textMWRebirthDesc,
+                    over.txtUserRebirthTitle, over.textPlayerRebirthExp, over.imgPlayerRebirthExp, over.srMaseog, over.itemTotalMaseog);
+                Under(over.btnReirth, over.txtBtn);
+                Under(over.goBack, over.textBack);
+                OnClick(over.btnReirth, over, "GoToTitle");
+                OnClick(over.goBack, over, "OnBack");
                 break;
         }
     }

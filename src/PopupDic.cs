@@ -40,7 +40,7 @@ public class PopupDic : UIPage
     protected override void Start()
     {
         base.Start();
-        OnSelectKind(eDicKind);
+        OnSelectKind((int)eDicKind);
     }
 
     protected override void Update()
@@ -52,9 +52,10 @@ public class PopupDic : UIPage
         }
     }
 
-    // 탭 버튼
-    public void OnSelectKind(DicKinds eKind)
+    // 탭 버튼 (탭마다 DicKinds 의 번호를 넘긴다)
+    public void OnSelectKind(int nKind)
     {
+        DicKinds eKind = (DicKinds)nKind;
         eDicKind = eKind;
         textName.text = string.Empty;
         textDesc.text = string.Empty;

@@ -18,7 +18,7 @@ public class ActionTests
 
     static void DungeonCard(CardCmd eCmd)
     {
-        Play.Do("call pageDefence.LoadActionCard eDungeon", "wait 2");
+        Play.DayCard(TaskKey.eDungeon, 2f);
         Under<ActionCard>("glgCardSelect").First(c => c.eCardCmd == eCmd).OnClick();
         Play.Do("wait 1");
     }
@@ -44,7 +44,7 @@ public class ActionTests
     {
         Play.NewGame();
         GC.nGold = 100;
-        Play.Do("call pageDefence.LoadActionCard eDealer", "wait 3");
+        Play.DayCard(TaskKey.eDealer);
         List<ScrollItemActionStore> listStore = EngineLoop.AllObjects().Where(go => go.activeInHierarchy)
             .Select(go => go.GetComponent<ScrollItemActionStore>()).Where(c => c != null).ToList();
         ScrollItemActionStore egg = listStore.First(c => c.data.eKey == ActionStoreKey.eEgg);
@@ -75,7 +75,7 @@ public class ActionTests
         Play.NewGame();
         GC.nGold = 0;
         GC.current.eLastActionEventKey = EventKey.eAmber;
-        Play.Do("call pageDefence.LoadActionCard eEvent", "wait 3");
+        Play.DayCard(TaskKey.eEvent);
         Assert.Contains("EVENT_eAmber", GameHost.Screen());
         Assert.Contains(EventKey.eAmber, GC.current.listEvent);
 
@@ -94,7 +94,7 @@ public class ActionTests
     public void TreasureGivesThePickedRelicShownInRelicView()
     {
         Play.NewGame();
-        Play.Do("call pageDefence.LoadActionCard eTreasure", "wait 2");
+        Play.DayCard(TaskKey.eTreasure, 2f);
         List<ScrollItemCard> listCard = Under<ScrollItemCard>("glgCardSelect");
         Assert.Equal(3, listCard.Count);
         RelicKey eRelic = listCard[0].eRelicKey;
@@ -106,6 +106,7 @@ public class ActionTests
         Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
         Play.Do("call pageDefence.OnClickRelicInvenMenu", "wait 1");
         Assert.Contains("[popupRelicInven]", GameHost.Screen());
+        Assert.Equal(new[] { eRelic.ToString() }, popupRelicInven.single.listRelicItem.Where(r => r.gameObject.activeSelf).Select(r => r.imgRelic.sprite.name));
     }
 
     [Fact]
@@ -193,7 +194,7 @@ public class ActionTests
         PlayerAreaData area = GC.current.dictAreaBlueprint.Values.First(a => a.eRoomID != RoomKey.eNone && a.eRoomID != RoomKey.eDarkRoad
             && BData.GetRoom(a.eRoomID).eRoomType != RoomType.eShrine);
 
-        Play.Do("call pageDefence.SelectRoomUpgrade " + area.uID);
+        Play.TapArea(area.uID);
         Assert.True(pageDefence.obj.goRoomUpgradeConfirm.activeSelf);
         Play.Do("call pageDefence.StartRoomUpgrade", "wait 4");
         Assert.True(GC.GetPlayerAreaData(area.uID).bRoomUpgrade);
@@ -207,7 +208,7 @@ public class ActionTests
         mon.listSkill.Add(BData.listLearableSkill[0]);
         int nIdx = mon.listSkill.Count - 1;
         GC.nGold = 10;
-        Play.Do("call pageDefence.LoadActionCard eAstrologer", "wait 2");
+        Play.DayCard(TaskKey.eAstrologer, 2f);
         Cards(CardCmd.eSpAstrologerMon).First(c => c.dataPlayerMonster.uID == mon.uID).OnClick();
         Play.Do("call pageDefence.OnSelectCard", "wait 1");
         Assert.Equal(UIActionType.eUnitSkillChange, GC.eDungeonUIType);
@@ -218,8 +219,7 @@ public class ActionTests
         Assert.Equal(nPrice.ToString(), pageDefence.obj.textChangeUnitSkillPrice.text);
 
         // 금화가 모자라면 바꾸지 못한다
-        Assert.False(pageDefence.obj.goSkillCng.activeSelf);
-        Play.Do("call pageDefence.OnChangeSkill");
+        Assert.Contains("refused: goSkillCng is hidden", GameHost.Command("call pageDefence.OnChangeSkill"));
         Assert.Equal(10, GC.nGold);
 
         GC.nGold = 100;
@@ -234,7 +234,7 @@ public class ActionTests
     public void RoomExchangeIsOfferedOnlyOnceBoughtAndSwapsTwoRooms()
     {
         Play.NewGame();
-        Play.Do("call pageDefence.LoadActionCard eDungeon", "wait 2");
+        Play.DayCard(TaskKey.eDungeon, 2f);
         Assert.DoesNotContain(Under<ActionCard>("glgCardSelect"), c => c.eCardCmd == CardCmd.eRoomExchange);
 
         Play.NewGame();
@@ -246,6 +246,7 @@ public class ActionTests
             && BData.GetRoom(a.eRoomID).eRoomType != RoomType.eShrine).eRoomID;
         GC.current.dictAreaBlueprint.Values.First(a => a.eRoomID == RoomKey.eNone).eRoomID
             = BData.listUnlockRoom.First(r => r.eRoomType != RoomType.eShrine && r.eRoomKey != eFirst).eRoomKey;
+        pageDefence.obj.RefreshDungeon();
         DungeonCard(CardCmd.eRoomExchange);
         Assert.Equal(UIActionType.eRoomExchange, GC.eDungeonUIType);
         List<PlayerAreaData> listRoom = GC.current.dictAreaBlueprint.Values.Where(a => a.eRoomID != RoomKey.eNone && a.eRoomID != RoomKey.eDarkRoad
@@ -253,7 +254,8 @@ public class ActionTests
         Assert.Equal(2, listRoom.Count);
         foreach (PlayerAreaData area in listRoom)
         {
-            Play.Do("call pageDefence.SelectExchangeRoom " + area.uID, "call pageDefence.SaveExchangeRoom");
+            Play.TapArea(area.uID);
+            Play.Do("call pageDefence.SaveExchangeRoom");
         }
         Assert.True(pageDefence.obj.goExchangeRoom.activeSelf);
         Play.Do("call pageDefence.StartExchangeRoom", "wait 4");
@@ -286,7 +288,7 @@ public class ActionTests
     {
         Play.NewGame();
         GC.nGold = 1000;
-        Play.Do("call pageDefence.LoadActionCard eDealer", "wait 3");
+        Play.DayCard(TaskKey.eDealer);
         StoreItem(ActionStoreKey.eEgg).OnClick();
         Play.Do("call pageDefence.BuyStoreItem", "wait 2");
         Assert.Equal(1, GC.GetInt(ValueKey.eStoreBuyEgg));
@@ -304,10 +306,7 @@ public class ActionTests
     static void BuyAtDealer(ActionStoreKey eKey)
     {
         GC.nGold = 1000;
-        // 나무의 상인 칸으로 간다
-        int nX = Enumerable.Range(0, 11).First(x => Enumerable.Range(0, 20).Any(y => GC.current.eTaskTree[x, y] == TaskKey.eDealer));
-        int nY = Enumerable.Range(0, 20).First(y => GC.current.eTaskTree[nX, y] == TaskKey.eDealer);
-        Play.Do("call pageDefence.SelectActionCard eDealer " + nX + " " + nY, "wait 3");
+        Play.DayCard(TaskKey.eDealer);
         StoreItem(eKey).OnClick();
         Play.Do("call pageDefence.BuyStoreItem", "wait 2");
     }
@@ -325,7 +324,7 @@ public class ActionTests
 
         // 재료가 하나뿐이면 합성되지 않는다
         next().OnClick();
-        Play.Do("call pageDefence.OnSelectCard", "wait 1");
+        Assert.Contains("refused", GameHost.Command("call pageDefence.OnSelectCard"));
         Assert.Equal(listBefore, GC.current.dictMonster.Keys.ToList());
 
         next().OnClick();
@@ -382,7 +381,7 @@ public class ActionTests
         List<PlayerAreaData> listMaterial = GC.current.dictAreaBlueprint.Values.Where(a => a.eRoomID == RoomKey.eNone).Take(2).ToList();
         listMaterial[0].eRoomID = RoomKey.eExplode;
         listMaterial[1].eRoomID = RoomKey.eRock;
-        Play.Do("call pageDefence.RefreshDungeon");
+        pageDefence.obj.RefreshDungeon();
         BuyAtDealer(ActionStoreKey.eRoomModi);
         Assert.Equal(UIActionType.eRoomSpecialModiList, GC.eDungeonUIType);
         EngineLoop.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<ScrollItemRoomSpecialModi>())
@@ -392,11 +391,14 @@ public class ActionTests
         Assert.Equal(UIActionType.eRoomSpecialModi, GC.eDungeonUIType);
 
         // 재료를 다 고르지 않으면 만들지 않는다
-        Play.Do("call pageDefence.SelectSpecialModiMaterial " + listMaterial[0].uID, "call pageDefence.StartSpecialModi", "wait 1");
+        Play.TapArea(listMaterial[0].uID);
+        Play.Do("call pageDefence.StartSpecialModi", "wait 1");
         Assert.Equal(1000, GC.nGold);
+        Play.Do("call PopupMsg.ClickYes");
 
         long nPrice = GC.GetStorePrice(ActionStoreKey.eRoomModi);
-        Play.Do("call pageDefence.SelectSpecialModiMaterial " + listMaterial[1].uID, "call pageDefence.StartSpecialModi", "wait 4");
+        Play.TapArea(listMaterial[1].uID);
+        Play.Do("call pageDefence.StartSpecialModi", "wait 4");
         Assert.Equal(1000 - nPrice, GC.nGold);
         Assert.All(listMaterial, a => Assert.Equal(RoomKey.eNone, GC.GetPlayerAreaData(a.uID).eRoomID));
         Assert.Contains(GC.listDungeonSetData, a => a.eRoomID == RoomKey.eSpecialOperation);
@@ -440,7 +442,7 @@ public class ActionTests
         GC.GetPlayerBook(BookKey.eMWImperial1).nTotalReadCnt = BData.GetMaxBookReadCnt(BookKey.eMWImperial1, 0) - 1;
         Assert.DoesNotContain(LevelUpKey.eLVATK2, GC.current.listLevelUp);
         DungeonCard(CardCmd.eReadBook);
-        Play.Do("call PopupBook.OpenDetail eMWImperial1", "call PopupBook.OnRead", "wait 3");
+        Play.Do("call " + Play.Item<ScrollItemBook>(b => b.textName.text == GC.GetBookName(BookKey.eMWImperial1, true)) + ".OnClick", "call PopupBook.OnRead", "wait 3");
 
         Assert.Equal(1, GC.GetBookReadCount(BookKey.eMWImperial1));
         Assert.Contains(LevelUpKey.eLVATK2, GC.current.listLevelUp);
@@ -453,7 +455,7 @@ public class ActionTests
     public void HeroUpgradeCardIsKeptAndShownInItsPopup()
     {
         Play.NewGame();
-        Play.Do("call pageDefence.LoadActionCard eHeroUpgrade", "wait 2");
+        Play.DayCard(TaskKey.eHeroUpgrade, 2f);
         List<ScrollItemHeroUpgrade> listCard = EngineLoop.AllObjects().Where(go => go.activeInHierarchy)
             .Select(go => go.GetComponent<ScrollItemHeroUpgrade>()).Where(c => c != null).ToList();
         Assert.Equal(3, listCard.Count);
@@ -494,10 +496,10 @@ public class ActionTests
         DungeonCard(CardCmd.eRest);
         Assert.Equal(BData.GetStrings("UI0231"), page.textTitle.text);
         Assert.Equal(1, PlayerPrefs.GetInt("TutorialDungeon", 0));
-        Play.Do("call pageDefence.CloseTutorial", "call PopupMsg.ClickYes", "wait 3");
+        Play.Do("call PopupMsg.ClickYes", "call pageDefence.CloseTutorial", "wait 3");
         Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
         Assert.False(page.goTutorial.activeSelf);
-        Play.Do("call pageDefence.LoadActionCard eDungeon", "wait 2");
+        Play.DayCard(TaskKey.eDungeon, 2f);
         Assert.False(page.goTutorial.activeSelf);
     }
 
@@ -505,26 +507,27 @@ public class ActionTests
     public void DungeonAndActionCardMenusShowTheirViewAndRollBackToTheCard()
     {
         Play.NewGame();
-        Play.Do("call pageDefence.CloseTutorial", "call pageDefence.LoadActionCard eDealer", "wait 3");
+        Play.Do("call pageDefence.CloseTutorial");
+        Play.DayCard(TaskKey.eEvent);
         pageDefence page = pageDefence.obj;
 
         Play.Do("call pageDefence.OnClickDungeonMenu", "wait 1");
         Assert.Equal(UIActionType.eNone, GC.eDungeonUIType);
         Assert.Contains(BData.GetStrings("UI0089"), GameHost.Screen());
-        Assert.False(page.goUIDealerStore.activeInHierarchy);
+        Assert.False(page.goUIActionEvent.activeInHierarchy);
         Assert.True(page.topMenuRollbackButton.activeSelf);
         Play.Do("call pageDefence.RollbackUI", "wait 1");
-        Assert.Equal(UIActionType.eActionDealer, GC.eDungeonUIType);
-        Assert.True(page.goUIDealerStore.activeInHierarchy);
+        Assert.Equal(UIActionType.eActionEvent, GC.eDungeonUIType);
+        Assert.True(page.goUIActionEvent.activeInHierarchy);
         Assert.False(page.topMenuRollbackButton.activeSelf);
 
         Play.Do("call pageDefence.OnClickActionCardMenu", "wait 1");
         Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
         Assert.True(page.actionTreeCanvas.gameObject.activeInHierarchy);
-        Assert.False(page.goUIDealerStore.activeInHierarchy);
+        Assert.False(page.goUIActionEvent.activeInHierarchy);
         // 같은 단추를 다시 누르면 돌아간다
         Play.Do("call pageDefence.OnClickActionCardMenu", "wait 1");
-        Assert.Equal(UIActionType.eActionDealer, GC.eDungeonUIType);
-        Assert.True(page.goUIDealerStore.activeInHierarchy);
+        Assert.Equal(UIActionType.eActionEvent, GC.eDungeonUIType);
+        Assert.True(page.goUIActionEvent.activeInHierarchy);
     }
 }

@@ -31,7 +31,7 @@ public class BattleTests
     static void EnterBattle()
     {
         Play.NewGame();
-        Play.Do("call pageDefence.LoadActionCard eGeneralBattle", "wait 8");
+        Play.DayCard(TaskKey.eGeneralBattle, 8f);
     }
 
     static void WaitBattleOver()
@@ -94,7 +94,13 @@ public class BattleTests
     [Fact]
     public void PowerSpendsManaAndIsRefusedWithout()
     {
-        EnterBattle();
+        // 둘째 용사가 막 나온 때: 마왕에게 가장 가까운 용사는 먼저 들어와 싸우는 용사다
+        Play.NewGame();
+        Play.DayCard(TaskKey.eGeneralBattle, 1f);
+        for (int i = 0; i < 200 && Heroes().Length < 2; i++)
+        {
+            Play.Do("wait 0.05");
+        }
         PowerElt power = pageDefence.obj.listPower[0];
         int nCost = GC.GetPowerCost(power.eID);
         Assert.True(nCost > 0);
@@ -103,12 +109,14 @@ public class BattleTests
         power.OnClick();
         Assert.Equal(nCost - 1, GC.fMana, 2);
 
+        float fHeroHP = Heroes().Sum(u => u.fCurrentHP);
         GC.fMana = nCost;
         power.OnClick();
         Assert.True(GC.fMana < 1f); // spent; each hit of the demon lord gives back 0.1
+        Assert.True(Heroes().Sum(u => u.fCurrentHP) < fHeroHP);
 
-        // auto-cast and x3 speed stay off without their store items
-        Play.Do("call pageDefence.toggledAutoAtk");
+        // auto-cast and x3 speed stay off without their store items: the auto-cast switch is hidden
+        Assert.Contains("refused: goAutoAtkElt is hidden", GameHost.Command("call pageDefence.toggledAutoAtk"));
         Assert.False(pageDefence.obj.bMWAutoAtk);
         float[] arySpeed = Enumerable.Range(0, 5).Select(i => { Play.Do("call pageDefence.ChageAttach"); return Time.timeScale; }).ToArray();
         Assert.Contains(2f, arySpeed);
@@ -129,8 +137,24 @@ public class BattleTests
         Assert.True(GC.nUserRebirthExp > nRebirthExp);
         Assert.Equal(0, GC.nClearDiff);
 
-        Play.Do("call PopupGameOver.GoToTitle", "wait 2", "call PopupGameOver.GoToTitle", "call PopupGameOver.GoToTitle", "wait 5");
+        Play.Do("call PopupGameOver.GoToTitle", "wait 5", "call PopupGameOver.GoToTitle", "wait 5");
         Assert.Equal("1_Title", EngineLoop.strCurrentScene);
+    }
+
+    [Fact]
+    public void GameOverThatRaisesTheDemonLordsLevelCongratulates()
+    {
+        Play.NewGame();
+        GC.AddLong(ValueKey.eNormalHeroKill, 100000);
+        GC.HealMawangByNumber(-GC.current.fMWHP);
+        Play.Do("wait 1");
+        Assert.DoesNotContain("txtName:", GameHost.Screen());
+        Assert.DoesNotContain("textBack:", GameHost.Screen());
+
+        Play.Do("call PopupGameOver.GoToTitle", "wait 3");
+
+        Assert.Contains("[popupCongratulation]", GameHost.Screen());
+        Assert.Contains("textMsg: " + BData.GetStrings("UI0212"), GameHost.Screen());
     }
 
     [Fact]
@@ -142,7 +166,8 @@ public class BattleTests
         // 새 판은 상한이 없다 (GC.Rebirth가 표시를 켠다): 표시가 없는 판만 int 최대로 자른다
         GC.SetBool(ValueKey.eScoreUnlimitFromIntMaximum, false);
 
-        Play.Do("call pageDefence.GameOver", "wait 1");
+        GC.HealMawangByNumber(-GC.current.fMWHP);
+        Play.Do("wait 1");
         Assert.Equal(int.MaxValue.ToString(), PopupGameOver.single.txtTotalPt.text);
         Assert.Equal(GC.nDifficult + 1, GC.nClearDiff);
     }

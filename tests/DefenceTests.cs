@@ -18,20 +18,8 @@ public class DefenceTests
         Play.Do("call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 4");
         if (eFirstDay != TaskKey.eNone)
         {
-            SetTreeRow(GC.nNowTaskTreeY + 1, eFirstDay);
+            Play.TreeRow(eFirstDay);
         }
-    }
-
-    static void SetTreeRow(int nY, TaskKey eKey)
-    {
-        for (int x = 0; x < GC.current.eTaskTree.GetLength(0); x++)
-        {
-            if (GC.current.eTaskTree[x, nY] != TaskKey.eUnDeploy)
-            {
-                GC.current.eTaskTree[x, nY] = eKey;
-            }
-        }
-        Play.Do("call ActionTreeCanvas.InitActionTree");
     }
 
     /// <summary>
@@ -50,13 +38,6 @@ public class DefenceTests
         GC.bLoadDefence = false;
         UIMgr.ChangeScene("2_Defence", 1f, 2f, Color.black);
         Play.Do("wait 4");
-    }
-
-    // The tap on the area of that slot (its OnMouseUpAsButton)
-    static string TapArea(long uID)
-    {
-        List<Area> list = EngineLoop.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<Area>()).Where(a => a != null).ToList();
-        return Play.Do("call Area#" + (list.FindIndex(a => a.uAreaUID == uID) + 1) + ".OnMouseUpAsButton");
     }
 
     static long EmptySlot()
@@ -121,12 +102,12 @@ public class DefenceTests
         Play.Do("call PopupSuccessionMsg.OnClick", "wait 1");
         Assert.Equal(UIActionType.eDungeonSet, GC.eDungeonUIType);
         long uSlot = EmptySlot();
-        TapArea(uSlot);
-        Play.Do("call pageDefence.OnDungeonRoomSet", "wait 1");
+        Play.TapArea(uSlot);
+        Play.Do("call pageDefence.OnDungeonRoomSet", "wait 2");
 
         Assert.Equal(RoomKey.eArena, GC.GetPlayerAreaData(uSlot).eRoomID);
         Assert.Equal(UIActionType.eMonsterSet, GC.eDungeonUIType);
-        TapArea(uSlot);
+        Play.TapArea(uSlot);
         Assert.Equal(uSlot, GC.GetPlayerMonster(uCarried).uBattleArea);
     }
 
@@ -159,7 +140,7 @@ public class DefenceTests
     public void TreeOffersOnlyTheCardsNextToThePoint()
     {
         NewRun(eFirstDay: TaskKey.eDungeon);
-        Play.Do("call ActionCard.OnClick", "wait 3", "call pageDefence.NextScene", "wait 3");
+        Play.Do("call ActionCard.OnClick", "wait 3", "call ActionCard.OnClick", "call PopupMsg.ClickYes", "wait 3");
 
         int nX = GC.nNowTaskTreeX;
         int nDeployed = Enumerable.Range(0, GC.current.eTaskTree.GetLength(0)).Count(x => GC.current.eTaskTree[x, 1] != TaskKey.eUnDeploy);
@@ -175,19 +156,19 @@ public class DefenceTests
         GC.listDungeonSetData.Add(GC.GetNewPlayerRoom(RoomKey.eHole));
         GC.listDungeonSetData.Add(GC.GetNewPlayerRoom(RoomKey.eBattle));
         GC.listDungeonSetData.Add(GC.GetNewPlayerRoom(RoomKey.eArena));
-        Play.Do("call pageDefence.SettingUI eDungeonSet");
+        pageDefence.obj.SettingUI(UIActionType.eDungeonSet);
 
         long uSlot = EmptySlot();
-        TapArea(uSlot);
-        Play.Do("call pageDefence.OnDungeonRoomSet", "wait 1");
+        Play.TapArea(uSlot);
+        Play.Do("call pageDefence.OnDungeonRoomSet", "wait 2");
         Assert.Equal(RoomKey.eHole, GC.GetPlayerAreaData(uSlot).eRoomID);
         Assert.Contains("Room" + uSlot + ": eHole", GameHost.Screen());
 
         // 이미 방이 있는 칸: 강화
         long uBattle = RoomSlot(RoomKey.eBattle);
         long nExp = GC.GetPlayerAreaData(uBattle).nNewExp;
-        TapArea(uBattle);
-        Play.Do("call pageDefence.OnDungeonRoomUpg", "wait 1");
+        Play.TapArea(uBattle);
+        Play.Do("call pageDefence.OnDungeonRoomUpg", "wait 2");
         Assert.True(GC.GetPlayerAreaData(uBattle).nNewExp > nExp || GC.GetPlayerAreaData(uBattle).nLevel > 0);
 
         // 건너뛰기: 묻고, 예 -> 남은 방 없이 다음으로
@@ -208,14 +189,14 @@ public class DefenceTests
         }
         pageDefence.obj.RefreshDungeon();
         GC.listDungeonSetData.Add(GC.GetNewPlayerRoom(RoomKey.eArena));
-        Play.Do("call pageDefence.SettingUI eDungeonSet");
+        pageDefence.obj.SettingUI(UIActionType.eDungeonSet);
 
         foreach (long uID in GC.current.dictAreaBlueprint.Keys.ToList())
         {
-            TapArea(uID);
+            Play.TapArea(uID);
             Assert.False(pageDefence.obj.btnDungeonSet.gameObject.activeSelf);
         }
-        TapArea(RoomSlot(RoomKey.eHole));
+        Play.TapArea(RoomSlot(RoomKey.eHole));
         Assert.True(pageDefence.obj.btnDungeonChn.gameObject.activeSelf);
     }
 
@@ -224,10 +205,10 @@ public class DefenceTests
     {
         NewRun();
         GC.listDungeonSetData.Add(GC.GetNewPlayerRoom(RoomKey.eArena));
-        Play.Do("call pageDefence.SettingUI eDungeonSet");
+        pageDefence.obj.SettingUI(UIActionType.eDungeonSet);
         long uSlot = EmptySlot();
-        TapArea(uSlot);
-        Play.Do("call pageDefence.OnDungeonRoomSet", "wait 1");
+        Play.TapArea(uSlot);
+        Play.Do("call pageDefence.OnDungeonRoomSet", "wait 2");
         Assert.Equal(UIActionType.eMonsterSet, GC.eDungeonUIType);
         int nFree = GC.current.dictMonster.Values.Count(m => m.uBattleArea == 0);
         Assert.True(nFree > 0);
@@ -236,7 +217,7 @@ public class DefenceTests
         Assert.Contains("[PopupMsg]", GameHost.Screen());
         Play.Do("call PopupMsg.ClickNo");
 
-        TapArea(uSlot);
+        Play.TapArea(uSlot);
         Assert.Equal(nFree - 1, GC.current.dictMonster.Values.Count(m => m.uBattleArea == 0));
         Play.Do("call pageDefence.PlayerMonsterReBatch");
         Assert.All(GC.current.dictMonster.Values, m => Assert.Equal(0, m.uBattleArea));
@@ -254,32 +235,38 @@ public class DefenceTests
         NewRun();
         // 유물
         GC.listCardSelector.Add("eRelic,3");
-        Play.Do("call pageDefence.SettingUI eCardSelector", "wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 3");
+        pageDefence.obj.SettingUI(UIActionType.eCardSelector);
+        Play.Do("wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 3");
         Assert.Single(GC.current.dictRelic);
         // 희귀 유물
         GC.listCardSelector.Add("eRareRelic,3");
-        Play.Do("call pageDefence.SettingUI eCardSelector", "wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 3");
+        pageDefence.obj.SettingUI(UIActionType.eCardSelector);
+        Play.Do("wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 3");
         Assert.Equal(2, GC.current.dictRelic.Count);
         // 배양: 괴물 하나, 그리고 배치로
         int nMonster = GC.current.dictMonster.Count;
         GC.listCardSelector.Add("eCulture,3");
-        Play.Do("call pageDefence.SettingUI eCardSelector", "wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 1");
+        pageDefence.obj.SettingUI(UIActionType.eCardSelector);
+        Play.Do("wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 1");
         Assert.Equal(nMonster + 1, GC.current.dictMonster.Count);
         Assert.Equal(UIActionType.eMonsterSet, GC.eDungeonUIType);
         // 방: 건설 목록으로
         GC.listCardSelector.Add("eRoom,3");
-        Play.Do("call pageDefence.SettingUI eCardSelector", "wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 1");
+        pageDefence.obj.SettingUI(UIActionType.eCardSelector);
+        Play.Do("wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 1");
         Assert.Single(GC.listDungeonSetData);
         Assert.Equal(UIActionType.eDungeonSet, GC.eDungeonUIType);
-        Play.Do("call pageDefence.RealSkipBuild", "wait 3");
+        Play.Do("call pageDefence.SkipBuild", "call PopupMsg.ClickYes", "wait 3");
         // 장비: 비교 목록에서 마왕에게
         GC.listCardSelector.Add("eEquipment,3");
-        Play.Do("call pageDefence.SettingUI eCardSelector", "wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 1",
+        pageDefence.obj.SettingUI(UIActionType.eCardSelector);
+        Play.Do("wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 1",
             "call ScrollItemCard#2.OnClick", "call pageDefence.OnSelectCard", "wait 3");
         Assert.Single(GC.current.dataMW.listEquipment);
         // 알 -> 배양
         GC.listCardSelector.Add("eEgg,3");
-        Play.Do("call pageDefence.SettingUI eCardSelector", "wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 1");
+        pageDefence.obj.SettingUI(UIActionType.eCardSelector);
+        Play.Do("wait 1", "call ScrollItemCard.OnClick", "call pageDefence.OnSelectCard", "wait 1");
         Assert.Equal(CardCmd.eCulture, pageDefence.obj.eCardSelectCmd);
         // 건너뛰기는 묻는다
         Play.Do("call pageDefence.SkipCardSelect");
@@ -304,17 +291,17 @@ public class DefenceTests
         Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
 
         // 2일: 던전 카드 -> 방 하나를 받아 짓고 괴물을 배치
-        SetTreeRow(GC.nNowTaskTreeY + 1, TaskKey.eDungeon);
+        Play.TreeRow(TaskKey.eDungeon);
         Play.Do("call ActionCard.OnClick", "wait 3");
         GC.listDungeonSetData.Add(GC.GetNewPlayerRoom(RoomKey.eArena));
-        Play.Do("call pageDefence.SettingUI eDungeonSet");
+        pageDefence.obj.SettingUI(UIActionType.eDungeonSet);
         long uSlot = EmptySlot();
-        TapArea(uSlot);
-        Play.Do("call pageDefence.OnDungeonRoomSet", "wait 1", "call pageDefence.AutoMonsterBatch", "call pageDefence.SaveMonsterBatch", "wait 3");
+        Play.TapArea(uSlot);
+        Play.Do("call pageDefence.OnDungeonRoomSet", "wait 2", "call pageDefence.AutoMonsterBatch", "call pageDefence.SaveMonsterBatch", "wait 3");
         Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
 
         // 3일
-        SetTreeRow(GC.nNowTaskTreeY + 1, TaskKey.eDungeon);
+        Play.TreeRow(TaskKey.eDungeon);
         Play.Do("call ActionCard.OnClick", "wait 3");
 
         string strScreen = GameHost.Screen();

@@ -58,13 +58,13 @@ public class PanelTests
     }
 
     /// <summary>
-    /// A new run from the title: the first demon lord, the first difficulty, new game.
+    /// A new run from the title: new game, the first demon lord, the first difficulty, start.
     /// </summary>
     static void NewRun()
     {
         Play.ToTitle();
-        Play.Do("call pageTitle.OnCharSelect", "wait 1", "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 1",
-            "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNewGame", "wait 4");
+        Play.Do("call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 1",
+            "call pageTitle.OnNext", "wait 1", "call pageTitle.OnNext", "wait 4");
         Assert.Contains("[pageDefence]", GameHost.Screen());
     }
 
@@ -89,8 +89,9 @@ public class PanelTests
     public void DictionaryShowsMetMonsterAndRelicAndHidesUnmet()
     {
         NewRun();
-        Play.Do("call pageDefence.GetRelic eApple", "call pageDefence.SaveData", "wait 3",
-            "call pageDefence.OnClickOptionMenu", "wait 0.5", "call pageOption.GotoMain");
+        pageDefence.obj.GetRelic(RelicKey.eApple);
+        pageDefence.obj.SaveData();
+        Play.Do("wait 3", "call pageDefence.OnClickOptionMenu", "wait 0.5", "call pageOption.GotoMain");
         Assert.Contains("textMsg: Return to the title?", GameHost.Screen());
         Play.Do("call PopupMsg.ClickYes", "wait 4", "call pageTitle.OnDictionary", "wait 0.5");
 
@@ -101,7 +102,7 @@ public class PanelTests
         dic.listDicItem.First(i => i.gameObject.activeSelf && i.unitData.sID == 102).OnClick();
         Assert.Contains("textName: Slime", GameHost.Screen());
 
-        Play.Do("call PopupDic.OnSelectKind eRelic");
+        Play.Do("call PopupDic.OnSelectKind " + (int)DicKinds.eRelic);
         dic.listDicItem.First(i => i.gameObject.activeSelf && i.relicData.eKey == RelicKey.eApple).OnClick();
         Assert.Contains("textName: Apple", GameHost.Screen());
         Assert.Contains("textDesc: The demon lord's HP rises by 5.", GameHost.Screen());

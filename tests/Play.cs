@@ -1,10 +1,12 @@
 // Starts the game through the host's own setup, as a new start of the program, and types commands.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 using System.IO;
 using System.Linq;
 using CALMENO;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -33,7 +35,9 @@ static class Play
 
     public static string Do(params string[] commands)
     {
-        return string.Join("\n", commands.Select(GameHost.Command).Where(s => s.Length > 0));
+        string strOut = string.Join("\n", commands.Select(GameHost.Command).Where(s => s.Length > 0));
+        Assert.DoesNotContain("refused", strOut);
+        return strOut;
     }
 
     /// <summary>
@@ -55,16 +59,65 @@ static class Play
     }
 
     /// <summary>
+    /// "TYPE#N" of the first active T that fits: the item a click passes or lands on.
+    /// </summary>
+    public static string Item<T>(Func<T, bool> fits) where T : Component
+    {
+        List<T> list = EngineLoop.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>()).Where(c => c != null).ToList();
+        return typeof(T).Name + "#" + (list.FindIndex(c => fits(c)) + 1);
+    }
+
+    /// <summary>
+    /// A tap on the area of that slot (its OnMouseUpAsButton).
+    /// </summary>
+    public static string TapArea(long uID)
+    {
+        return Do("call " + Item<Area>(a => a.uAreaUID == uID) + ".OnMouseUpAsButton");
+    }
+
+    /// <summary>
+    /// Puts eKey on every deployed square of the tree's next row and deals the tree again (the day's cards).
+    /// </summary>
+    public static void TreeRow(TaskKey eKey)
+    {
+        for (int x = 0; x < GC.current.eTaskTree.GetLength(0); x++)
+        {
+            if (GC.current.eTaskTree[x, GC.nNowTaskTreeY + 1] != TaskKey.eUnDeploy)
+            {
+                GC.current.eTaskTree[x, GC.nNowTaskTreeY + 1] = eKey;
+            }
+        }
+        pageDefence.obj.actionTreeCanvas.InitActionTree();
+    }
+
+    /// <summary>
+    /// The day's card eKey: dealt on the next row and clicked.
+    /// </summary>
+    public static void DayCard(TaskKey eKey, float fWait = 3f)
+    {
+        TreeRow(eKey);
+        Do("call ActionCard.OnClick", "wait " + fWait);
+    }
+
+    /// <summary>
     /// Runs the commands and returns the log lines they printed.
     /// </summary>
     public static string Log(params string[] commands)
+    {
+        return Log(() => Do(commands));
+    }
+
+    /// <summary>
+    /// Runs the action and returns the log lines it printed.
+    /// </summary>
+    public static string Log(Action action)
     {
         StringWriter sw = new StringWriter();
         TextWriter old = Console.Error;
         Console.SetError(sw);
         try
         {
-            Do(commands);
+            action();
         }
         finally
         {

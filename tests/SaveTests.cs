@@ -12,7 +12,8 @@ public class SaveTests
     {
         Play.ToTitle();
         GC.current.listLogRoom.Add(RoomKey.eBattle);
-        Play.Do("call SaveManager.PlayerDataSave", "call pageTitle.OnLanguage 1", "wait 3");
+        SaveManager.PlayerDataSave();
+        Play.Do("call pageTitle.OnclickLanuageButton", "call pageTitle.OnLanguage 1", "wait 3");
 
         Play.ToTitle(Play.strSaveDir);
 
@@ -27,12 +28,12 @@ public class SaveTests
         // 마석이 50000을 넘는 저장: 다음 시작의 CheckVIP가 표시를 세운다
         Play.ToTitle();
         GC.nUserRebirthLv = 6000;
-        Play.Do("call SaveManager.PlayerDataSave");
+        SaveManager.PlayerDataSave();
 
         Play.ToTitle(Play.strSaveDir);
         Assert.True(GC.isVIP);
         GC.current.listLogRoom.Add(RoomKey.eBattle);
-        Play.Do("call SaveManager.PlayerDataSave");
+        SaveManager.PlayerDataSave();
 
         Play.ToTitle(Play.strSaveDir);
         Assert.DoesNotContain(RoomKey.eBattle, GC.current.listLogRoom);
@@ -49,7 +50,7 @@ public class SaveTests
         Play.Do("call PopupCloudData.CloudSave");
         Assert.Contains("textCloudData: " + BData.GetStrings("UI0123") + " : 1", GameHost.Screen());
         GC.current.listLogRoom.Clear();
-        Play.Do("call SaveManager.PlayerDataSave");
+        SaveManager.PlayerDataSave();
 
         Play.ToTitle(Play.strSaveDir);
         Assert.Empty(GC.current.listLogRoom);
@@ -99,14 +100,15 @@ public class SaveTests
         GC.CompleteQuest(QuestType.eSurvivalDays);
         Assert.True(PlayGamesClient.dictProgress.ContainsKey(GPGSIds.achievement_survive_20_days_in_any_difficulty));
 
-        Play.Do("call GPGSMgr.ReportLeaderBoard eMWTest eNone 0 1234");
+        GPGSMgr.single.ReportLeaderBoard(MawangKey.eMWTest, ChallengeBattleKey.eNone, 0, 1234);
         Assert.Equal(1234, PlayGamesClient.dictScore[GPGSIds.leaderboard_lilith]);
 
         Assert.Contains(GPGSIds.leaderboard_lilith + " 1234", Play.Log("call pageTitle.OnShowLeaderboard"));
         Assert.Contains(GPGSIds.achievement_survive_20_days_in_any_difficulty, Play.Log("call pageTitle.OnShowAchievement"));
 
         // 새 게임: 그 마왕의 업적
-        Play.Do("call pageTitle.OnNext", "call pageTitle.SelectMW eMWTest", "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle",
+        Play.Do("call pageTitle.OnNext");
+        Play.Do("call pageTitle.SelectMW " + Play.Item<ScrollItemMawang>(m => m.eKey == MawangKey.eMWTest), "call pageTitle.OnNext", "call pageTitle.SelectNormalBattle",
             "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "wait 4");
         Assert.True(PlayGamesClient.dictProgress.ContainsKey(GPGSIds.achievement_lilith));
     }

@@ -48,7 +48,7 @@ public class SlipTests
         Play.NewGame();
         GC.SetLong(ValueKey.eGetMonEquipment, 3);
 
-        Play.Do("call pageDefence.GameOver", "wait 1");
+        Play.Do("call pageDefence.OnClickOptionMenu", "wait 0.5", "call pageOption.OnRetire", "call PopupMsg.ClickYes", "wait 1");
 
         Assert.Contains(BData.GetStrings("UI0168"), GameHost.Screen());
     }

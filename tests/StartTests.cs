@@ -10,7 +10,9 @@ public class StartTests
         Assert.Contains("[pageStart]", GameHost.Screen());
         Assert.Contains("textStart:", GameHost.Screen());
 
-        Play.Do("wait 3.5", "tap", "wait 3");
+        Play.Do("wait 3.5", "tap");
+        Assert.True(UIMgr.dictPlayEffectList.ContainsKey("Menu3D_pageStart"));
+        Play.Do("wait 3");
 
         Assert.Equal("1_Title", EngineLoop.strCurrentScene);
         Assert.Contains("[pageTitle]", GameHost.Screen());

@@ -50,8 +50,8 @@ public class StoreTests
     {
         // 마석 90: 100짜리 묶음은 살 수 없다
         ToTitleWithRebirthLv(9);
-        Play.Do("call pageTitle.OnShowDavilShop", "call ScrollItemMaseogStore.OnClick", "call PopupRebirthStore.ItemBuy");
-        Assert.False(PopupRebirthStore.single.btnBuy.interactable);
+        Play.Do("call pageTitle.OnShowDavilShop", "call ScrollItemMaseogStore.OnClick");
+        Assert.Contains("refused: btnBuy is not interactable", GameHost.Command("call PopupRebirthStore.ItemBuy"));
         Assert.False(PopupRebirthStore.single.goUnlockCardSelect.activeSelf);
         Assert.False(GC.current.dictRebirthStore.ContainsKey(ValueKey.eRebirthPack1));
 
@@ -75,11 +75,14 @@ public class StoreTests
     {
         // 마석 40: 50짜리 옷은 묻지도 않는다
         ToTitleWithRebirthLv(4);
-        Play.Do("call pageTitle.OnNext", "call pageTitle.SelectMW eMWTest", "call pageTitle.SelectSkin 3", "call pageTitle.OnBuySkin");
-        Assert.DoesNotContain("[PopupMsg]", GameHost.Screen());
+        Play.Do("call pageTitle.OnNext");
+        Play.Do("call pageTitle.SelectMW " + Play.Item<ScrollItemMawang>(m => m.eKey == MawangKey.eMWTest), "call pageTitle.SelectSkin 1", "call pageTitle.SelectSkin 1",
+            "call pageTitle.SelectSkin 1");
+        Assert.Contains("refused: btnSkinSale is not interactable", GameHost.Command("call pageTitle.OnBuySkin"));
 
+        // 마석이 모이면 옷을 다시 볼 때 살 수 있다
         GC.nUserRebirthLv = 5;
-        Play.Do("call pageTitle.OnBuySkin");
+        Play.Do("call pageTitle.SelectSkin -1", "call pageTitle.SelectSkin 1", "call pageTitle.OnBuySkin");
         Assert.Contains("[PopupMsg]", GameHost.Screen());
         Play.Do("call PopupMsg.ClickYes");
 
@@ -132,10 +135,11 @@ public class StoreTests
         Assert.DoesNotContain("Purchasing product", Play.Log("call PopupMsg.ClickYes"));
 
         ObscuredPrefs.SetBool("VIP", false);
-        Play.Do("call PopupRebirthStore.ItemBuy", "call PopupRebirthStore.RealBuy");
+        Play.Do("call PopupRebirthStore.RealBuy");
         Assert.Contains("OnPurchaseFailed", Play.Log("call PopupMsg.ClickYes"));
     }
 
+    // 복원 단추(goRestorePurchase)는 코드가 끈다: 그 일은 Purchaser 를 바로 부른다
     [Fact]
     public void RestoreIsRefusedUntilInitialisedAndRestoresNothingOnApple()
     {
@@ -145,19 +149,19 @@ public class StoreTests
         field.SetValue(null, null);
         try
         {
-            Assert.Contains("RestorePurchases FAIL. Not initialized.", Play.Log("call Purchaser.RestorePurchases"));
+            Assert.Contains("RestorePurchases FAIL. Not initialized.", Play.Log(Purchaser.single.RestorePurchases));
         }
         finally
         {
             field.SetValue(null, controller);
         }
 
-        Assert.Contains("RestorePurchases FAIL. Not supported on this platform. Current = Android", Play.Log("call Purchaser.RestorePurchases"));
+        Assert.Contains("RestorePurchases FAIL. Not supported on this platform. Current = Android", Play.Log(Purchaser.single.RestorePurchases));
 
         Application.platform = RuntimePlatform.IPhonePlayer;
         try
         {
-            string strLog = Play.Log("call Purchaser.RestorePurchases");
+            string strLog = Play.Log(Purchaser.single.RestorePurchases);
             Assert.Contains("RestorePurchases continuing: True", strLog);
             Assert.DoesNotContain("ProcessPurchase", strLog);
         }

@@ -13,7 +13,9 @@ public class TitleTests
         Play.ToTitle();
         GC.nClearDiff = 2;
 
-        Play.Do("call pageTitle.OnNext", "call pageTitle.SelectMW eMWTest2", "call pageTitle.SelectMWPower eBatswarm false");
+        Play.Do("call pageTitle.OnNext");
+        Play.Do("call pageTitle.SelectMW " + Play.Item<ScrollItemMawang>(m => m.eKey == MawangKey.eMWTest2));
+        Play.Do("call pageTitle.SelectMWPower " + Play.Item<ScrollItemPower>(p => p.eKey == PowerKey.eBatswarm));
         Assert.Contains("textMWStory: MWDSC_eMWTest2", GameHost.Screen());
         Play.Do("call pageTitle.OnNext", "call pageTitle.SelectNormalBattle", "call pageTitle.OnNext", "call pageTitle.ChangeDiff 1");
         Assert.Contains("textDiffNum: 1", GameHost.Screen());
@@ -65,6 +67,19 @@ public class TitleTests
     }
 
     [Fact]
+    public void BattleModeTutorialCloses()
+    {
+        Play.ToTitle();
+        Play.Do("call pageTitle.OnNext", "call pageTitle.OnNext");
+        Assert.Contains("TextTutorial: " + BData.GetStrings("UI0357"), GameHost.Screen());
+
+        Play.Do("call TutorialControl.CloseTutorial");
+
+        Assert.DoesNotContain(BData.GetStrings("UI0357"), GameHost.Screen());
+        Assert.Contains("refused: goTutorial is hidden", GameHost.Command("call TutorialControl.CloseTutorial"));
+    }
+
+    [Fact]
     public void ChallengeIsPickedFromTheListThroughItsPopup()
     {
         Play.ToTitle();
@@ -96,7 +111,8 @@ public class TitleTests
     public void LockedDemonLordIsRefusedWithItsMessage()
     {
         Play.ToTitle();
-        Play.Do("call pageTitle.OnNext", "call pageTitle.SelectMW eMWTest3");
+        Play.Do("call pageTitle.OnNext");
+        Play.Do("call pageTitle.SelectMW " + Play.Item<ScrollItemMawang>(m => m.eKey == MawangKey.eMWTest3));
         Assert.Contains("txtMainMWLock: " + BData.GetStrings("UI0265"), GameHost.Screen());
 
         Play.Do("call pageTitle.OnNext");
@@ -163,8 +179,9 @@ public class TitleTests
 
         Play.Do("call pageTitle.OnSelectBanItem DicItem#1", "call pageTitle.AddBanMonster");
         Assert.Contains("textBanCnt: 1/1", GameHost.Screen());
-        Play.Do("call pageTitle.OnSelectBanItem DicItem#2", "call pageTitle.AddBanMonster");
+        Play.Do("call pageTitle.OnSelectBanItem DicItem#2");
 
-        Assert.Contains(BData.GetStrings("UI0319"), GameHost.Screen());
+        Assert.Contains("refused: btnAddBanDetail is not interactable", GameHost.Command("call pageTitle.AddBanMonster"));
+        Assert.Contains("textBanCnt: 1/1", GameHost.Screen());
     }
 }
