@@ -47,6 +47,11 @@ public static partial class GameHost
         {
             go.GetComponent<popupCongratulation>().listText = new List<Text> { Template<Text>(go, "UnlockText") };
         }
+        if (strName == "PopupChallengeClear")
+        {
+            PopupChallengeClear clear = go.GetComponent<PopupChallengeClear>();
+            OnClick(clear.btnReward, clear, "GetReward");
+        }
     }
 
     /// <summary>
