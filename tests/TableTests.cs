@@ -31,13 +31,6 @@ public class TableTests
         return strLog + Play.Log("wait 4", "call pageDefence.CloseTutorial", "call ActionCard.OnClick", "wait 3");
     }
 
-    // The tap on the area of that slot (its OnMouseUpAsButton)
-    static void TapArea(long uID)
-    {
-        List<Area> listArea = EngineLoop.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<Area>()).Where(a => a != null).ToList();
-        Play.Do("call Area#" + (listArea.FindIndex(a => a.uAreaUID == uID) + 1) + ".OnMouseUpAsButton");
-    }
-
     [Fact]
     public void TreeDealsOnlyCardsOfTheDay()
     {
@@ -55,7 +48,7 @@ public class TableTests
         Play.Do("call EventDistItem.OnClick", "wait 3");
         Assert.Equal(UIActionType.eDungeonSet, GC.eDungeonUIType);
         long uSlot = GC.current.dictAreaBlueprint.Values.First(a => a.eRoomID == RoomKey.eNone).uID;
-        TapArea(uSlot);
+        Play.TapArea(uSlot);
         Play.Do("call pageDefence.OnDungeonRoomSet", "wait 3");
         if (GC.eDungeonUIType == UIActionType.eMonsterSet)
         {
@@ -73,12 +66,10 @@ public class TableTests
         Assert.Equal(UIActionType.eMonsterSet, GC.eDungeonUIType);
         long uMonster = GC.current.dictMonster.Keys.Single(u => !listBefore.Contains(u));
         // 목록에서 새 괴물을 고르고, 자리가 남은 (표시된) 싸움 방을 누른다
-        List<ScrollItemPlayerMonster> listItem = EngineLoop.AllObjects().Where(go => go.activeInHierarchy)
-            .Select(go => go.GetComponent<ScrollItemPlayerMonster>()).Where(c => c != null).ToList();
-        Play.Do("call ScrollItemPlayerMonster#" + (listItem.FindIndex(c => c.data.uID == uMonster) + 1) + ".SetBattleDisposition");
+        Play.Do("call " + Play.Item<ScrollItemPlayerMonster>(c => c.data.uID == uMonster) + ".SetBattleDisposition");
         long uRoom = EngineLoop.AllObjects().Select(go => go.GetComponent<Area>())
             .First(a => a != null && a.gameObject.activeInHierarchy && a.scRoom != null && a.goBuildChk.activeSelf).uAreaUID;
-        TapArea(uRoom);
+        Play.TapArea(uRoom);
         Play.Do("call pageDefence.SaveMonsterBatch", "call PopupMsg.ClickYes", "wait 3");
         Assert.Contains("txtEventDesc: EVENT_eMonsterGateUse", GameHost.Screen());
         Play.Do("call EventDistItem.OnClick", "wait 3");
@@ -108,9 +99,7 @@ public class TableTests
     {
         Play.ToTitle();
         Play.Do("call pageTitle.OnShowDavilShop", "call PopupRebirthStore.SelectCategoryForbidden Category1", "call PopupMsg.ClickYes");
-        List<ScrollItemMaseogStore> listPack = EngineLoop.AllObjects().Where(go => go.activeInHierarchy)
-            .Select(go => go.GetComponent<ScrollItemMaseogStore>()).Where(c => c != null).ToList();
-        string strPack = "ScrollItemMaseogStore#" + (listPack.FindIndex(c => c.eKey == ValueKey.eOriAutoPack) + 1);
+        string strPack = Play.Item<ScrollItemMaseogStore>(c => c.eKey == ValueKey.eOriAutoPack);
         Play.Do("call PopupRebirthStore.ShowPackDetail " + strPack, "call PopupRebirthStore.SelectCategoryFunction DetailCategory2");
         string strScreen = GameHost.Screen();
         Assert.Contains("SHOP_eOriAutoPack", strScreen);
