@@ -8,27 +8,23 @@ using Xunit;
 public class TableTests
 {
     /// <summary>
-    /// A new run whose first row is all event cards and whose event is eEvent (a day the player met it), its first
-    /// card picked; eRoom stands built in the first empty slot (a room built earlier). Returns the log from the
-    /// wizard's last pick on.
+    /// A new run whose event is eEvent (a day the player met it), an event card dealt and picked as the day's card;
+    /// eRoom stands built in the first empty slot (a room built earlier). Returns the log from the run's start on.
     /// </summary>
     static string EventDay(EventKey eEvent, RoomKey eRoom = RoomKey.eNone)
     {
-        Play.ToTitle();
-        string strLog = Play.Log("call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext", "call pageTitle.OnNext");
-        for (int x = 0; x < GC.current.eTaskTree.GetLength(0); x++)
-        {
-            if (GC.current.eTaskTree[x, 0] != TaskKey.eUnDeploy)
-            {
-                GC.current.eTaskTree[x, 0] = TaskKey.eEvent;
-            }
-        }
+        string strLog = Play.Log(Play.NewGame);
         GC.current.eLastActionEventKey = eEvent;
         if (eRoom != RoomKey.eNone)
         {
             GC.CreateNewPlayerRoom(GC.current.dictAreaBlueprint.Values.First(a => a.eRoomID == RoomKey.eNone).uID, GC.GetNewPlayerRoom(eRoom));
+            pageDefence.obj.RefreshDungeon();
         }
-        return strLog + Play.Log("wait 4", "call pageDefence.CloseTutorial", "call ActionCard.OnClick", "wait 3");
+        return strLog + Play.Log(() =>
+        {
+            Play.Do("call pageDefence.CloseTutorial");
+            Play.DayCard(TaskKey.eEvent);
+        });
     }
 
     [Fact]
