@@ -507,6 +507,7 @@ public class ActionTests
     public void DungeonAndActionCardMenusShowTheirViewAndRollBackToTheCard()
     {
         Play.NewGame();
+        GC.current.eLastActionEventKey = EventKey.eAmber;
         Play.Do("call pageDefence.CloseTutorial");
         Play.DayCard(TaskKey.eEvent);
         pageDefence page = pageDefence.obj;
