@@ -77,7 +77,8 @@ public class BattleTests
     public void DamageKillsAHeroWhoLeavesTheFight()
     {
         EnterBattle();
-        Unit hero = Heroes()[0];
+        // 던전에 들어온 용사 (입구 밖의 용사는 아직 맞지 않는다)
+        Unit hero = Heroes().First(u => u.nowArea != null);
         int nKill = ((System.Collections.IList)typeof(pageDefence).GetField("listKill", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pageDefence.obj)).Count;
 
         float fHP = hero.fCurrentHP;
