@@ -55,8 +55,7 @@ public class ActionTests
         // 금화가 모자라면 사지 못한다
         GC.nGold = 10;
         egg.OnClick();
-        Assert.False(pageDefence.obj.btnActionStoreSelect.interactable);
-        Play.Do("call pageDefence.BuyStoreItem");
+        Assert.Contains("btnActionStoreSelect is not interactable", GameHost.Command("call pageDefence.BuyStoreItem"));
         Assert.Equal(10, GC.nGold);
         Assert.Equal(UIActionType.eActionDealer, GC.eDungeonUIType);
 
@@ -403,6 +402,36 @@ public class ActionTests
         Assert.All(listMaterial, a => Assert.Equal(RoomKey.eNone, GC.GetPlayerAreaData(a.uID).eRoomID));
         Assert.Contains(GC.listDungeonSetData, a => a.eRoomID == RoomKey.eSpecialOperation);
         Assert.Equal(UIActionType.eDungeonSet, GC.eDungeonUIType);
+    }
+
+    [Fact]
+    public void BackLeavesTheRoomUpgradeAndTheDealersRecipes()
+    {
+        // 방 강화의 뒤로: 던전 카드 고르기로
+        Play.NewGame();
+        DungeonCard(CardCmd.eRoomUpgrade);
+        Play.Do("call pageDefence.ReturnToDungeonCardSelector", "wait 1");
+        Assert.Equal(UIActionType.eCardSelector, GC.eDungeonUIType);
+        Assert.Contains(Under<ActionCard>("glgCardSelect"), c => c.eCardCmd == CardCmd.eRoomUpgrade);
+
+        // 각인 목록과 만들기 화면의 뒤로: 상인에게, 그리고 상인을 떠난다
+        Play.NewGame();
+        List<PlayerAreaData> listMaterial = GC.current.dictAreaBlueprint.Values.Where(a => a.eRoomID == RoomKey.eNone).Take(2).ToList();
+        listMaterial[0].eRoomID = RoomKey.eExplode;
+        listMaterial[1].eRoomID = RoomKey.eRock;
+        pageDefence.obj.RefreshDungeon();
+        BuyAtDealer(ActionStoreKey.eRoomModi);
+        Play.Do("call pageDefence.NextScene", "wait 1");
+        Assert.Equal(UIActionType.eActionDealer, GC.eDungeonUIType);
+        Play.Do("call " + Play.Item<ScrollItemActionStore>(c => c.data.eKey == ActionStoreKey.eRoomModi) + ".OnClick", "call pageDefence.BuyStoreItem",
+            "call " + Play.Item<ScrollItemRoomSpecialModi>(c => c.itemMain.eRoomKey == RoomKey.eSpecialOperation) + ".OnClick",
+            "call pageDefence.InitSpecialModiRoomMake", "wait 1");
+        Assert.Equal(UIActionType.eRoomSpecialModi, GC.eDungeonUIType);
+        Play.Do("call pageDefence.NextScene", "wait 1");
+        Assert.Equal(UIActionType.eActionDealer, GC.eDungeonUIType);
+        Assert.Equal(1000, GC.nGold);
+        Play.Do("call pageDefence.StoreBuyEnd", "wait 4");
+        Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
     }
 
     [Fact]
