@@ -10,8 +10,12 @@ public class PanelTests
     public void OptionsChangedOnThePopupAreShownAgainAfterARestart()
     {
         Play.ToTitle();
-        Play.Do("call pageTitle.OnOption", "wait 0.5", "call pageOption.toggledGentlemanMode", "call pageOption.toggledShowDamageMode",
-            "call pageOption.toggledShowBuffDesc", "call Slider#1.set_value 0.3", "call pageOption.ChangeBgmSoundVolume", "call pageOption.OnClose");
+        Play.Do("call pageTitle.OnOption", "wait 0.5");
+        // 효과음 스위치를 끈다 (스위치가 isOn 을 쓰고 처리기가 그것을 읽는다)
+        string strEffect = Play.Item<UnityEngine.UI.Toggle>(t => t == ((pageOption)UIMgr.focused).toggleEffectSound);
+        Play.Do("call pageOption.toggledGentlemanMode", "call pageOption.toggledShowDamageMode", "call pageOption.toggledShowBuffDesc",
+            "call Slider#1.set_value 0.3", "call pageOption.ChangeBgmSoundVolume", "call " + strEffect + ".set_isOn false",
+            "call pageOption.toggledEffectSound", "call pageOption.OnClose");
         Assert.Contains("[pageTitle]", GameHost.Screen());
 
         Play.ToTitle(Play.strSaveDir);
@@ -23,6 +27,8 @@ public class PanelTests
         Assert.False(GC.option.bShowBuffText);
         Assert.True(GC.option.bShowPowerDesc);
         Assert.Equal(0.3f, option.sliderMusic.value, 3);
+        Assert.Equal(0f, GC.option.fEffectVolume);
+        Assert.False(option.toggleEffectSound.isOn);
         Assert.Equal(0f, option.toggleGentleman.transform.Find("pointer").localPosition.x);
         Assert.Equal(-50f, option.toggleDamage.transform.Find("pointer").localPosition.x);
         Assert.Contains("textGentleman: Gentleman mode", GameHost.Screen());
