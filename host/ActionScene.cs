@@ -48,7 +48,7 @@ public static partial class GameHost
     }
 
     /// <summary>
-    /// A recipe row's pool of material cells (first item) and the grade stars of its cells.
+    /// A recipe row's pool of material cells (first item), the grade stars of its cells and its button.
     /// </summary>
     static ScrollItemRoomSpecialModi RoomRecipeRow(ScrollItemRoomSpecialModi row)
     {
@@ -57,6 +57,7 @@ public static partial class GameHost
         {
             item.listGradeStar = Children<Image>(item.gameObject, "GradeStar", 5).Select(img => img.gameObject).ToList();
         }
+        OnClick(row.btn, row, "OnClick");
         return row;
     }
 
@@ -67,6 +68,7 @@ public static partial class GameHost
         {
             item.listGradeStar = Children<Image>(item.gameObject, "GradeStar", 5).Select(img => img.gameObject).ToList();
         }
+        OnClick(row.btn, row, "OnClick");
         return row;
     }
 

@@ -132,7 +132,7 @@ public static partial class GameHost
     }
 
     /// <summary>
-    /// Why the button takes no click, or null: hidden, not interactable, under a CanvasGroup or raycaster that takes no
+    /// Why the button takes no click, or null: hidden, disabled, not interactable, under a CanvasGroup or raycaster that takes no
     /// clicks (a page behind the focused one), or behind an open panel that covers it.
     /// </summary>
     static string Blocked(GameObject go)
@@ -142,6 +142,10 @@ public static partial class GameHost
             return go.name + " is hidden";
         }
         Selectable selectable = go.GetComponent<Selectable>();
+        if (selectable != null && !selectable.enabled)
+        {
+            return go.name + " is disabled";
+        }
         if (selectable != null && !selectable.interactable)
         {
             return go.name + " is not interactable";

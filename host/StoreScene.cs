@@ -47,6 +47,7 @@ public static partial class GameHost
                 OnClick(store.btnUnlockCardSelect, store, "SaveUnlockCard");
                 OnClick(store.textBuyConfirm, store, "RealBuy");
                 OnClick(store.textBuyCancel, store, "CloseBuyConfirm");
+                OnClick(store.textBack, store, "OnClose");
                 // 열려 있는 동안 상점의 나머지를 덮는 패널
                 Covers(store.goPackDetail, store.goUnlockCardSelect, store.goBuyConfirmPanel);
                 break;

@@ -15,6 +15,7 @@ public class ClickTests
             "call ScrollItemRebirthStore.OnClick");
         Assert.Contains("refused: btnUnlockCardSelect is hidden", GameHost.Command("call PopupRebirthStore.SaveUnlockCard"));
         Assert.Contains("behind the open goBuyConfirmPanel", GameHost.Command("call ScrollItemMaseogStore.OnClick"));
+        Assert.Contains("behind the open goBuyConfirmPanel", GameHost.Command("call PopupRebirthStore.OnClose"));
         Assert.Empty(GC.current.dictRebirthStore);
 
         // 잠긴 난이도, 단추가 부르지 않는 메서드와 정적 메서드
@@ -30,5 +31,9 @@ public class ClickTests
         Assert.Contains("is under cvTree2, which takes no clicks now", GameHost.Command("call " + Play.Item<ActionCard>(c => c == card) + ".OnClick"));
         Assert.Equal(0, GC.nDay);
         Assert.Equal("no active ScrollItemRoomSpecialModiItem", GameHost.Command("call ScrollItemRoomSpecialModiItem.OnClick"));
+
+        // 레시피 창의 줄은 단추가 꺼져 있다 (보기만)
+        Play.Do("call pageDefence.OnClickRecipeMenu", "wait 1");
+        Assert.Contains("is disabled", GameHost.Command("call ScrollItemMonsterSpecialModi.OnClick"));
     }
 }
