@@ -77,7 +77,11 @@ public class BattleTests
     public void DamageKillsAHeroWhoLeavesTheFight()
     {
         EnterBattle();
-        // 던전에 들어온 용사 (입구 밖의 용사는 아직 맞지 않는다)
+        // 던전에 들어온 용사 (입구 밖의 용사는 아직 맞지 않는다); 용사 사이의 간격은 무작위다
+        for (int i = 0; i < 20 && !Heroes().Any(u => u.nowArea != null); i++)
+        {
+            Play.Do("wait 1");
+        }
         Unit hero = Heroes().First(u => u.nowArea != null);
         int nKill = ((System.Collections.IList)typeof(pageDefence).GetField("listKill", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pageDefence.obj)).Count;
 
