@@ -372,8 +372,10 @@ public class ActionTests
         Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);
     }
 
-    [Fact]
-    public void RoomRecipeMakesTheSpecialRoomFromItsMaterialsForGold()
+    /// <summary>
+    /// A new run with the two material rooms of eSpecialOperation, at the dealer's room-recipe list.
+    /// </summary>
+    static List<PlayerAreaData> RoomRecipeAtDealer()
     {
         Play.NewGame();
         // 재료 방 둘 (빌드 팩으로 지은 것처럼)
@@ -382,6 +384,13 @@ public class ActionTests
         listMaterial[1].eRoomID = RoomKey.eRock;
         pageDefence.obj.RefreshDungeon();
         BuyAtDealer(ActionStoreKey.eRoomModi);
+        return listMaterial;
+    }
+
+    [Fact]
+    public void RoomRecipeMakesTheSpecialRoomFromItsMaterialsForGold()
+    {
+        List<PlayerAreaData> listMaterial = RoomRecipeAtDealer();
         Assert.Equal(UIActionType.eRoomSpecialModiList, GC.eDungeonUIType);
         EngineLoop.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<ScrollItemRoomSpecialModi>())
             .First(c => c != null && c.itemMain.eRoomKey == RoomKey.eSpecialOperation).OnClick();
@@ -415,12 +424,7 @@ public class ActionTests
         Assert.Contains(Under<ActionCard>("glgCardSelect"), c => c.eCardCmd == CardCmd.eRoomUpgrade);
 
         // 각인 목록과 만들기 화면의 뒤로: 상인에게, 그리고 상인을 떠난다
-        Play.NewGame();
-        List<PlayerAreaData> listMaterial = GC.current.dictAreaBlueprint.Values.Where(a => a.eRoomID == RoomKey.eNone).Take(2).ToList();
-        listMaterial[0].eRoomID = RoomKey.eExplode;
-        listMaterial[1].eRoomID = RoomKey.eRock;
-        pageDefence.obj.RefreshDungeon();
-        BuyAtDealer(ActionStoreKey.eRoomModi);
+        RoomRecipeAtDealer();
         Play.Do("call pageDefence.NextScene", "wait 1");
         Assert.Equal(UIActionType.eActionDealer, GC.eDungeonUIType);
         Play.Do("call " + Play.Item<ScrollItemActionStore>(c => c.data.eKey == ActionStoreKey.eRoomModi) + ".OnClick", "call pageDefence.BuyStoreItem",
