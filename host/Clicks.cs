@@ -35,6 +35,7 @@ public static partial class GameHost
         { "pageDefence", "OnClickDungeonMenu OnClickMonsterListMenu OnClickActionCardMenu OnClickQuestInvenMenu OnClickDifficultMenu OnClickRelicInvenMenu "
             + "OnClickRecipeMenu OnClickOptionMenu OnClickNightMenu CallDungeonInfo RollbackUI OnDungeonRoomSet OnDungeonRoomUpg OnDungeonRoomChn SkipBuild "
             + "NextScene SkipCardSelect OnSelectCard ReturnToDungeonCardSelector AutoMonsterBatch PlayerMonsterReBatch SortMonsterBatch SaveMonsterBatch ChageAttach "
+            + "SortMonsterList SortCompareMonster SortMonsterComposeList "
             + "toggledAutoAtk ViewBattleResult BackBattleReward NextDay BuyStoreItem StoreBuyEnd MonsterSale SortMonsterSale SaveExchangeRoom RemoveExchangeRoom "
             + "StartExchangeRoom StartRoomUpgrade InitSpecialModiRoomMake StartSpecialModi InitSpecialModiMonsterMake StartSpecialMonsterModi OnClickMonCompose "
             + "OnChoiceMonCompose CancleMonComposeChoice InitTopbarPlayerCardList OnChangeSkill CancelChangeUnitSkill OnSaveHeroUpgrade SelectMWBuff "
@@ -111,8 +112,8 @@ public static partial class GameHost
     }
 
     /// <summary>
-    /// Why a click can't reach the method now, or null: a button of the scene calls it, and that button (the one recorded
-    /// for it, else the item passed, else the target itself) can be clicked.
+    /// Why a click can't reach the method now, or null: a button of the scene calls it (with these arguments), and that button
+    /// (the one recorded for it, else the item passed, else the target itself) can be clicked.
     /// </summary>
     static string Refusal(Component target, MethodInfo method, string[] args, object[] values)
     {
@@ -120,9 +121,13 @@ public static partial class GameHost
         {
             return "refused: no button calls " + method.ReflectedType.Name + "." + method.Name;
         }
-        List<GameObject> listButton = EngineLoop.AllObjects().Select(go => go.GetComponent<ClickEntry>())
-            .Where(e => e != null && e.target == target && e.strMethod == method.Name && (e.strArg == null || (args.Length > 0 && e.strArg == args[0])))
-            .Select(e => e.gameObject).ToList();
+        List<ClickEntry> listEntry = EngineLoop.AllObjects().Select(go => go.GetComponent<ClickEntry>())
+            .Where(e => e != null && e.target == target && e.strMethod == method.Name).ToList();
+        List<GameObject> listButton = listEntry.Where(e => e.strArg == null || (args.Length > 0 && e.strArg == args[0])).Select(e => e.gameObject).ToList();
+        if (listEntry.Count > 0 && listButton.Count == 0)
+        {
+            return "refused: no button calls " + method.ReflectedType.Name + "." + method.Name + "(" + string.Join(" ", args) + ")";
+        }
         if (listButton.Count == 0)
         {
             listButton.Add(values.Length > 0 && values[0] is Component item ? item.gameObject : target.gameObject);

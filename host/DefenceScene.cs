@@ -50,8 +50,8 @@ public static partial class GameHost
         Under(page.goCardSkip, page.textCardSkip);
         Under(page.goCardSelectSave, page.textCardSelect);
         Under(page.goUIMonsterSet, page.rtMonsterBachSortBG);
-        Under(page.goUIMonsterList, page.MWMonsterLists, page.BtTextMonsterList);
-        Under(page.goUIMWCompose, page.itemMWComposeCard);
+        Under(page.goUIMonsterList, page.MWMonsterLists);
+        Under(page.goUIMWCompose, page.itemMWComposeCard, page.BtCompareSortText);
         Under(page.goUIMonsterComposeList, page.monsterComposeFirst, page.monsterComposeSecond);
         Under(page.goUIUnitSkillChange, page.itemSkillCngUnit);
         Under(page.goUIFreeSelectItem, page.goFreeSelectDetail);
@@ -86,9 +86,13 @@ public static partial class GameHost
         Under(page.goPlayerCardListSkip, page.textPlayerCardListSkip);
         Under(page.goPlayerCardListSelect, page.textPlayerCardListSelect);
         Under(page.goPlayerCardListNext, page.textPlayerCardListNext);
+        Buttons(page.goUIMonsterList, page, (page.BtTextMonsterList, "SortMonsterList"));
         Buttons(page.goUIMWCompose, page, (page.goMWComposeConfirm, "OnSelectCard"), (page.textMWComposeNext, "NextScene"), (page.textMWComposeBack, "NextScene"));
         Under(page.goMWComposeConfirm, page.textMWComposeConfirm);
-        Buttons(page.goUIMonsterComposeList, page, (page.goMonsterComposeSelect, "OnSelectCard"), (page.goMonsterComposeNext, "NextScene"));
+        // 정렬 단추는 다음 순서로 넘긴다 (기본값 true 는 지금 순서를 다시 쓸 뿐)
+        OnClick(page.BtCompareSortText, page, "SortCompareMonster", "false");
+        Buttons(page.goUIMonsterComposeList, page, (page.goMonsterComposeSelect, "OnSelectCard"), (page.goMonsterComposeNext, "NextScene"),
+            (page.txtMonsterComposeList, "SortMonsterComposeList"));
         Under(page.goMonsterComposeSelect, page.txtMonsterComposeConfirm);
         Under(page.goMonsterComposeNext, page.txtMonsterComposeBack);
         Buttons(page.goUIChoiceMonCompose, page, (page.btnChoiceConfirm, "OnChoiceMonCompose"), (page.textChoiceBack, "CancleMonComposeChoice"));

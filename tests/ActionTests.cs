@@ -261,6 +261,22 @@ public class ActionTests
         Assert.Equal(listRoom[1].eRoomID, GC.GetPlayerAreaData(listRoom[0].uID).eRoomID);
         Assert.Equal(listRoom[0].eRoomID, GC.GetPlayerAreaData(listRoom[1].uID).eRoomID);
     }
+    /// <summary>
+    /// A click on a monster list's sort label: the order after HP is attack, which the label names and the list follows
+    /// (the upgraded monster, the strongest, first).
+    /// </summary>
+    static void SortByAttack(string strCall, UnityEngine.UI.Text text, Func<List<ScrollItemCard>> shown)
+    {
+        PlayerMonsterData mon = shown().Last(c => c.dataPlayerMonster != GC.current.dataMW).dataPlayerMonster;
+        mon.bUpgrade = true;
+        Play.Do(strCall);
+        Assert.Equal(BData.GetStrings("UI0150"), text.text);
+        List<PlayerMonsterData> listShown = shown().Select(c => c.dataPlayerMonster).Where(m => m != GC.current.dataMW).ToList();
+        Assert.Equal(mon, listShown[0]);
+        List<float> listAtk = listShown.Select(m => GC.GetBaseStat(m, m.bUpgrade).fCalcAtk).ToList();
+        Assert.Equal(listAtk.OrderByDescending(f => f), listAtk);
+    }
+
     [Fact]
     public void TopBarListsMonstersAndRecipes()
     {
@@ -268,6 +284,7 @@ public class ActionTests
         Play.Do("call pageDefence.OnClickMonsterListMenu", "wait 1");
         List<long> listShown = Under<ScrollItemCard>("goUIMonsterList").Select(c => c.dataPlayerMonster.uID).ToList();
         Assert.Subset(listShown.ToHashSet(), GC.current.dictMonster.Keys.ToHashSet());
+        SortByAttack("call pageDefence.SortMonsterList", pageDefence.obj.BtTextMonsterList, () => Under<ScrollItemCard>("goUIMonsterList"));
 
         Play.Do("key Escape", "wait 1", "call pageDefence.OnClickRecipeMenu", "wait 1");
         Assert.Contains("[PopupRecipe]", GameHost.Screen());
@@ -317,6 +334,7 @@ public class ActionTests
         GC.CreateNewPlayerMonster(GC.GetNewPlayerMonsterData(GC.current.dictMonster.Values.First().sID, 0, -1, null, -1, true), false);
         BuyAtDealer(ActionStoreKey.eMonCompose);
         Assert.Equal(UIActionType.eMonsterCompose, GC.eDungeonUIType);
+        SortByAttack("call pageDefence.SortMonsterComposeList", pageDefence.obj.txtMonsterComposeList, () => Cards(CardCmd.eMonComposeItem));
         List<long> listBefore = GC.current.dictMonster.Keys.ToList();
         Func<ScrollItemCard> next = () => Cards(CardCmd.eMonComposeItem).First(c => c != pageDefence.obj.monsterComposeFirst
             && c != pageDefence.obj.monsterComposeSecond && !pageDefence.obj.listComposeMon.Contains(c.dataPlayerMonster.uID));
@@ -340,6 +358,7 @@ public class ActionTests
     {
         Play.NewGame();
         BuyAtDealer(ActionStoreKey.eMWCompose);
+        SortByAttack("call pageDefence.SortCompareMonster false", pageDefence.obj.BtCompareSortText, () => Cards(CardCmd.eMWComposeItem));
         ScrollItemCard card = Cards(CardCmd.eMWComposeItem).First();
         long uID = card.dataPlayerMonster.uID;
 

@@ -22,6 +22,7 @@ public class ClickTests
         Play.Do("call PopupRebirthStore.CloseBuyConfirm", "call PopupRebirthStore.OnClose", "call pageTitle.OnNext", "call pageTitle.OnNext",
             "call pageTitle.SelectNormalBattle", "call pageTitle.OnNext");
         Assert.Contains("refused: btnDiffSelectRight is not interactable", GameHost.Command("call pageTitle.ChangeDiff 1"));
+        Assert.Equal("refused: no button calls pageTitle.ChangeDiff(2)", GameHost.Command("call pageTitle.ChangeDiff 2"));
         Assert.Equal("refused: no button calls pageTitle.ResetMenu", GameHost.Command("call pageTitle.ResetMenu"));
         Assert.Equal("refused: no button calls UIMgr.AddPage", GameHost.Command("call UIMgr.AddPage PopupRebirthStore"));
 
