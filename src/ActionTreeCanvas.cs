@@ -97,6 +97,7 @@ public class ActionTreeCanvas : MonoBehaviour
         cvTree4.sortingOrder = canvas.sortingOrder;
 
         cgTree1.blocksRaycasts = true;
+        isMove = false;
 
         SetRandomAction();
 
