@@ -65,7 +65,11 @@ public class AlertBox : MonoBehaviour
             backImage.sprite = skillSprite;
             backImage.rectTransform.localScale = new Vector2(startX, startY);
         }
-        else backImage.sprite = defaultSprite;
+        else
+        {
+            backImage.sprite = defaultSprite;
+            backImage.rectTransform.localScale = Vector3.one;
+        }
 
         // A new alert restarts the fade, so the 1.5-second hold begins again.
         if (cr != null) StopCoroutine(cr);
