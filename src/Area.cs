@@ -136,12 +136,15 @@ public class Area : MonoBehaviour
 
 				listPossibleDir.Add( new Vector3( listWayPointPos[n].x, listWayPointPos[n].y, 0f ) );
 			}
+
+			if (listPossibleDir.Count == 0)
+				listPossibleDir.Add( new Vector3( vNowPoint.x, vNowPoint.y, 0f ) );
 		}
 
 		int nRand = UnityEngine.Random.Range( 0, listPossibleDir.Count );
 		Vector3 pos = listPossibleDir[nRand];
 
-		if (scRoom != null) {
+		if (scRoom != null && listWayPointPos.IndexOf (new Vector2 (pos.x, pos.y)) >= 0) {
 			listDirOtherRoom.Add (scRoom.listRoomInoutPos [listWayPointPos.IndexOf (new Vector2 (pos.x, pos.y))]);
 		}
 		listDirOtherRoom.Add( pos );
