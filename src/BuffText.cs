@@ -33,7 +33,9 @@ public class BuffText : MonoBehaviour
         Color color = spBuff.color;
         color.a = 1f;
         spBuff.color = color;
-        textBuffCnt.color = color;
+        Color coText = textBuffCnt.color;
+        coText.a = 1f;
+        textBuffCnt.color = coText;
         base.gameObject.SetActive(true);
 
         if (this.crShow != null)
@@ -61,12 +63,14 @@ public class BuffText : MonoBehaviour
         }
         fTime = 0f;
         var coBuff = this.spBuff.color;
+        var coText = this.textBuffCnt.color;
         while (true)
         {
             fTime = Mathf.Clamp(fTime + Time.deltaTime * 10f, 0f, 1f);
             coBuff.a = 1f - fTime;
             this.spBuff.color = coBuff;
-            this.textBuffCnt.color = coBuff;
+            coText.a = 1f - fTime;
+            this.textBuffCnt.color = coText;
             if (fTime >= 1f)
             {
                 break;
