@@ -35,7 +35,7 @@ public partial class GC : MonoBehaviour
         else if (dataStore.eSubCategory == CALMENO.RebirthStoreCategory.eUnlockRoom) strDes = dataStore.strDesc.Replace("[ROOM_NAME]", BData.GetRoom((CALMENO.RoomKey)Enum.Parse(typeof(CALMENO.RoomKey), dataStore.strValue)).strName);
         else if (dataStore.eSubCategory == CALMENO.RebirthStoreCategory.eUnlockRelic) strDes = dataStore.strDesc.Replace("[RELIC_NAME]", BData.GetRelic((CALMENO.RelicKey)Enum.Parse(typeof(CALMENO.RelicKey), dataStore.strValue)).strName);
         else if (dataStore.eSubCategory == CALMENO.RebirthStoreCategory.eUnlockEquip) strDes = dataStore.strDesc.Replace("[EQUIPMENT_NAME]", BData.GetEquipment((short)dataStore.fValue).strName);
-        else if (dataStore.eSubCategory == CALMENO.RebirthStoreCategory.eUnlockSkin) strDes = dataStore.strName.Replace("[SKIN_NAME]", BData.GetUnitSkinData((CALMENO.UnitSkinKey)Enum.Parse(typeof(CALMENO.UnitSkinKey), dataStore.strValue)).strName);
+        else if (dataStore.eSubCategory == CALMENO.RebirthStoreCategory.eUnlockSkin) strDes = dataStore.strDesc.Replace("[SKIN_NAME]", BData.GetUnitSkinData((CALMENO.UnitSkinKey)Enum.Parse(typeof(CALMENO.UnitSkinKey), dataStore.strValue)).strName);
         else strDes = dataStore.strDesc;
 
         return strDes;
