@@ -211,9 +211,9 @@ public partial class GC : MonoBehaviour
         }
         {
             fHeroReduceHP -= (isBookRead(CALMENO.BookKey.eChemiBioWeapon1) ? GetBookReadValue(CALMENO.BookKey.eChemiBioWeapon1) : 0) 
-                                - (isBookRead(CALMENO.BookKey.eChemiBioWeapon3) ? GetBookReadValue(CALMENO.BookKey.eChemiBioWeapon3) : 0);
+                                + (isBookRead(CALMENO.BookKey.eChemiBioWeapon3) ? GetBookReadValue(CALMENO.BookKey.eChemiBioWeapon3) : 0);
             fHeroReduceAtk -= (isBookRead(CALMENO.BookKey.eChemiBioWeapon2) ? GetBookReadValue(CALMENO.BookKey.eChemiBioWeapon2) : 0) 
-                                - (isBookRead(CALMENO.BookKey.eChemiBioWeapon4) ? GetBookReadValue(CALMENO.BookKey.eChemiBioWeapon4) : 0);
+                                + (isBookRead(CALMENO.BookKey.eChemiBioWeapon4) ? GetBookReadValue(CALMENO.BookKey.eChemiBioWeapon4) : 0);
         }
     }
     public static void SetTooltip(string str, RectTransform trParent, RectTransform rtTopParent, bool bRev = false, RectTransform rtPopup = null)
