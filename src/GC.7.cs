@@ -520,20 +520,20 @@ public partial class GC : MonoBehaviour
                             (float)adjacentArea.fMonsterDefBonus + (float)keyValuePair2.Value.fValue1;
                         break;
                 }
-
-                adjacentArea.fBurnBonus = (float)adjacentArea.fBurnBonus +
-                                      (isBookRead(CALMENO.BookKey.eTrapBurn) ? GetBookReadValue(CALMENO.BookKey.eTrapBurn) : 0f);
-                adjacentArea.fShockBonus = (float)adjacentArea.fShockBonus +
-                                       (isBookRead(CALMENO.BookKey.eTrapShock) ? GetBookReadValue(CALMENO.BookKey.eTrapShock) : 0f);
-                adjacentArea.fPoisonBonus = (float)adjacentArea.fPoisonBonus +
-                                        (isBookRead(CALMENO.BookKey.eTrapPoison) ? GetBookReadValue(CALMENO.BookKey.eTrapPoison) : 0f);
-                adjacentArea.fSlowBonus = (float)adjacentArea.fSlowBonus +
-                                      (isBookRead(CALMENO.BookKey.eTrapSlow) ? GetBookReadValue(CALMENO.BookKey.eTrapSlow) : 0f);
             }
         }
 
         foreach (var keyValuePair3 in dictBattleArea)
         {
+            var battleArea = keyValuePair3.Value;
+            battleArea.fBurnBonus = (float)battleArea.fBurnBonus +
+                                  (isBookRead(CALMENO.BookKey.eTrapBurn) ? GetBookReadValue(CALMENO.BookKey.eTrapBurn) : 0f);
+            battleArea.fShockBonus = (float)battleArea.fShockBonus +
+                                   (isBookRead(CALMENO.BookKey.eTrapShock) ? GetBookReadValue(CALMENO.BookKey.eTrapShock) : 0f);
+            battleArea.fPoisonBonus = (float)battleArea.fPoisonBonus +
+                                    (isBookRead(CALMENO.BookKey.eTrapPoison) ? GetBookReadValue(CALMENO.BookKey.eTrapPoison) : 0f);
+            battleArea.fSlowBonus = (float)battleArea.fSlowBonus +
+                                  (isBookRead(CALMENO.BookKey.eTrapSlow) ? GetBookReadValue(CALMENO.BookKey.eTrapSlow) : 0f);
             CalcBattleArea(keyValuePair3.Value);
         }
     }
@@ -765,7 +765,7 @@ public partial class GC : MonoBehaviour
             {
                 text = text.Replace(BData.GetBuff(book.arrBuffKey[k]).strReplace,
                         "<color=orange>" + BData.GetBuff(book.arrBuffKey[k]).strName + "</color>")
-                    .Replace("[BV]", book.arrBuffVal[k].ToString("N0"));
+                    .Replace("[BV" + (k == 0 ? string.Empty : (k + 1).ToString()) + "]", book.arrBuffVal[k].ToString("N0"));
             }
 
             dictBookDesc.Add(book.eKey, text);
