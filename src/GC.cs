@@ -201,7 +201,7 @@ public partial class GC : MonoBehaviour
 
 		SetActionTree();
 
-		AddLong(ValueKey.eRebirth, (long) fLastNotoriety - 89);
+		AddLong(ValueKey.eRebirth, 1);
 		nRebirthPt += (long) fLastNotoriety;
 
 		fMana = 0;
