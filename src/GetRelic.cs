@@ -105,7 +105,7 @@ public class GetRelic : MonoBehaviour
 			yield return null;
 		}
 
-		yield return new WaitForSeconds(2f);
+		yield return new WaitForSecondsRealtime(2f);
 
 		// 텍스트 Fade Out
 		fTime = 0f;

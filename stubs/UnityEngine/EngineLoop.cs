@@ -202,6 +202,7 @@ namespace UnityEngine
             switch (co.objWait)
             {
                 case WaitForSeconds _: return Time.fTime >= co.fUntil;
+                case WaitForSecondsRealtime _: return Time.fRealtime >= co.fUntil;
                 case Coroutine coInner: return coInner.bDone;
                 case AsyncOperation op: return op.isDone;
                 default: return true;
@@ -228,6 +229,7 @@ namespace UnityEngine
                 if (objCur is IEnumerator eInner) { co.stack.Push(eInner); continue; }
                 co.objWait = objCur;
                 if (objCur is WaitForSeconds w) co.fUntil = Time.fTime + w.fSeconds;
+                if (objCur is WaitForSecondsRealtime wr) co.fUntil = Time.fRealtime + wr.fSeconds;
                 co.nFrame = nFrame;
                 return;
             }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Component, Behaviour, MonoBehaviour and the coroutine types
-// (Coroutine, YieldInstruction, WaitForSeconds). The engine loop (EngineLoop.cs) calls the
-// lifecycle methods (Awake, OnEnable, Start, Update, LateUpdate, OnDisable) found by name.
+// (Coroutine, YieldInstruction, WaitForSeconds, WaitForSecondsRealtime). The engine loop
+// (EngineLoop.cs) calls the lifecycle methods (Awake, OnEnable, Start, Update, LateUpdate,
+// OnDisable) found by name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -95,5 +96,11 @@ namespace UnityEngine
     {
         internal readonly float fSeconds;
         public WaitForSeconds(float seconds) { fSeconds = seconds; }
+    }
+
+    public sealed class WaitForSecondsRealtime : YieldInstruction
+    {
+        internal readonly float fSeconds;
+        public WaitForSecondsRealtime(float time) { fSeconds = time; }
     }
 }
