@@ -53,7 +53,7 @@ public class ManaElt : MonoBehaviour
         float fTime = 0f;
         while(true)
         {
-            fTime = Mathf.Min(fTime + Time.fixedDeltaTime * 5f, 1f);
+            fTime = Mathf.Min(fTime + Time.unscaledDeltaTime * 5f, 1f);
 
             imgFill.fillAmount = fStart + (fMax - fStart) * fTime;
             transform.localScale = Vector3.one * (0.8f + imgFill.fillAmount * 0.2f) * Easing.Back.Out(fTime);
@@ -70,7 +70,7 @@ public class ManaElt : MonoBehaviour
         float fTime = 0f;
         while (true)
         {
-            fTime = Mathf.Min(fTime + Time.fixedDeltaTime * 5f, 1f);
+            fTime = Mathf.Min(fTime + Time.unscaledDeltaTime * 5f, 1f);
 
             imgFill.fillAmount = fStart + (fMax - fStart) * fTime;
             transform.localScale = Vector3.one * (0.8f + imgFill.fillAmount * 0.2f) * (1f - Easing.Back.Out(fTime) *0.25f + fTime *0.25f);
