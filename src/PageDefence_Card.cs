@@ -232,6 +232,8 @@ public partial class pageDefence
                     for (int j=0; j<nChangeMonsterCount; ++j)
                     {
                         List<PlayerMonsterData> listPlayerMonster = new List<PlayerMonsterData>(GC.current.dictMonster.Values);
+                        if (listPlayerMonster.Count == 0)
+                            break;
                         PlayerMonsterData pmOld = GC.GetPlayerMonster(listPlayerMonster[GC.GetRandom(0, listPlayerMonster.Count)].uID);
                         GC.ChangePlayerMonster(pmOld, listUnlockMon[GC.GetRandom(0, listUnlockMon.Count)].sID);
                     }
@@ -246,6 +248,8 @@ public partial class pageDefence
                     for (int j = 0; j < nDestroyMonsterCount; ++j)
                     {
                         List<PlayerMonsterData> listPlayerMonster = new List<PlayerMonsterData>(GC.current.dictMonster.Values);
+                        if (listPlayerMonster.Count == 0)
+                            break;
                         GC.RemovePlayerMonster(listPlayerMonster[GC.GetRandom(0, listPlayerMonster.Count)].uID);
                     }
                     RefreshBatchMonster();
@@ -260,7 +264,7 @@ public partial class pageDefence
                     {
                         List<PlayerMonsterData> listPlayerMonster = new List<PlayerMonsterData>(GC.current.dictMonster.Values);
                         List<long> listNotUpgradeMonsterID = new List<long>();
-                        for (int k = 0; k < listPlayerMonster.Count; ++k) { if ((int)listPlayerMonster[k].nLevel == 0) { listNotUpgradeMonsterID.Add(listPlayerMonster[k].uID); } }
+                        for (int k = 0; k < listPlayerMonster.Count; ++k) { if (!listPlayerMonster[k].bUpgrade) { listNotUpgradeMonsterID.Add(listPlayerMonster[k].uID); } }
                         if (listNotUpgradeMonsterID.Count == 0)
                             break;
                         GC.UpgradePlayerMonster(listNotUpgradeMonsterID[GC.GetRandom(0, listNotUpgradeMonsterID.Count)]);
