@@ -203,7 +203,7 @@ public class PopupBook : UIPage
 
         UIMgr.PlaySoundOneShot("se_110_lvup");
 
-        yield return new WaitForSeconds(0.7f);
+        yield return new WaitForSecondsRealtime(0.7f);
 
         // If the read-clear count passed the value saved in OpenDetail, the clear message naming
         // the book is shown, and the coroutine ends without closing the popup.
