@@ -203,6 +203,8 @@ public class PopupChallengeBattle : UIPage
 
         goSelect.SetActive(true);
 
+        this.nSelectDiff = -1;
+
         // Preselects the passed difficulty; with the default -1 none of these branches runs. A
         // Normal or Hard preselection is refused with a message if the difficulty below is not
         // cleared.
@@ -376,6 +378,11 @@ public class PopupChallengeBattle : UIPage
     /// </summary>
     public void ViewDifficult()
     {
+        if (nSelectDiff < 0)
+        {
+            return;
+        }
+
         PopupDifficult pDiffcult = UIMgr.AddPage("PopupDifficult") as PopupDifficult;
         pDiffcult.Init(BData.GetChallengeBattle(eChallengeKey).listDifficult[nSelectDiff], false);
     }
