@@ -248,7 +248,7 @@ public class PopupMsg : UIPage
 				// scene moves on.
 				if (null != pageDefence.obj.crShowCardSelect)
 				{
-					StopCoroutine(pageDefence.obj.crShowCardSelect);
+					pageDefence.obj.StopCoroutine(pageDefence.obj.crShowCardSelect);
 				}
 				pageDefence.obj.NextScene(true);
 				UIMgr.RemoveTop();
