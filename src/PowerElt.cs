@@ -122,7 +122,10 @@ public class PowerElt : MonoBehaviour
 
     public void RefreshManaCost()
     {
-        textMana.color = isUsable ? Color.white : Color.red;
+        if (textMana != null)
+        {
+            textMana.color = isUsable ? Color.white : Color.red;
+        }
         imgPower.color = isUsable ? Color.white : Color.gray;
     }
 
