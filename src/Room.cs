@@ -297,7 +297,6 @@ public class Room : MonoBehaviour {
                                     continue;
                                 }
                                 gradeMonster.Add(total[i]);
-                                break;
                             }
                             if (gradeMonster.Count > 0) {
                                 var changeTarget = gradeMonster[UnityEngine.Random.Range(0, gradeMonster.Count)];
