@@ -54,6 +54,7 @@ public class ScrollItemBattleResult : MonoBehaviour
 
         ResetItem(eType);
         long nExp = (long)(nIndi * (1 + (GC.isBookRead(BookKey.eArchitecture) ? GC.GetBookReadValue(BookKey.eArchitecture) : 0)));
+        int nRoomCount = 0;
         for (int i = 0; i < listExpRoom.Count; i++)
         {
 
@@ -62,10 +63,11 @@ public class ScrollItemBattleResult : MonoBehaviour
                 continue;
             }
             GetBattleResultItem().InitRoom(GC.GetPlayerAreaData(listExpRoom[i]), nExp);
+            nRoomCount++;
 
 
         }
-        float rtSizeDeltaY = 100 * Mathf.CeilToInt(listExpRoom.Count / 6f) + rtTitle.sizeDelta.y + 2;
+        float rtSizeDeltaY = 100 * Mathf.CeilToInt(nRoomCount / 6f) + rtTitle.sizeDelta.y + 2;
 
         rtItem.sizeDelta = new Vector2(rtItem.sizeDelta.x, rtSizeDeltaY);
     }
