@@ -110,7 +110,7 @@ public class ScrollItemBattleResultItem : MonoBehaviour
 		nCalcExp = data.nNewExp;
 		nCalcLevel = data.nLevel;
 
-		dDefPer = (float)nDefExp / (float)GC.CalcNeedExpRoom(data.eRoomID, nDefLevel);
+		dDefPer = nCalcLevel - nDefLevel > 0 ? 0 : (float)nDefExp / (float)GC.CalcNeedExpRoom(data.eRoomID, nDefLevel);
 		dCalcPer = (float)nCalcExp / (float)GC.CalcNeedExpRoom(data.eRoomID, nCalcLevel);
 
 		textCalcLv.text = (nCalcLevel + 1).ToString("N0");
