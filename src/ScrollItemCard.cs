@@ -143,6 +143,11 @@ public class ScrollItemCard: FontMgr
 
         imgBattleReward.gameObject.SetActive(false);
 
+        if (imgBuildDeck != null)
+        {
+            imgBuildDeck.gameObject.SetActive(false);
+        }
+
         if (imgMonCompose != null)
         {
             imgMonCompose.gameObject.SetActive(false);
@@ -361,7 +366,7 @@ public class ScrollItemCard: FontMgr
                 textMonDescL.text += "\n";
             }
             // from
-            strTooltip = "SkillKey" + (dataPlayerEquipment.listSkill[a].ToString()) + ",";
+            strTooltip += "SkillKey" + (dataPlayerEquipment.listSkill[a].ToString()) + ",";
             // to
         }
 
@@ -426,7 +431,7 @@ public class ScrollItemCard: FontMgr
                 textMonDescL.text += "\n";
             }
             // from
-            strTooltip = "SkillKey" + (dataEquipment.listSkill[a].ToString()) + ",";
+            strTooltip += "SkillKey" + (dataEquipment.listSkill[a].ToString()) + ",";
             // to
         }
 
@@ -1769,7 +1774,7 @@ public class ScrollItemCard: FontMgr
 
         rtTransform.localScale = Vector3.zero;
 
-        ParticleMgr.Play("UICardSelect", rtTransform.anchoredPosition);
+        ParticleMgr.Play("UICardSelect", this.transform.position);
 
         while (true)
         {
