@@ -79,6 +79,7 @@ public class ScrollItemHeroUpgrade : FontMgr
         else if(data.eInvokeType == CALMENO.BuffInvoke.eMonsterDebuff)
         {
             imgRightArrow.gameObject.SetActive(true);
+            imgLeftArrow.gameObject.SetActive(true);
             imgRightArrow.sprite    = ResourceMgr.GetEtcSprite("DebuffArrow");
             imgLeftArrow.sprite     = ResourceMgr.GetEtcSprite("DebuffArrow");
             imgBG.sprite            = ResourceMgr.GetEtcSprite("MonsterDebuffBG");
