@@ -40,7 +40,7 @@ public class ScrollItemRoomSpecialModi : MonoBehaviour
         {
             if (i > 0)
             {
-                Destroy(listMaterialItem[i]);
+                Destroy(listMaterialItem[i].gameObject);
                 listMaterialItem.RemoveAt(i);
             }
             else
