@@ -114,6 +114,8 @@ public class StateManager : MonoBehaviour
 	{
 		if(listStates.Contains(obj))
 			listStates.Remove(obj);
+		if(nIdx >= listStates.Count)
+			nPoint = nIdx;
 	}
 	
 	public void AddState(object obj)
