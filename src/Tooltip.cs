@@ -247,7 +247,7 @@ public class Tooltip : MonoBehaviour
         {
             if (strDesc.Contains(listPowerData[i].strReplace) && !listViewPower.Contains(listPowerData[i].eID))
             {
-                GetTooltipItem().InitTooltipItem(listPowerData[i].strName, GC.GetPowerDesc(listPowerData[i].eID, pageDefence.obj.MWUnit != null ? pageDefence.obj.MWUnit.fFixAtk : GC.statMW.fCalcAtk, false));
+                GetTooltipItem().InitTooltipItem(listPowerData[i].strName, GC.GetPowerDesc(listPowerData[i].eID, pageDefence.obj != null && pageDefence.obj.MWUnit != null ? pageDefence.obj.MWUnit.fFixAtk : GC.statMW.fCalcAtk, false));
                 listViewPower.Add(listPowerData[i].eID);
             }
         }
