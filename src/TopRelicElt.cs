@@ -23,7 +23,7 @@ public class TopRelicElt : MonoBehaviour
         }
         set
         {
-            if (cr != null)
+            if (cr != null && value != bClickFlag)
             {
                 StopCoroutine(cr);
             }
@@ -44,6 +44,7 @@ public class TopRelicElt : MonoBehaviour
         {
             goCount.SetActive(true);
             textCount.text = GC.GetRelicCount(eID).ToString();
+            imgRelic.color = Color.white;
 
             if (GC.GetRelicCount(eID) == 0)
             {
