@@ -744,7 +744,7 @@ public partial class pageDefence : UIMgr
 		{
 			nStack += Mathf.RoundToInt(GC.GetRelicValue01(RelicKey.ePoisonWithBurnDmg) * unit.GetBuffStack(BuffKey.eBurn));
 		}	
-		if(GC.CheckRelic(RelicKey.eCorpsebombWithBurn) && eBuff.Equals(BuffKey.eBurn))
+		if(GC.CheckRelic(RelicKey.eCorpsebombWithBurn) && eBuff.Equals(BuffKey.eCorpsebomb))
 		{
 			nStack +=Mathf.RoundToInt(GC.GetRelicValue01(RelicKey.eCorpsebombWithBurn) * unit.GetBuffStack(BuffKey.eBurn));
 		}
@@ -786,7 +786,7 @@ public partial class pageDefence : UIMgr
 			break;
 			
 			case BuffKey.ePoison :
-			unit.SetDamage(unit.CalcTakeDamage(unit.GetBuffStack(BuffKey.ePoison), SkillKey.eNone) * GC.fPoisonDmgInc, false);
+			unit.SetDamage(unit.CalcTakeDamage(nStack, SkillKey.eNone) * GC.fPoisonDmgInc, false);
 			break;
 			
 			case BuffKey.eCorpsebomb :
