@@ -120,7 +120,7 @@ public partial class pageDefence : UIMgr
         float fTime = 0f;
         Vector2 vDeflutPos = _unit.transform.position;
         Vector2 vTargetPos = vDeflutPos + new Vector2(-10f, 0f);
-        Color c = new Color();
+        Color c = _unit.srChildSprite.color;
         while (true)
         {
             fTime += Time.deltaTime * 7f;
