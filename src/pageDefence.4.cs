@@ -105,8 +105,8 @@ public partial class pageDefence : UIMgr
             int chnCnt = dataDungeonChn.nLevel - dataNew.nLevel;
             // Fraction toward the next level, forced to 0 when no exp is left over; e.g. 30
             // leftover exp against a need of 120 at the new level shows 0.25.
-            float fUpgToNextPer = dataDungeonUpg.nNewExp <= 0 || GC.CalcNeedExpRoom(dataDungeonUpg.eRoomID, upgCnt) <= 0 ? 0f : (float)dataDungeonUpg.nNewExp / GC.CalcNeedExpRoom(dataDungeonUpg.eRoomID, dataDungeonUpg.nLevel);
-            float fChnToNextPer = dataDungeonChn.nNewExp <= 0 || GC.CalcNeedExpRoom(dataDungeonChn.eRoomID, chnCnt) <= 0 ? 0f : (float)dataDungeonChn.nNewExp / GC.CalcNeedExpRoom(dataDungeonChn.eRoomID, dataDungeonChn.nLevel);
+            float fUpgToNextPer = dataDungeonUpg.nNewExp <= 0 || GC.CalcNeedExpRoom(dataDungeonUpg.eRoomID, dataDungeonUpg.nLevel) <= 0 ? 0f : (float)dataDungeonUpg.nNewExp / GC.CalcNeedExpRoom(dataDungeonUpg.eRoomID, dataDungeonUpg.nLevel);
+            float fChnToNextPer = dataDungeonChn.nNewExp <= 0 || GC.CalcNeedExpRoom(dataDungeonChn.eRoomID, dataDungeonChn.nLevel) <= 0 ? 0f : (float)dataDungeonChn.nNewExp / GC.CalcNeedExpRoom(dataDungeonChn.eRoomID, dataDungeonChn.nLevel);
 
             // The cards receive the pre-change data plus the gain count and fraction, so they can
             // show the before state and the improvement together.
