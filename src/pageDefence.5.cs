@@ -429,7 +429,7 @@ public partial class pageDefence : UIMgr
             fTime = Mathf.Clamp(fTime + (Time.unscaledDeltaTime * fSpeed), 0f, 1f);
             fRate = Easing.Exponential.Out(fTime);
 
-            rtButton.anchoredPosition = new Vector2(fStartX + fMoveX, fStartY + fMoveY);
+            rtButton.anchoredPosition = new Vector2(fStartX + (fMoveX * fRate), fStartY + (fMoveY * fRate));
             yield return null;
         }
     }
