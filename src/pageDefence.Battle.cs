@@ -76,6 +76,7 @@ public partial class pageDefence : UIMgr
 					target = unit;
 				}
 
+				nAttack = 1;
 				if(eSkill.Equals(SkillKey.eCerberos) && target.CheckBuff(BuffKey.eBurn))
 				{
 					nAttack = Mathf.RoundToInt(sData.fValue01);
