@@ -492,12 +492,18 @@ public class ActionTests
         Play.NewGame();
         GC.AddBook(BookKey.eMWImperial1);
         GC.GetPlayerBook(BookKey.eMWImperial1).nTotalReadCnt = BData.GetMaxBookReadCnt(BookKey.eMWImperial1, 0) - 1;
+        // 이미 읽은 생화학 무기 책 1권과 3권: 둘 다 용사의 체력을 줄인다
+        GC.AddBook(BookKey.eChemiBioWeapon1);
+        GC.AddBook(BookKey.eChemiBioWeapon3);
+        GC.GetPlayerBook(BookKey.eChemiBioWeapon1).nReadClearCnt = 1;
+        GC.GetPlayerBook(BookKey.eChemiBioWeapon3).nReadClearCnt = 1;
         Assert.DoesNotContain(LevelUpKey.eLVATK2, GC.current.listLevelUp);
         DungeonCard(CardCmd.eReadBook);
         Play.Do("call " + Play.Item<ScrollItemBook>(b => b.textName.text == GC.GetBookName(BookKey.eMWImperial1, true)) + ".OnClick", "call PopupBook.OnRead", "wait 3");
 
         Assert.Equal(1, GC.GetBookReadCount(BookKey.eMWImperial1));
         Assert.Contains(LevelUpKey.eLVATK2, GC.current.listLevelUp);
+        Assert.Equal(1f - GC.GetBookReadValue(BookKey.eChemiBioWeapon1) - GC.GetBookReadValue(BookKey.eChemiBioWeapon3), (float)GC.fHeroReduceHP, 3);
         Assert.Contains("[PopupMsg]", GameHost.Screen());
         Play.Do("call PopupMsg.ClickYes", "wait 4");
         Assert.Equal(UIActionType.eActionCardTree, GC.eDungeonUIType);

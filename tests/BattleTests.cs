@@ -50,10 +50,15 @@ public class BattleTests
     [Fact]
     public void BattleCardFightsToResultRewardAndNextDay()
     {
-        EnterBattle();
+        Play.NewGame();
+        // 함정 화상 책을 한 번 읽었다: 이웃이 몇이든 구역마다 책의 값 한 번
+        GC.AddBook(BookKey.eTrapBurn);
+        GC.GetPlayerBook(BookKey.eTrapBurn).nReadClearCnt = 1;
+        Play.DayCard(TaskKey.eGeneralBattle, 8f);
         Assert.Equal(UIActionType.eBattle, GC.eDungeonUIType);
         Assert.Equal(TaskKey.eGeneralBattle, pageDefence.obj.eBattleKind);
         Assert.NotEmpty(Heroes());
+        Assert.All(GC.dictBattleArea.Values, a => Assert.Equal(GC.GetBookReadValue(BookKey.eTrapBurn), (float)a.fBurnBonus, 3));
 
         WaitBattleOver();
         Assert.Equal(UIActionType.eBattleResult, GC.eDungeonUIType);
