@@ -1,4 +1,4 @@
-// Battles, powers, game over and rebirth, challenge clear: the defence scene's jobs of issue 10.
+// Battles, powers, game over and rebirth, challenge clear: the defence scene's jobs.
 using System.Linq;
 using CALMENO;
 using UnityEngine;

@@ -2,7 +2,7 @@ using CALMENO;
 using UnityEngine;
 using Xunit;
 
-// The rules that the slips issue mended: each fails on the old line.
+// Rules that a single slipped line once broke: each test fails on the old line.
 public class SlipTests
 {
     [Fact]
