@@ -214,7 +214,7 @@ public partial class pageDefence
                         List<long> listAreaID = new List<long>();
                         for (int k = 0; k < listAllArea.Count; ++k)
                         {
-                            if (listAllArea[k].eRoomID != RoomKey.eNone && listAllArea[k].eRoomID != RoomKey.eDarkRoad && !listAllArea[k].isUpgradable)
+                            if (listAllArea[k].eRoomID != RoomKey.eNone && listAllArea[k].eRoomID != RoomKey.eDarkRoad && !listAllArea[k].isUpgraded)
                                 listAreaID.Add(listAllArea[k].uID);
                         }
                         if (listAreaID.Count == 0)
