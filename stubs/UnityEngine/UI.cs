@@ -121,7 +121,7 @@ namespace UnityEngine.EventSystems
     }
 }
 
-// pageDefence.6 names this namespace; nothing in it is used.
+// pageDefence.CardListsAndCompose.cs names this namespace; nothing in it is used.
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
