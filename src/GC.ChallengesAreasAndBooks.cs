@@ -28,8 +28,7 @@ public partial class GC : MonoBehaviour
         var text = string.Empty;
         if (bViewRestric)
         {
-            var text2 = text;
-            text = text2 + "<color=orange>" + BData.GetStrings("UI0345") + "</color>\n" + data.strDesc;
+            text += "<color=orange>" + BData.GetStrings("UI0345") + "</color>\n" + data.strDesc;
         }
 
         if (text.Length > 0)
@@ -39,8 +38,7 @@ public partial class GC : MonoBehaviour
 
         if (bViewClear)
         {
-            var text2 = text;
-            text = text2 + "<color=orange>" + BData.GetStrings("UI0346") + "</color>\n" +
+            text += "<color=orange>" + BData.GetStrings("UI0346") + "</color>\n" +
                    BData.GetStrings("UI0358")
                        .Replace("[V1]", GetChallengeBattleClear(nDiff).ToString("N0"));
         }
@@ -52,8 +50,7 @@ public partial class GC : MonoBehaviour
 
         if (bViewReward && nDiff > -1)
         {
-            var text2 = text;
-            text = text2 + "<color=orange>" + BData.GetStrings("UI0362") + "</color>\n" +
+            text += "<color=orange>" + BData.GetStrings("UI0362") + "</color>\n" +
                    BData.GetStrings("UI0059") + " x" + data.fExpBonus.ToString("P0") + "\n" +
                    GetChallengeBattleRewardDesc(data, nDiff);
         }
@@ -71,39 +68,32 @@ public partial class GC : MonoBehaviour
                 break;
             case CALMENO.ItemType.eRelic:
             {
-                var text = result;
-                result =
-                    text + BData.GetStrings("UI0010") + " <" +
+                result += BData.GetStrings("UI0010") + " <" +
                     BData.GetRelic((CALMENO.RelicKey)Enum.Parse(typeof(CALMENO.RelicKey), data.listReward[nDiff])).strName + ">";
                 break;
             }
             case CALMENO.ItemType.eEquipment:
             {
-                var text = result;
-                result =
-                    text + BData.GetStrings("UI0156") + " <" +
+                result += BData.GetStrings("UI0156") + " <" +
                     BData.GetEquipment(short.Parse(data.listReward[nDiff])).strName + ">";
                 break;
             }
             case CALMENO.ItemType.eMW:
             {
-                var text = result;
-                result = text + BData.GetStrings("UI0014") + " <" +
+                result += BData.GetStrings("UI0014") + " <" +
                          BData.GetUnit(short.Parse(data.listReward[nDiff])).strName + ">";
                 break;
             }
             case CALMENO.ItemType.eRebirthStoreItem:
             {
-                var text = result;
-                result = text + BData
+                result += BData
                              .GetRebirthStore((CALMENO.ValueKey)Enum.Parse(typeof(CALMENO.ValueKey), data.listReward[nDiff])).strName +
                          "x" + data.listRewardCnt[nDiff];
                 break;
             }
             case CALMENO.ItemType.eMWWake:
             {
-                var text = result;
-                result = text + BData.GetStrings("UI0314") + " " + BData.GetStrings("UI0014") + " <" +
+                result += BData.GetStrings("UI0314") + " " + BData.GetStrings("UI0014") + " <" +
                          BData.GetUnit(short.Parse(data.listReward[nDiff])).strName + ">";
                 break;
             }
@@ -228,20 +218,17 @@ public partial class GC : MonoBehaviour
         var text = "<color=orange>" + BData.GetStrings("UI0347") + "</color> : ";
         if (nDiff == 0)
         {
-            var text2 = text;
-            text = text2 + BData.GetStrings("UI0348") + "(" +
+            text += BData.GetStrings("UI0348") + "(" +
                    GetDifficultName(challengeBattle.listDifficult[nDiff]) + ")";
         }
         else if (nDiff == 1)
         {
-            var text2 = text;
-            text = text2 + BData.GetStrings("UI0349") + "(" +
+            text += BData.GetStrings("UI0349") + "(" +
                    GetDifficultName(challengeBattle.listDifficult[nDiff]) + ")";
         }
         else if (nDiff == 2)
         {
-            var text2 = text;
-            text = text2 + BData.GetStrings("UI0192") + "(" +
+            text += BData.GetStrings("UI0192") + "(" +
                    GetDifficultName(challengeBattle.listDifficult[nDiff]) + ")";
         }
         else
@@ -472,60 +459,60 @@ public partial class GC : MonoBehaviour
     public static void RefreshBattleArea()
     {
         dictBattleArea.Clear();
-        foreach (var keyValuePair in current.dictAreaBlueprint)
+        foreach (var pair in current.dictAreaBlueprint)
         {
-            var battleAreaData = CreateNewBattleArea(keyValuePair.Value);
+            var battleAreaData = CreateNewBattleArea(pair.Value);
             dictBattleArea.Add(battleAreaData.uID, battleAreaData);
         }
 
         var list = new List<long>();
-        foreach (var keyValuePair2 in dictBattleArea)
+        foreach (var pair in dictBattleArea)
         {
-            if (!dictAdjacentArea.ContainsKey(keyValuePair2.Key))
+            if (!dictAdjacentArea.ContainsKey(pair.Key))
             {
                 continue;
             }
 
-            list = dictAdjacentArea[keyValuePair2.Key];
+            list = dictAdjacentArea[pair.Key];
             for (var j = 0; j < list.Count; j++)
             {
                 var adjacentArea = dictBattleArea[list[j]];
-                switch (keyValuePair2.Value.eRoomID)
+                switch (pair.Value.eRoomID)
                 {
                     case CALMENO.RoomKey.eRevenge:
-                        adjacentArea.fHitDmgToRage = (float)adjacentArea.fHitDmgToRage + (float)keyValuePair2.Value.fValue1;
+                        adjacentArea.fHitDmgToRage = (float)adjacentArea.fHitDmgToRage + (float)pair.Value.fValue1;
                         break;
                     case CALMENO.RoomKey.eBloodShield:
                         adjacentArea.fAtkDmgToArmor =
-                            (float)adjacentArea.fAtkDmgToArmor + (float)keyValuePair2.Value.fValue1;
+                            (float)adjacentArea.fAtkDmgToArmor + (float)pair.Value.fValue1;
                         break;
                     case CALMENO.RoomKey.eFlameBlossom:
-                        adjacentArea.fBurnBonus = (float)adjacentArea.fBurnBonus + (float)keyValuePair2.Value.fValue1;
+                        adjacentArea.fBurnBonus = (float)adjacentArea.fBurnBonus + (float)pair.Value.fValue1;
                         break;
                     case CALMENO.RoomKey.ePoisonousWeed:
-                        adjacentArea.fPoisonBonus = (float)adjacentArea.fPoisonBonus + (float)keyValuePair2.Value.fValue1;
+                        adjacentArea.fPoisonBonus = (float)adjacentArea.fPoisonBonus + (float)pair.Value.fValue1;
                         break;
                     case CALMENO.RoomKey.eThunderBlossom:
-                        adjacentArea.fShockBonus = (float)adjacentArea.fShockBonus + (float)keyValuePair2.Value.fValue1;
+                        adjacentArea.fShockBonus = (float)adjacentArea.fShockBonus + (float)pair.Value.fValue1;
                         break;
                     case CALMENO.RoomKey.eSpecialOperation:
-                        adjacentArea.fTrapDmgBonus = (float)adjacentArea.fTrapDmgBonus + (float)keyValuePair2.Value.fValue1;
+                        adjacentArea.fTrapDmgBonus = (float)adjacentArea.fTrapDmgBonus + (float)pair.Value.fValue1;
                         break;
                     case CALMENO.RoomKey.eBlacksmith:
                         adjacentArea.fMonsterAtkBonus =
-                            (float)adjacentArea.fMonsterAtkBonus + (float)keyValuePair2.Value.fValue1;
+                            (float)adjacentArea.fMonsterAtkBonus + (float)pair.Value.fValue1;
                         break;
                     case CALMENO.RoomKey.eFoundry:
                         adjacentArea.fMonsterDefBonus =
-                            (float)adjacentArea.fMonsterDefBonus + (float)keyValuePair2.Value.fValue1;
+                            (float)adjacentArea.fMonsterDefBonus + (float)pair.Value.fValue1;
                         break;
                 }
             }
         }
 
-        foreach (var keyValuePair3 in dictBattleArea)
+        foreach (var pair in dictBattleArea)
         {
-            var battleArea = keyValuePair3.Value;
+            var battleArea = pair.Value;
             battleArea.fBurnBonus = (float)battleArea.fBurnBonus +
                                   (isBookRead(CALMENO.BookKey.eTrapBurn) ? GetBookReadValue(CALMENO.BookKey.eTrapBurn) : 0f);
             battleArea.fShockBonus = (float)battleArea.fShockBonus +
@@ -534,7 +521,7 @@ public partial class GC : MonoBehaviour
                                     (isBookRead(CALMENO.BookKey.eTrapPoison) ? GetBookReadValue(CALMENO.BookKey.eTrapPoison) : 0f);
             battleArea.fSlowBonus = (float)battleArea.fSlowBonus +
                                   (isBookRead(CALMENO.BookKey.eTrapSlow) ? GetBookReadValue(CALMENO.BookKey.eTrapSlow) : 0f);
-            CalcBattleArea(keyValuePair3.Value);
+            CalcBattleArea(pair.Value);
         }
     }
 
@@ -752,12 +739,12 @@ public partial class GC : MonoBehaviour
             var playerBook = GetPlayerBook(book.eKey);
             var text = book.strDesc;
             text = text.Replace("[V1]", book.fValue.ToString("N0")).Replace("[V1P]", book.fValue.ToString("P0"));
-            var list2 = new List<CALMENO.BuffData>(BData.dictBuff.Values);
-            for (var j = 0; j < list2.Count; j++)
+            var listBuff = new List<CALMENO.BuffData>(BData.dictBuff.Values);
+            for (var j = 0; j < listBuff.Count; j++)
             {
-                if (text.Contains(list2[j].strReplace))
+                if (text.Contains(listBuff[j].strReplace))
                 {
-                    text = text.Replace(list2[j].strReplace, "<color=orange>" + list2[j].strName + "</color>");
+                    text = text.Replace(listBuff[j].strReplace, "<color=orange>" + listBuff[j].strName + "</color>");
                 }
             }
 
@@ -777,16 +764,16 @@ public partial class GC : MonoBehaviour
         get
         {
             var list = new List<CALMENO.BookKey>();
-            var list2 = new List<CALMENO.BookData>();
-            list2.AddRange(BData.listAbleBook);
-            if (list2.Count > 0)
+            var listBook = new List<CALMENO.BookData>();
+            listBook.AddRange(BData.listAbleBook);
+            if (listBook.Count > 0)
             {
                 for (var i = 0; i < 5; i++)
                 {
-                    var bookData = list2[GetRandom(0, list2.Count)];
+                    var bookData = listBook[GetRandom(0, listBook.Count)];
                     list.Add(bookData.eKey);
-                    list2.Remove(bookData);
-                    if (list2.Count == 0)
+                    listBook.Remove(bookData);
+                    if (listBook.Count == 0)
                     {
                         break;
                     }
