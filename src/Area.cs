@@ -143,9 +143,10 @@ public class Area : MonoBehaviour
 
 		int nRand = UnityEngine.Random.Range( 0, listPossibleDir.Count );
 		Vector3 pos = listPossibleDir[nRand];
+		int nWayPoint = listWayPointPos.IndexOf (new Vector2 (pos.x, pos.y));
 
-		if (scRoom != null && listWayPointPos.IndexOf (new Vector2 (pos.x, pos.y)) >= 0) {
-			listDirOtherRoom.Add (scRoom.listRoomInoutPos [listWayPointPos.IndexOf (new Vector2 (pos.x, pos.y))]);
+		if (scRoom != null && nWayPoint >= 0) {
+			listDirOtherRoom.Add (scRoom.listRoomInoutPos [nWayPoint]);
 		}
 		listDirOtherRoom.Add( pos );
 
