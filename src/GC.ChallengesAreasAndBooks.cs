@@ -64,7 +64,7 @@ public partial class GC : MonoBehaviour
         switch (data.listRewardType[nDiff])
         {
             case CALMENO.ItemType.eMaseog:
-                result = result + BData.GetStrings("UI0201") + "x" + data.listReward[nDiff];
+                result += BData.GetStrings("UI0201") + "x" + data.listReward[nDiff];
                 break;
             case CALMENO.ItemType.eRelic:
             {
