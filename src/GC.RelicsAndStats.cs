@@ -367,7 +367,7 @@ public partial class GC : MonoBehaviour
                 // 살인광선
                 if (CheckRelic(RelicKey.eMawangAtkByTrapCnt))
                 {
-                    fAtk += arrRoomCount[2] * GetRelicValue01(RelicKey.eMawangAtkByTrapCnt);
+                    fAtk += arrRoomCount[1] * GetRelicValue01(RelicKey.eMawangAtkByTrapCnt);
                 }
                 // 살육용 이상한 총
                 if (CheckRelic(RelicKey.eMawangAtkByBattleCnt))
@@ -376,6 +376,15 @@ public partial class GC : MonoBehaviour
                 }
                 stat.fCalcAtk *= fAtk;
                 stat.fCalcDef *= fDef;
+                // 소등뼈고기
+                if (CheckRelic(RelicKey.eMawangAtkByShrineCnt))
+                {
+                    stat.fCalcAtk *= 1f + (arrRoomCount[3] * GetRelicValue01(RelicKey.eMawangAtkByShrineCnt));
+                }
+                if (CheckRelic(RelicKey.eMawangDefByShrineCnt))
+                {
+                    stat.fCalcDef *= 1f + (arrRoomCount[3] * GetRelicValue01(RelicKey.eMawangDefByShrineCnt));
+                }
             }
             else
             {
@@ -411,16 +420,6 @@ public partial class GC : MonoBehaviour
                 // 용사 도감 방어력
                 stat.fCalcDef += fUnitBonusDef;
                 stat.fCalcDef *= fUnitBonusDefRate;
-
-                // 소등뼈고기
-                if (CheckRelic(RelicKey.eMawangAtkByShrineCnt))
-                {
-                    stat.fCalcAtk *= 1f + (arrRoomCount[3] * GetRelicValue01(RelicKey.eMawangAtkByShrineCnt));
-                }
-                if (CheckRelic(RelicKey.eMawangDefByShrineCnt))
-                {
-                    stat.fCalcDef *= 1f + (arrRoomCount[3] * GetRelicValue01(RelicKey.eMawangDefByShrineCnt));
-                }
             }
 
             // 몬스터형 cc
