@@ -352,7 +352,7 @@ public partial class GC : MonoBehaviour
 		nGold = 100 + (long) (GetRebirthStoreFactor(ValueKey.eStartGold)
 		                    + GetRebirthStoreFactor(ValueKey.eStartGold2));
 		
-		nRebirthPt = 100;
+		nRebirthPt += 100;
 
 		AddBook(CALMENO.BookKey.eMWImperial1);
 		AddBook(CALMENO.BookKey.eDungeonDefence1);
